@@ -7,7 +7,6 @@ using System.IO;
 
 using CtlFichComp.COMMUN;
 using QUATEVIA.API.PP.COMMUN;
-using commun = CtlFichComp.COMMUN;
 
 namespace CtlFichComp
 {
