@@ -114,7 +114,11 @@ namespace Quatevia.Windows.Forms
 			get{return this.state;}
 			set
 			{
-				this.state = value;
+				if (this.state != value)
+				{
+					this.state = value;
+					this.ChangeState();
+				}
 			}
 		}
 
@@ -277,8 +281,7 @@ namespace Quatevia.Windows.Forms
 			if(state != GroupBoxState.Expanded)
 			{
 				// The expanded height is captured just before shrinking, so the next expand
-				// restores it. Setting Status does not pass through here, so it changes neither
-				// the height nor origHeight.
+				// restores it.
 				origHeight = this.Height;
 				// Collapsed height is the header plus one pixel, e.g. headerHeight 20 gives a 21
 				// px tall control.

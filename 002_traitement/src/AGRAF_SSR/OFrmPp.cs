@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
 using System.Threading;
-using ControlIntegrite;
 using System.Text;
 using UtilPOP;
 using commun;
 using Quatevia.Commun.ParametrageRepertoire;
-using GestionArchivePOP;
 using System.Diagnostics;
 using Quatevia.ePOP3;
 using Quatevia.ePOP3.Interface.Client;
@@ -173,16 +171,10 @@ namespace AGRAF_SSR
 
 				}
 
-				//Gestion configuration
-				OCnfTt = new OConfig( Application.ExecutablePath );
-				Properties.Settings.Default.Version = OCnfTt.RenvoiVersionLogiciel();
-				Properties.Settings.Default.Save();
-
-
 				FileInfo fiEvaluationAssembly = new FileInfo( Application.ExecutablePath );
 
 				// If the working folder still does not exist, the folder under the user's roaming
-				// application data is used before the files are copied.
+				// application data is used; the files are copied before the configuration is read.
 				if ( !Directory.Exists( Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireTravail ) )
 				{
 					Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireTravail 
@@ -191,6 +183,11 @@ namespace AGRAF_SSR
 
 
 				CopierRefVersNouveauRepertoire( fiEvaluationAssembly.DirectoryName, Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireTravail );
+
+				//Gestion configuration
+				OCnfTt = new OConfig( Application.ExecutablePath );
+				Properties.Settings.Default.Version = OCnfTt.RenvoiVersionLogiciel();
+				Properties.Settings.Default.Save();
 
 
 				OGstTt = new configuration.OGestionInterface();
@@ -213,17 +210,18 @@ namespace AGRAF_SSR
 			try
 			{
  				// Each folder in the profile is deleted and copied again from the install folder
- 				// only when the install folder has that subfolder. Directory.Delete throws if the
- 				// profile folder is missing, and the exception goes back to the constructor.
+ 				// only when the install folder has that subfolder.
  				if ( Directory.Exists( RepExe + "\\sys" ) ) {
-					Directory.Delete( RepProfile + "\\sys", true );
+					if ( Directory.Exists( RepProfile + "\\sys" ) )
+						Directory.Delete( RepProfile + "\\sys", true );
 					Directory.CreateDirectory( RepProfile + "\\sys" );
 					ParamRepertoire.CopierVersRepertoire( RepExe + "\\sys", 
 						RepProfile + "\\sys" );
 				}
 
 				if ( Directory.Exists( RepExe + "\\tables" ) ) {
-					Directory.Delete( RepProfile + "\\tables", true );
+					if ( Directory.Exists( RepProfile + "\\tables" ) )
+						Directory.Delete( RepProfile + "\\tables", true );
 					Directory.CreateDirectory( RepProfile + "\\tables" );
 					ParamRepertoire.CopierVersRepertoire( RepExe + "\\tables", 
 						RepProfile + "\\tables" );
@@ -234,7 +232,8 @@ namespace AGRAF_SSR
 				}
 
 				if ( Directory.Exists( RepExe + "\\doc" ) ) {
-					Directory.Delete( RepProfile + "\\doc", true );
+					if ( Directory.Exists( RepProfile + "\\doc" ) )
+						Directory.Delete( RepProfile + "\\doc", true );
 					Directory.CreateDirectory( RepProfile + "\\doc" );
 					ParamRepertoire.CopierVersRepertoire( RepExe + "\\doc", 
 						RepProfile + "\\doc" );
@@ -1615,7 +1614,7 @@ namespace AGRAF_SSR
 				if ( string.IsNullOrEmpty( this.tbficMEDATU.Text ) )
 					this.sFicMEDATU = String.Empty;
 				OGstTt.EcritVariableIni( "FichierATU", this.sFicMEDATU );
-				OGstTt.EcritVariableIni( "StatutMED", xpGroupBox1.Status.ToString() );
+				OGstTt.EcritVariableIni( "StatutMED", ((int)xpGroupBox1.Status).ToString() );
 				OGstTt.EcritVariableIni( "OptionsMED", RenvoiOptionMED() );
 				// The stored "FichierUM" value is the previous sFicUM, and sFicUM takes the
 				// text-box value only on the next line. Keep this order in mind when moving either
@@ -1694,7 +1693,7 @@ namespace AGRAF_SSR
 				OChUM.AffecterCle( OTt.sFiness + "." + OTt.sAnnee + "." + OTt.sTrimestre );
 				OChUM.AffecterFichierSejour( OTt.sFicSejEnt );
 				OChUM.Charger();
-				OTt.OCtrlUMCurr.InitialiseLstUMRef( OChUM.RenvoiListeUM() );
+				OTt.OCtrlUMCurr.lstUMRef = OChUM.RenvoiListeUM();
 
 				this.LstUMEntreeDatagrid.Clear();
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Quatevia.Commun.ParametrageRepertoire;
-using VTPrelimRhs_BD;
 using System.Windows.Forms;
 
 namespace configuration
@@ -13,7 +12,6 @@ namespace configuration
     public partial class OConfig
     {
 
-        private Solidaires _oSolidaireCurr;
         private string _sDirIn;
         private string _sDirOut;
         private string _sDirWks;
@@ -35,7 +33,6 @@ namespace configuration
         /// <returns></returns>
         public OConfig()
         {
-            _oSolidaireCurr = new Solidaires();
             _sDirIn = string.Empty;
             _sDirOut = string.Empty;
             _sDirWks = string.Empty;
@@ -81,55 +78,10 @@ namespace configuration
                 _sDirOut = value;
             }
         }
-        public string sDirSauvIn
-        {
-            get
-            {
-                if (_sDirSauvIn == null || _sDirSauvIn == string.Empty)
-                    throw new Exception("Répertoire des fichiers d'entrée sauvegardés non initialisé");
-                if (!Directory.Exists(_sDirSauvIn))
-                    throw new Exception("Répertoire des fichiers d'entrée sauvegardés non existant");
-                return _sDirSauvIn;
-            }
-            set
-            {
-                _sDirSauvIn = value;
-            }
-        }
-        public string sDirSauvOut
-        {
-            get
-            {
-                if (_sDirSauvOut == null || _sDirSauvOut == string.Empty)
-                    throw new Exception("Répertoire des fichiers de sortie sauvegardés non initialisé");
-                if (!Directory.Exists(_sDirSauvOut))
-                    throw new Exception("Répertoire des fichiers de sortie sauvegardés non existant");
-                return _sDirSauvOut;
-            }
-            set
-            {
-                _sDirSauvOut = value;
-            }
-        }
         //Variables pour venir surcharger le fichiers DirOut
         public string Modif_sDirOut(string newSDirOut)
         {
             return _sDirOut = newSDirOut;
-        }
-        public string sDirWks
-        {
-            get
-            {
-                if (_sDirWks == null || _sDirWks == string.Empty)
-                    throw new Exception("Répertoire des fichiers de travail non initialisé");
-                if (!Directory.Exists(_sDirWks))
-                    throw new Exception("Répertoire des fichiers de travail non existant");
-                return _sDirWks;
-            }
-            set
-            {
-                _sDirWks = value;
-            }
         }
         /// <summary>
         /// Each read appends "\AGRAFSSR" to the stored path, creating that folder if needed, so a
@@ -161,21 +113,6 @@ namespace configuration
             }
         }
 
-        public string sDirExp
-        {
-            get
-            {
-                if (_sDirExp == null || _sDirExp == string.Empty)
-                    throw new Exception("Répertoire des exports pmsi non initialisé");
-                if (!Directory.Exists(_sDirExp))
-                    throw new Exception("Répertoire des exports pmsi non existant");
-                return _sDirExp;
-            }
-            set
-            {
-                _sDirExp = value;
-            }
-        }
         public string sDirCfg
         {
             get
@@ -189,81 +126,6 @@ namespace configuration
             set
             {
                 _sDirCfg = value;
-            }
-        }
-        public string sDirRef
-        {
-            get
-            {
-                if (_sDirRef == null || _sDirRef == string.Empty)
-                    throw new Exception("Répertoire des fichiers de référence non initialisé");
-                if (!Directory.Exists(_sDirRef))
-                    throw new Exception("Répertoire des fichiers de référence non existant");
-                return _sDirRef;
-            }
-            set
-            {
-                _sDirRef = value;
-            }
-        }
-        public string sDirLog
-        {
-            get
-            {
-                if (_sDirLog == null || _sDirLog == string.Empty)
-                    throw new Exception("Répertoire de log non initialisé");
-                if (!Directory.Exists(_sDirLog))
-                    throw new Exception("Répertoire de log non existant");
-                return _sDirLog;
-            }
-            set
-            {
-                _sDirLog = value;
-            }
-        }
-        /// <summary>
-        /// Backup file for the unit declarations: work folder + "\sauv\" + FINESS.year.quarter +
-        /// ".um.svg". FINESS, year and quarter must all be set first.
-        /// </summary>
-        public string sFicUMSvg
-        {
-            get
-            {
-                try
-                {
-                    if (_FINESS == null || _FINESS == string.Empty)
-                        throw new Exception("FINESS non initialisé pour la définition du répertoire");
-                    if (_Annee == null || _Annee == string.Empty)
-                        throw new Exception("Année non initialisée pour la définition du répertoire");
-                    if (_Trimestre == null || _Trimestre == string.Empty)
-                        throw new Exception("Trimestre non initialisé pour la définition du répertoire");
-                    if (_oSolidaireCurr == null)
-                        throw new Exception("Informations sur l'utilisateur non initialisées pour la définition du répertoire");
-                    return _oSolidaireCurr.sDossierWrk + @"\sauv\" + _FINESS + "." + _Annee + "." + _Trimestre + ".um.svg";
-                }
-                catch (Exception oException)
-                {
-                    throw new Exception("OConfig : sFicUMSvg" + Environment.NewLine + oException.Message, oException.InnerException);
-                }
-            }
-        }
-        /// <summary>
-        /// Companion file holding the reference signature of sFicUMSvg; same naming with
-        /// ".svgum.mnf.txt".
-        /// </summary>
-        public string sFicUMSvgMnf
-        {
-            get
-            {
-                if (_FINESS == null || _FINESS == string.Empty)
-                    throw new Exception("FINESS non initialisé pour la définition du répertoire");
-                if (_Annee == null || _Annee == string.Empty)
-                    throw new Exception("Année non initialisée pour la définition du répertoire");
-                if (_Trimestre == null || _Trimestre == string.Empty)
-                    throw new Exception("Trimestre non initialisé pour la définition du répertoire");
-                if (_oSolidaireCurr == null)
-                    throw new Exception("Informations sur l'utilisateur non initialisées pour la définition du répertoire");
-                return _oSolidaireCurr.sDossierWrk + @"\sauv\" + _FINESS + "." + _Annee + "." + _Trimestre + ".svgum.mnf.txt";
             }
         }
         public string FINESS
@@ -327,44 +189,6 @@ namespace configuration
             }
         }
 
-        /// <summary>
-        /// Méthode de destruction de tous les répertoires de travail et de sauvegarde
-        /// </summary>
-        public void DeleteDossiers()
-        {
-            try
-            {
-                if (Directory.Exists(sDirWks))
-                {
-                    Directory.Delete(sDirWks, true);
-                    // Cleared so later getter calls throw rather than point to a deleted folder.
-                    _sDirWks = null;
-                }
-
-                if (Directory.Exists(sDirLog))
-                {
-                    Directory.Delete(sDirLog, true);
-                    _sDirLog = null;
-                }
-
-                if (Directory.Exists(sDirSauvIn))
-                {
-                    Directory.Delete(sDirSauvIn, true);
-                    _sDirSauvIn = null;
-                }
-
-                if (Directory.Exists(sDirSauvOut))
-                {
-                    Directory.Delete(sDirSauvOut, true);
-                    _sDirSauvOut = null;
-                }
-            }
-            catch (System.Exception oException)
-            {
-                // Rethrowing this way resets the stack trace.
-                throw oException;
-            }
-        }
 
         /// <summary>
         /// RAZ des dossiers de travail et/ou de log

@@ -10,7 +10,7 @@ namespace configuration
 	/// <summary>
 	/// Gestion des répertoires et fichiers spécifiques à l'application
 	/// </summary>
-	public class OConfig
+	public partial class OConfig
 	{
         private string DirApp;
 		private string DirExe;

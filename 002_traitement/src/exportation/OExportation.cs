@@ -5,7 +5,7 @@ using GestionArchivePop;
 
 namespace exportation
 {
-    public class OExportation : QUATEVIAZipLib64
+    public class OExportation
     {
         private OConfig MyConfig;
         private ePOPArchive OArchive;

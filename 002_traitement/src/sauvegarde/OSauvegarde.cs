@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Data.SqlClient;
 using System.Text;
 using System.CodeDom.Compiler;
-using VTPrelimRhs_BD;
 
 namespace sauvegarde
 {

@@ -21,7 +21,7 @@ namespace traitement
         private configuration.OConfig CnfCurr;
         private exportation.OExportation OExpCurr;
         private sauvegarde.OSauvegarde OSvgCurr;
-        private VTPrelimRhs_BD.VtPrSej OTtPrlSejCurr;
+        private ZWBONSIkkaud0iexnB.ORHS OTtPrlSejCurr;
         private traitement.sejour.OAnoSej AnoSejCurr;
         private string NomFicEntOri = string.Empty;
         private string FicSejEnt = string.Empty;
@@ -50,7 +50,7 @@ namespace traitement
         private string SignAppli = string.Empty;
         private string SignCNAM = string.Empty;
         private string sSignDatim = string.Empty;
-        private CtrlCompSSR OCtlSequencesCurr;
+        private QUATEVIA.API.PP.SSR.CtrlCompSSR OCtlSequencesCurr;
         private CtlFichComp.CtlFichComp OCtlFicCompMEDCurr;
         private CtlFichComp.CtlFichComp OCtlFicCompMEDATUCurr;
         private traitement.facture.OTtPrelimFact OTtPrlFctCurr;
@@ -89,9 +89,9 @@ namespace traitement
         {
             OExpCurr = new exportation.OExportation();
             OSvgCurr = new sauvegarde.OSauvegarde();
-            OTtPrlSejCurr = new VTPrelimRhs_BD.VtPrSej();
+            OTtPrlSejCurr = new ZWBONSIkkaud0iexnB.ORHS();
             AnoSejCurr = new traitement.sejour.OAnoSej();
-            OCtlSequencesCurr = new CtrlCompSSR();
+            OCtlSequencesCurr = new QUATEVIA.API.PP.SSR.CtrlCompSSR();
             OTtPrlFctCurr = new traitement.facture.OTtPrelimFact();
             OCtlCurr = new traitement.facture.OControl();
             OTtPrlChnCurr = new traitement.chainage.OTtPrelimChain();
@@ -697,7 +697,7 @@ namespace traitement
             Parametres = sFiness + "." + sAnnee + "." + sTrimestre;
             OExpCurr.MajParam(Parametres);
             OSvgCurr.MajParam(Parametres);
-            OTtPrlSejCurr.MajParam(Parametres);
+            OTtPrlSejCurr.SetParametres(Parametres);
             OAnoSejCurr.sParametres = Parametres;
             OTtPrlFctCurr.MajParam(Parametres);
             OCtlCurr.MajParam(Parametres);
@@ -717,7 +717,7 @@ namespace traitement
                     = OCnfCurr;
                 OSvgCurr.OConfCurr = OCnfCurr;
                 OAnoSejCurr.OConfCurr = OCnfCurr;
-                OTtPrlSejCurr.OConfCurr = OCnfCurr;
+                OTtPrlSejCurr.SetOConfCurr(OCnfCurr);
                 OTtPrlFctCurr.OConfCurr = OCnfCurr;
                 OCtlCurr.OConfCurr = OCnfCurr;
                 OTtPrlChnCurr.OConfCurr = OCnfCurr;
@@ -758,12 +758,14 @@ namespace traitement
             this.lNbErrRHS = 0;
             try
             {
-                this.OSvgCurr.NB_RHS_ERRFORMAT = OTtPrlSejCurr.RhsFileFormatError();
-                OSvgCurr.NB_RHS_HORSPERIODE = OTtPrlSejCurr.RhsFileOutPeriodError();
+                OTtPrlSejCurr.SetFicRHSOri(FicSejEnt);
+                OTtPrlSejCurr.ControleFormat();
+                this.OSvgCurr.NB_RHS_ERRFORMAT = (int)OTtPrlSejCurr.GetNbErrFormat();
+                OSvgCurr.NB_RHS_HORSPERIODE = (int)OTtPrlSejCurr.GetNbErrHorsPeriode();
 
                 
 
-                this.lNbErrRHS = OTtPrlSejCurr.ErrorLinesNumber();
+                this.lNbErrRHS = OTtPrlSejCurr.GetNbErrFmt();
                 if (lNbErrRHS > 0)
                 {
                     // The user may stop here; answering No throws, and bTtOK stays false.
@@ -774,7 +776,7 @@ namespace traitement
                 System.CodeDom.Compiler.TempFileCollection myTempColl = new System.CodeDom.Compiler.TempFileCollection();
                 // This name is never used afterwards.
                 string sNomFicSrt = myTempColl.BasePath + "sort.rhs.rtt.txt";
-                string sFicSrt = OTtPrlSejCurr.AnonymisationFile();
+                string sFicSrt = OTtPrlSejCurr.GetFicRHSRtt();
 
 
                 OAnoSejCurr.sFicRHSEnt = sFicSrt;
@@ -787,10 +789,10 @@ namespace traitement
                 OGstAdmCurr.sFicInterFact = OTtPrlChnCurr.sHospDef;
                 OGstAdmCurr.sFicInterSej = OAnoSejCurr._FicSSRHATmp;
 
-                OGstAdmCurr.sFicLogCtlSej = OTtPrlSejCurr.LogCtlNumSej();
+                OGstAdmCurr.sFicLogCtlSej = OTtPrlSejCurr.GetFicLogCtlSej();
                 OGstAdmCurr.sFicLogCtlHpf = OTtPrlChnCurr.sFicCtlLog;
                 OGstAdmCurr.sFicLogErrCtlHpf = OTtPrlChnCurr.sFicCtlErr;
-                OGstAdmCurr.CreaBdDRef(OTtPrlSejCurr.AnonymisationFile());
+                OGstAdmCurr.CreaBdDRef(OTtPrlSejCurr.GetFicRHSRtt());
 
                 OTtPrlFctCurr.Controlprel_OqnSsr(sFicFctEnt);
                 OCtlCurr.ControlFact(OTtPrlFctCurr.sFicFactRtt);
@@ -814,9 +816,9 @@ namespace traitement
                 sLogChainage = AnoDefCurr.sFicLog;
                 sLogTtPrelFact = OTtPrlFctCurr.sFicLog;
                 sLogTtPrelHosp = OTtPrlChnCurr.sFicLog;
-                sLogErrTtPrelSej = OTtPrlSejCurr.NomFichierLogRHSErreur();
-                sLogTtPrelSej = OTtPrlSejCurr.sCrNomLogTtPrelSejRsrc();
-                sLogCtlNumSej = OTtPrlSejCurr.LogCtlNumSej();
+                sLogErrTtPrelSej = OTtPrlSejCurr.GetFicErrFmt();
+                sLogTtPrelSej = OTtPrlSejCurr.GetFicLogFmt();
+                sLogCtlNumSej = OTtPrlSejCurr.GetFicLogCtlSej();
                 sLogDifGrp = OAnoSejCurr.sLogDIFF;
                 sLogTPrelErrHosp = OTtPrlChnCurr.sFicErr;
                 sLogCtlHpf = OTtPrlChnCurr.sFicCtlLog;
@@ -1240,7 +1242,7 @@ namespace traitement
                 OCtlSequencesCurr.Year = Annee;
                 // A quarter that is not a number throws here.
                 OCtlSequencesCurr.Period = Convert.ToInt32(Trimestre);
-                OCtlSequencesCurr.RHSFile = OTtPrlSejCurr.AnonymisationFile();
+                OCtlSequencesCurr.RHSFile = OTtPrlSejCurr.GetFicRHSRtt();
                 OCtlSequencesCurr.LegFile = OAnoSejCurr.sFicLEG;
                 OCtlSequencesCurr.AnoFile = OAnoDefCurr.sFicANO;
                 OCtlSequencesCurr.LegDefFile = OAnoSejCurr.sFicLEG;
@@ -1519,7 +1521,7 @@ namespace traitement
                 OCtlFicCompMEDCurr.Finess = Finess;
                 OCtlFicCompMEDCurr.Year = Annee;
                 OCtlFicCompMEDCurr.Period = Convert.ToInt32(Trimestre);
-                OCtlFicCompMEDCurr.RHSFile = OTtPrlSejCurr.AnonymisationFile();
+                OCtlFicCompMEDCurr.RHSFile = OTtPrlSejCurr.GetFicRHSRtt();
                 OCtlFicCompMEDCurr.TraFile = OAnoSejCurr.sFicTRA;
                 OCtlFicCompMEDCurr.sDossWks = OCnfCurr.sDirWks;
                 OCtlFicCompMEDCurr.LstExclusAdmin = OGstAdmCurr.alDblNumAdmin;
@@ -1637,7 +1639,7 @@ namespace traitement
                 OCtlFicCompMEDATUCurr.Finess = Finess;
                 OCtlFicCompMEDATUCurr.Year = Annee;
                 OCtlFicCompMEDATUCurr.Period = Convert.ToInt32(Trimestre);
-                OCtlFicCompMEDATUCurr.RHSFile = OTtPrlSejCurr.AnonymisationFile();
+                OCtlFicCompMEDATUCurr.RHSFile = OTtPrlSejCurr.GetFicRHSRtt();
                 OCtlFicCompMEDATUCurr.TraFile = OAnoSejCurr.sFicTRA;
                 OCtlFicCompMEDATUCurr.sDossWks = OCnfCurr.sDirWks;
                 OCtlFicCompMEDATUCurr.LstExclusAdmin = OGstAdmCurr.alDblNumAdmin;

@@ -5,9 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using Traitement_AgrafSSR;
+using static traitement.Traitement_AgrafSSR;
 using ControlFiness;
-using MatHosp_DON.Controleurs.PlausibilitesSpecifiques;
 using GestionUM;
 
 namespace traitement.GestionUM

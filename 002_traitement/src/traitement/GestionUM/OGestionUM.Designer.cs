@@ -8,12 +8,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 
-using Dbpmsi;
-using Quatevia.Utils.Commun;
-using Quatevia.Utils.IHM;
-using TransfertCommun;
 using UtilPOP;
-using Dbpmsi.Commun;
 
 using ControlFiness;
 

@@ -5,7 +5,6 @@ using System.Text;
 using commun;
 using configuration;
 using traitement.facture;
-using langue;
 
 namespace traitement.chainage
 {

@@ -261,7 +261,7 @@ namespace traitement.sejour {
                 // Dots are removed from the version, so "2.1.0" becomes "210". A return of -1
                 // means the input could not be opened and 1 means a bad format. Any other value
                 // counts as success and triggers the care-unit merge.
-                switch (AppelDllExternes.goGenrha(_sFicRHSEnt, _sParametres, _sTrimestre, _sAnnee, _sTypTt, sNoVer.Replace(".", ""), _OConfCurr.sDirWks, _OConfCurr.sDirTab)) {
+                switch (CommunAgrafSSR.AppelDllExternes.goGenrha(_sFicRHSEnt, _sParametres, _sTrimestre, _sAnnee, _sTypTt, sNoVer.Replace(".", ""), _OConfCurr.sDirWks, _OConfCurr.sDirTab)) {
                     case -1:
                         throw new Exception("Problème d'ouverture de fichier d'entrée");
                     case 1:
