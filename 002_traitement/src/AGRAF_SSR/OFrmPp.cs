@@ -153,7 +153,6 @@ namespace AGRAF_SSR
 				// Requis pour la prise en charge du Concepteur Windows Forms
 				//
 				InitializeComponent();
-				_OCnfEpmsi = new EPOPClientConfiguration();
 
 				// The folder settings dialog opens when the working folder is empty or missing,
 				// when sys, tables or doc is missing, or when AfficheParam is set. The dialog is
@@ -1234,15 +1233,13 @@ namespace AGRAF_SSR
                         default:
                             break;
                     }
+                    MessageBox.Show("Exportation terminée", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    this.sbEtTt.Text = "Exportation terminée";
                 }
                 else
                 {
                     MessageBox.Show("Voux ne pouvez faire d'export, il n'a pas été effectué de traitement valide", "Avertissement", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
-                // The message that export is finished appears even after the "no valid run"
-                // warning.
-                MessageBox.Show("Exportation terminée", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                this.sbEtTt.Text = "Exportation terminée";
             }
             catch (Exception uex)
             {
@@ -1261,6 +1258,8 @@ namespace AGRAF_SSR
 					this._OCnfEpmsi=new EPOPClientConfiguration();
 					this._OCnfEpmsi.LoadFromFile();
 				}
+                if (!bTtOK)
+                    throw new OException("Vous ne pouvez faire d'envoi, il n'a pas été effectué de traitement valide");
                 Basket OB = new Basket( "" );
                 OB.AddFile(sFicExport);
                 // This signature is computed and its result is not used. The basket is sent with

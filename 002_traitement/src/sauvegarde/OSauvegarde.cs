@@ -134,6 +134,17 @@ namespace sauvegarde
         }
 
         /// <summary>
+        /// Fichier de comparaison des signatures écrit par CreaFicSignDatim
+        /// </summary>
+        public string sFicSIGDATIM
+        {
+            get
+            {
+                return OConfCurr.sDirSauvOut + "\\" + _Par + ".sig.datim.txt";
+            }
+        }
+
+        /// <summary>
         /// Stores the FINESS.year.quarter prefix used to name the input files.
         /// </summary>
         public void MajParam(string ParmAgraf)
@@ -174,14 +185,13 @@ namespace sauvegarde
                         File.Copy(sNomFichier, sDirSauv + "\\" + fic.Name, false);
                     else
                     {
-                        // If the "E" copy already exists, copying with no overwrite throws.
                         if (File.Exists(sDirSauv + "\\" + "E" + fic.Name))
                         {
-                            File.Copy(sNomFichier, sDirSauv + "\\" + "E" + fic.Name, false);
+                            File.Copy(sNomFichier, sDirSauv + "\\" + "E" + fic.Name, true);
                         }
                         else
                         {
-                            File.Copy(sNomFichier, sDirSauv + "\\" + "E" + fic.Name, true);
+                            File.Copy(sNomFichier, sDirSauv + "\\" + "E" + fic.Name, false);
                         }
                     }
                     _lstSauv.Add(sDirSauv + "\\" + fic.Name);

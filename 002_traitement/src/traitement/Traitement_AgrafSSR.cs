@@ -1201,8 +1201,8 @@ namespace traitement
         #endregion
         #region Controle NIPP anonymes
         /// <summary>
-        /// Counts distinct pseudonyms, read from the 17 characters at offset 28 of each line. A
-        /// line shorter than 45 characters throws.
+        /// Counts distinct pseudonyms, read from the 17 characters at offset 30 of each line. A
+        /// line shorter than 47 characters throws.
         /// </summary>
         private void CompteNumerosAnonymes()
         {
@@ -1218,7 +1218,7 @@ namespace traitement
                     {
                         iNumLigne++;
 
-                        string sNumAnonyme = sLigneCtlNipAnoRef.Substring(28, 17);
+                        string sNumAnonyme = sLigneCtlNipAnoRef.Substring(30, 17);
                         if (!h.ContainsKey(sNumAnonyme))
                             h.Add(sNumAnonyme, iNumLigne);
                     }

@@ -74,9 +74,7 @@ namespace traitement.rapport {
             StreamWriter oStreamWriter = new StreamWriter(sLogTraitXML, false, Encoding.Default);
 
             try {
-                // The declaration says ISO-8859-1 while the stream uses Encoding.Default. The two
-                // must agree for accented text to read back correctly.
-                oStreamWriter.WriteLine(@"<?xml version=" + '\u0022' + "1.0" + '\u0022' + " encoding=" + '\u0022' + "ISO-8859-1" + '\u0022' + "?>");
+                oStreamWriter.WriteLine(@"<?xml version=" + '\u0022' + "1.0" + '\u0022' + " encoding=" + '\u0022' + oStreamWriter.Encoding.WebName + '\u0022' + "?>");
                 // The relative stylesheet path lets a browser render the XML directly from the log
                 // folder.
                 oStreamWriter.WriteLine(@"<?xml-stylesheet href=" + '\u0022' + @"..\sys\bd\module_log.xsl" + '\u0022' + " type=" + '\u0022' + "text/xsl" + '\u0022' + "?>");
@@ -92,7 +90,7 @@ namespace traitement.rapport {
                     oStreamWriter.WriteLine("<CONT name=\"\">");
                     // An entry's sLog is a file path whose contents are embedded here. A missing
                     // file gives an empty CONT element.
-                    oStreamWriter.WriteLine(ConvertisseurTableauVersLog(this[i].sLog));
+                    oStreamWriter.WriteLine(System.Security.SecurityElement.Escape(ConvertisseurTableauVersLog(this[i].sLog)));
                     oStreamWriter.WriteLine("</CONT>");
 
                     for (int j = 0; j < this[i].Count; j++) {
