@@ -108,8 +108,6 @@ namespace AgrafSsr.Tests
             Assert.Equal("DTTEMP", dt.TableName);
             Assert.Equal("0000011", dt.Select("NUMSEJ = '0000001'").Single()["NUMSEQ"]);
             Assert.Equal(new[] { "A004", "A005" }, Colonne(LogBase.doREQ_SEL_DT(@"SELECT NUMADMIN FROM HOSP_PMSI WHERE NUMSEJ IN (SELECT NUMSEJ FROM (SELECT DISTINCT NUMSEJ, NUMADMIN FROM HOSP_PMSI) GROUP BY NUMSEJ HAVING COUNT(*)>1)", "DTTEMP"), "NUMADMIN"));
-            // The derived table of OGestAdmin:456, which alone Jet can run: TYPSEJ read from srhab.sch.
-            Assert.Equal(new[] { "A001", "A002" }, Colonne(LogBase.doREQ_SEL_DT("SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ AND SRHAB_REF.TYPSEJ IN ('1','2')", "T"), "NUMADMIN"));
         }
 
         [Fact]
@@ -133,10 +131,11 @@ namespace AgrafSsr.Tests
             DataTable dt = LogBase.doREQ_SEL_DT("SELECT NUMADMIN,NUMENTREE FROM HOSP_FACT", "DTTEMP");
             Assert.Equal("A002 E00000002", string.Join("|", dt.Rows.Cast<DataRow>().Select(r => r["NUMADMIN"] + " " + r["NUMENTREE"])));
 
-            // OGestAdmin:442 names HOSP_PMSI outside the derived table that holds it: Jet takes
-            // HOSP_PMSI.NUMADMIN for a parameter and, none being given, refuses the statement.
-            Exception ex = Assert.ThrowsAny<Exception>(() => Lire("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ) WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", "NUMADMIN"));
-            Assert.Equal("No value given for one or more required parameters.", ex.Message);
+            // OGestAdmin:442 and 456 name HOSP_PMSI outside the derived table that reads it: Jet
+            // knows the derived table by that name.
+            Assert.Equal(new[] { "", "A001", "A004", "A005" }, Lire("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ) WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", "NUMADMIN"));
+            Assert.Equal(new[] { "A001" }, Lire("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ AND SRHAB_REF.TYPSEJ IN ('1','2')) WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", "NUMADMIN"));
+            Assert.Throws<OleDbException>(() => Lire("SELECT NUMADMIN FROM HOSP_FACT WHERE INCONNU = 1", "NUMADMIN"));
 
             Assert.Equal(new[] { "E00000001", "E00000003" }, Lire(@"SELECT FACT_REF.NUMENTREE " + @"FROM FACT_REF LEFT JOIN HOSP_FACT ON HOSP_FACT.NUMENTREE = FACT_REF.NUMENTREE " + @"WHERE HOSP_FACT.NUMENTREE Is Null", "NUMENTREE"));
             Assert.Equal(new[] { "E00000002" }, Lire(@"SELECT HOSP_FACT.NUMENTREE " + "FROM HOSP_FACT LEFT JOIN FACT_REF ON HOSP_FACT.NUMENTREE = FACT_REF.NUMENTREE " + "WHERE FACT_REF.NUMENTREE Is Null", "NUMENTREE"));
