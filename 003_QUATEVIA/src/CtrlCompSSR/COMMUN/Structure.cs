@@ -23,6 +23,17 @@ namespace CtrlCompSSR.COMMUN
         }
     }
 
+    /// <summary>
+    /// Nombre d'erreurs d'une ligne RHA (n° RHA et n° de RHS), pour sa réécriture.
+    /// </summary>
+    public class CodeErreurRHA
+    {
+        public string sNumSeqRHA;
+        public int iNumSeqRHS;
+        public string sIndicateur;
+        public int iNbErreur;
+    }
+
     public class Liste : List<ErreurSSR>
     {
         /// <summary>

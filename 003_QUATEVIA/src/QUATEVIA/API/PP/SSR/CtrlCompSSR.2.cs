@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using QUATEVIA.API.PP.SSR.CONTROLECOMP;
-using QUATEVIA.API.PP.SSR.CONTROLECOMP.ExceptionCC;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 
 
 namespace QUATEVIA.API.PP.SSR
@@ -182,15 +182,15 @@ namespace QUATEVIA.API.PP.SSR
                 _sNomLogG               = _sNomLogG       + "\\" + _finess + "." + _year + "." + _period.ToString() + ".leg.log.txt";
                 // charger les fichiers d'entrée
                 if (_TRA == null)
-                    _TRA                    = File.ReadAllLines(TraFile, Encoding.Default).Select(tlgTRA => InfosTRA.CreateInfosTRA(tlgTRA)).OfType<InfosTRA>().ToArray();
+                    _TRA                    = File.ReadAllLines(TraFile, Encoding.Default).Select(tlgTRA => InfosTRA.Parse(tlgTRA)).OfType<InfosTRA>().ToArray();
                 if (_ANO == null)
-                    _ANO                    = File.ReadAllLines(AnoFile, Encoding.Default).Select(tlgANO => InfosANO.CreateInfosANO(tlgANO)).OfType<InfosANO>().ToArray();
+                    _ANO                    = File.ReadAllLines(AnoFile, Encoding.Default).Select(tlgANO => InfosANO.Parse(tlgANO)).OfType<InfosANO>().ToArray();
                 if (_RHS == null)
                 {
-                    // Runs before RHS parsing on every load, since CreateInfosRHS may depend on
-                    // the state it sets.
+                    // Runs before RHS parsing on every load: Parse numbers the lines from 1, the
+                    // number the TRA line carries at 43.
                     InfosRHS.Init();
-                    _RHS                    = File.ReadAllLines(RHSFile, Encoding.Default).Select(tlgRHS => InfosRHS.CreateInfosRHS(tlgRHS)).OfType<InfosRHS>().ToArray();
+                    _RHS                    = File.ReadAllLines(RHSFile, Encoding.Default).Select(tlgRHS => InfosRHS.Parse(tlgRHS)).OfType<InfosRHS>().ToArray();
                 }
 
                 // Charger les tables de reference
@@ -255,15 +255,15 @@ namespace QUATEVIA.API.PP.SSR
         private void    InitREF_INFOS_SEJ()
         {
             // Builds the stay reference table in three joins: per stay, the highest week number
-            // and earliest period start, then the RHS line of that last week, then the TRA line of
-            // that same stay and week.
+            // (and whether all its weeks are of one year), then the RHS line of that last week,
+            // then the TRA line written for that RHS line (same stay, TRA line number = RHS line).
             var REF_INFOS_SEJ_R1 = from rhs in _RHS
                            group rhs by rhs.sNumSej into resultat
                            select new
                            {
                                sNumSej          = resultat.Key,
                                iNumSemMax       = resultat.Max(sem => sem.iNumSem),
-                               dDEBUT           = resultat.Min(deb => deb.dDEBUT_PERIODE)
+                               bValide          = resultat.Select(an => an.sAnneeSem).Distinct().Count() == 1
                            };
             // ******************************************************
             var REF_INFOS_SEJ_R2 = from resultat in REF_INFOS_SEJ_R1 join rhs in _RHS
@@ -278,39 +278,35 @@ namespace QUATEVIA.API.PP.SSR
                                             sNumSej     = rhs.sNumSej,
                                             iNumSemMax  = rhs.iNumSem
                                         }
-                                        where ((rhs.IGS2 == null || rhs.IGS2.Trim() == "0") && string.IsNullOrEmpty(rhs.NbDeces)) 
                                         select new 
                                         { 
-                                            sNumSej         = resultat.sNumSej,
-                                            iNumSem         = resultat.iNumSemMax,
-                                            dDEBUT          = resultat.dDEBUT,
-                                            dEntSej         = rhs.IsDateTimeSejA("d06"),
-                                            dSortSej        = rhs.IsDateTimeSejA("d09"),
-                                            sModeSoitieCode = string.IsNullOrEmpty(rhs.ModeSoitieMutation) ? ((string.IsNullOrEmpty(rhs.ModeSoitieTransfert)) ? rhs.ModeSoitieTransfert : rhs.ModeSoitieMutation) : rhs.ModeSoitieMutation,
-                                            sIGS2           = rhs.IGS2,
-                                            iNbDeces        = string.IsNullOrEmpty(rhs.NbDeces) ? 0 : 1
+                                            bValide         = resultat.bValide,
+                                            rhs             = rhs
                                         };
             // ******************************************************
             var REF_INFOS_SEJ_R3 = from resultat in REF_INFOS_SEJ_R2 join tra in _TRA
                                         on new {
-                                            sNumSej     = resultat.sNumSej,
-                                            iNumSemMax  = resultat.iNumSem
+                                            sNumSej     = resultat.rhs.sNumSej,
+                                            iLigne      = resultat.rhs.Ligne
                                         }
                                         equals new {
                                             sNumSej         = tra.sNumSej,
-                                            iNumSemMax      = tra.iNumSem
+                                            iLigne          = tra.iNumLigne
                                         }
-                                        where (tra.IsIGS2Present() || tra.IsContientVRIndic())
                                         select new RefInfosStabilite
                                         {
-                                            sNumSej         = resultat.sNumSej,
-                                            iNumSeqRHS      = resultat.iNumSem,
-                                            dTraDEBUT       = resultat.dDEBUT,
-                                            dForceEntSej    = resultat.dEntSej,
-                                            dForceSortSej   = resultat.dSortSej,
-                                            sForceMoyenSej  = resultat.sModeSoitieCode,
-                                            sForceIGS2      = tra.IGS2.Trim(),
-                                            iForceNbDeces   = resultat.iNbDeces
+                                            sNumSeqRHA      = tra.sNumSeqRHA,
+                                            iNumSeqRHS      = tra.iNumSeqRHS,
+                                            sNumSej         = resultat.rhs.sNumSej,
+                                            dDateNaiss      = resultat.rhs.dDateNaissance,
+                                            sTypeHosp       = resultat.rhs.sTypeHospit,
+                                            sAnnee          = resultat.rhs.sAnneeSem,
+                                            sSexe           = resultat.rhs.sSexe,
+                                            dDate_Ent_Sej   = resultat.rhs.dDateEntSej,
+                                            dDate_Sor_Sej   = resultat.rhs.dDateSorSej,
+                                            // hospitalisation de jour (type 2, sans hébergement)
+                                            hospitBool      = resultat.rhs.sTypeHospit == "2",
+                                            bValide         = resultat.bValide
                                         };
             // ******************************************************
             _REF_INFOS_SEJ  = REF_INFOS_SEJ_R3.ToArray();
@@ -318,37 +314,21 @@ namespace QUATEVIA.API.PP.SSR
         //***************************************************************************************
         private void    InitREF_INFOS_STAB()
         {
-            // Matches every RHS week to every TRA line of the same stay, then narrows to the TRA
-            // line whose period bounds, PMSI record numbers and each discharge-mode and IGS2 test
-            // agree; two TRA lines meeting all tests yield two rows for one week.
+            // Matches every RHS week to the TRA line written for it (same stay, TRA line number =
+            // RHS line number).
             var REF_INFOS_STAB_R = from resultat in _RHS join tra in _TRA
-                on resultat.sNumSej equals tra.sNumSej
-                where resultat.dDEBUT_PERIODE.Equals(tra.dDEBUT) && resultat.dFIN_PERIODE.Equals(tra.dFIN)
-                && resultat.NumEnregPMSIConcat().Equals(tra.NumEnregPMSIConcat())
-                && resultat.IsMoisImpute().Equals(tra.IsMoisImpute())
-                && resultat.IsValidSemaine3().Equals(tra.IsValidSemaine3())
-                && resultat.IsValidJuste().Equals(tra.IsValidJuste())
-
-                && resultat.IsModeSoitieTransfert().Equals(tra.IsModeSoitieTransfert())
-                && resultat.IsModeSoitieMutation().Equals(tra.IsModeSoitieMutation())
-                && resultat.IsModeSoitieDecesConventionOrgan().Equals(tra.IsModeSoitieDecesConventionOrgan())
-                && resultat.IsModeSoitieDecesDonrOrgan().Equals(tra.IsModeSoitieDecesDonrOrgan())
-                && resultat.IsModeSoitieSejTHosPsySL().Equals(tra.IsModeSoitieSejTHosPsySL())
-
-                && resultat.IsModeSoitieReEntrant30().Equals(tra.IsModeSoitieReEntrant30())
-                && resultat.IsSoitieIGS2DeltaJoursValue().Equals(tra.IsSoitieIGS2DeltaJoursValue())
-                && resultat.IsSoitieIGS2DeltaNbJoursValeur().Equals(tra.IsSoitieIGS2DeltaNbJoursValeur())
+                on new { sNumSej = resultat.sNumSej, iLigne = resultat.Ligne } equals new { sNumSej = tra.sNumSej, iLigne = tra.iNumLigne }
                 select new RefInfosStabilite
                 {
+                    sNumSeqRHA          = tra.sNumSeqRHA,
+                    iNumSeqRHS          = tra.iNumSeqRHS,
                     sNumSej             = resultat.sNumSej,
-                    iNumSeqRHS          = resultat.iNumSem,
-                    dTraDEBUT           = resultat.dDEBUT_PERIODE,
-
-                    dForceEntSej        = resultat.IsModeDeces(tra.IGS2.Trim()) ? resultat.IsDateTimeSejA("d06") : tra.dENTREE,
-                    dForceSortSej       = resultat.IsModeDeces(tra.IGS2.Trim()) ? resultat.IsDateTimeSejA("d09") : tra.dSORTIE,
-                    sForceMoyenSej      = resultat.ModeSoitieMutation == null ? ((tra.IsMoyenRestitue()) ? resultat.ModeSoitieTransfert : null) : resultat.ModeSoitieMutation,
-                    sForceIGS2          = tra.IGS2.Trim(),
-                    iForceNbDeces       = resultat.IsModeDecesNrDc().Equals(tra.IsModeDecesNrDc()) ? 1 : 0
+                    dDateNaiss          = resultat.dDateNaissance,
+                    sTypeHosp           = resultat.sTypeHospit,
+                    sAnnee              = resultat.sAnneeSem,
+                    sSexe               = resultat.sSexe,
+                    dDate_Ent_Sej       = resultat.dDateEntSej,
+                    dDate_Sor_Sej       = resultat.dDateSorSej
                 };
 
             _REF_INFOS_STAB     = REF_INFOS_STAB_R.ToArray();
@@ -356,20 +336,27 @@ namespace QUATEVIA.API.PP.SSR
         //***************************************************************************************
         private void    InitREF_INFOS_COH_SEJ()
         {
-            // One row per RHS week and TRA line of the same stay for which the week requests
-            // forced coherence against that TRA line's DP, record numbers and discharge date;
-            // tra.DP is trimmed, so a null DP throws.
+            // One row per RHS week and the TRA line written for it. The last week of a stay that
+            // has an exit date is marked as the end of the stay.
             var REF_INFOS_COH_SEJ_R = from resultat in _RHS join tra in _TRA
-                on resultat.sNumSej equals tra.sNumSej
-                where resultat.IsForceCohSej(tra.DP, tra.NumEnregPMSIConcat(), tra.dSORTIE)
+                on new { sNumSej = resultat.sNumSej, iLigne = resultat.Ligne } equals new { sNumSej = tra.sNumSej, iLigne = tra.iNumLigne }
                 select new RefInfosCohSej
                 {
+                    sNumSeqRHA      = tra.sNumSeqRHA,
+                    iNumSeqRHS      = tra.iNumSeqRHS,
                     sNumSej         = resultat.sNumSej,
-                    iNumSeqRHS      = resultat.iNumSem,
-                    sTraDP          = tra.DP.Trim(),
-                    sForceNumEnregPMSCommun  = tra.NumEnregPMSIConcat(),
-                    dForceSortSej   = tra.dSORTIE,
-                    bForceHpJh      = resultat.IsForceHpJh()
+                    sNumAdmin       = tra.sNumAdmin,
+                    iNumSem         = resultat.iNumSem,
+                    sAnnee          = resultat.sAnneeSem,
+                    lJoursPres      = resultat.lJoursPres,
+                    sTypHosp        = resultat.sTypeHospit,
+                    sMvtEnt         = resultat.sMvtEnt,
+                    sMvtSor         = resultat.sMvtSor,
+                    dDate_Ent_UM    = resultat.dDateEntUm,
+                    dDate_Sor_UM    = resultat.dDateSorUm,
+                    dDate_Sor_Sej   = resultat.dDateSorSej,
+                    iLigne          = resultat.Ligne,
+                    bDernierActeFinSej = _REF_INFOS_SEJ.Any(s => s.sNumSej == resultat.sNumSej && s.iNumSeqRHS == tra.iNumSeqRHS && s.dDate_Sor_Sej != Utils.DATE_FIN_DEFAUT)
                 };
 
             _REF_INFOS_COH_SEJ  = REF_INFOS_COH_SEJ_R.ToArray();

@@ -14,12 +14,12 @@ namespace QUATEVIA.API.PP.SSR
         {
             try
             {
-                // The join key is the record number concatenated with the year, so a stay line is
-                // paired only with stay records of the same number and the same year.
+                // Each RHS week is paired with its stay's last week; an S604 is added for each week
+                // whose hospitalisation type differs from the last one.
                 var lToto = from s in _REF_INFOS_STAB
-                            join r in _REF_INFOS_SEJ on s.NumRSS + s.sAnnee equals r.NumRSS + r.sAnnee
-                            where (s.iModeTraitement == 0 && (r.sCodeMR != "08" && r.sCodeMR != "09")) || (s.iModeTraitement == 1 && (r.sCodeMR == "08" || r.sCodeMR == "09"))
-                            select new ErreurSSR() { sNumRSSRHS = s.NumRSS, sCode_Err = "R802" };
+                            join r in _REF_INFOS_SEJ on s.sNumSej equals r.sNumSej
+                            where s.sTypeHosp != r.sTypeHosp
+                            select new ErreurSSR() { sNumSej = s.sNumSej, sNumSeqRHA = s.sNumSeqRHA, iNumSeqRHS = s.iNumSeqRHS, sCode_Err = "S604" };
 
                 _INFOS_ERR.AddRange(lToto);
             }
@@ -35,12 +35,12 @@ namespace QUATEVIA.API.PP.SSR
         {
             try
             {
-                // The join is on the record number alone, so one R802 is added for each pair whose
-                // year differs. The same number can therefore be reported more than once.
+                // The join is on the stay number, so one S605 is added for each RHS week whose
+                // year differs from the year of the stay's last week.
                 var lToto = from s in _REF_INFOS_STAB
-                            join r in _REF_INFOS_SEJ on s.NumRSS equals r.NumRSS
+                            join r in _REF_INFOS_SEJ on s.sNumSej equals r.sNumSej
                             where s.sAnnee != r.sAnnee
-                            select new ErreurSSR() { sNumRSSRHS = s.NumRSS, sCode_Err = "R802" };
+                            select new ErreurSSR() { sNumSej = s.sNumSej, sNumSeqRHA = s.sNumSeqRHA, iNumSeqRHS = s.iNumSeqRHS, sCode_Err = "S605" };
                 _INFOS_ERR.AddRange(lToto);
             }
             catch (Exception ex)
@@ -61,13 +61,13 @@ namespace QUATEVIA.API.PP.SSR
                 // This sentinel makes the first record start a new stay. It relies on no real stay
                 // number being equal to it.
                 string defNum = "@@@@@@@";
-                // Only valid stays are checked for gaps. A coherence line whose stay number
-                // matches several valid stay records is visited once per match.
+                // Only valid stays (all weeks of one year) are checked for gaps. A coherence line
+                // whose stay number matches several valid stay records is visited once per match.
                 var lToto = from s in _REF_INFOS_SEJ
                             where s.bValide == true
                             select s;
                 var lCohSej = from c in _REF_INFOS_COH_SEJ
-                              join s in lToto on c.sNumSej equals s.NumRSS
+                              join s in lToto on c.sNumSej equals s.sNumSej
                               select c;
                 // The gap test needs records sorted by stay and then by week, because each week is
                 // compared only with the one just before it.

@@ -352,11 +352,11 @@ namespace QUATEVIA.API.PP.SSR
 
         }
         #endregion
-        #region Alertes R803 Cohérence entre la date de sortie et le n° de semaine
+        #region Alertes R806 Cohérence entre la date de sortie et le n° de semaine
 
         /// <summary>
-        /// #R803 ==> ALERTE FIGEE CTRLCOMP 12.1.1.8.1
-        /// # R803 | Cohérence entre la date de sortie et le n° de semaine du dernier acte du séjour dans l'année considérée : #alerte
+        /// #R806 ==> ALERTE FIGEE CTRLCOMP 12.1.1.8.1
+        /// # R806 | Cohérence entre la date de sortie et le n° de semaine du dernier acte du séjour dans l'année considérée : #alerte
         /// 
         ///  110.1	Dernier RHA de fin de séjour
         ///  si la semaine en cours n'est pas egale a la semaine de sortie. notification d'alerte
@@ -378,14 +378,14 @@ namespace QUATEVIA.API.PP.SSR
 
 
                 // Collects the stays having at least one row whose iNumSem equals the value
-                // refInst derives from that row's exit date. A stay collected here raises no R803.
+                // refInst derives from that row's exit date. A stay collected here raises no R806.
                 lstLocalLight.AddRange((from TcohSejour in _REF_INFOS_COH_SEJ
                                         where TcohSejour.iNumSem == refInst.getAnne_Civil_TV(TcohSejour.dDate_Sor_UM)
                                         select TcohSejour.sNumSej)
                                              .ToList<string>());
 
 
-                // The query is deferred and is evaluated by AddRange. One R803 is made for each
+                // The query is deferred and is evaluated by AddRange. One R806 is made for each
                 // last-act row of a stay that has no matching week and is not in LstExclusSej. It
                 // goes to _INFOS_ERR, not _ALERTES.
                 rowsRESULT = from TcohSejour in _REF_INFOS_COH_SEJ
@@ -397,7 +397,7 @@ namespace QUATEVIA.API.PP.SSR
                                  iNumSeqRHS = TcohSejour.iNumSeqRHS,
                                  sNumSej = TcohSejour.sNumSej,
                                  sNumSeqRHA = TcohSejour.sNumSeqRHA,
-                                 sCode_Err = "R803",
+                                 sCode_Err = "R806",
                              };
 
                 this._INFOS_ERR.AddRange(rowsRESULT);

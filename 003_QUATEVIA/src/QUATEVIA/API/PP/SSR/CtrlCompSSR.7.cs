@@ -7,7 +7,7 @@ using System.IO;
 using System.Resources;
 
 using QUATEVIA.API.PP.SSR.CONTROLECOMP;
-using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 using DOMAINE = CtrlCompSSR.DOMAINE;
 using CtrlCompSSR.COMMUN;
 
@@ -182,14 +182,14 @@ namespace QUATEVIA.API.PP.SSR
 
 
             StringBuilder objRHA = new StringBuilder();
-            DOMAINE.InfosRHA[] RHARecord = null;
+            InfosRHA[] RHARecord = null;
             try
             {
                 // Reads RHAFile as already rewritten by Gr.
                 RHARecord = File.ReadAllLines(RHAFile, Encoding.Default)
-                            .Select<String, DOMAINE.InfosRHA>(l => DOMAINE.InfosRHA.Parse(l))
-                            .OfType<DOMAINE.InfosRHA>()
-                            .ToArray<DOMAINE.InfosRHA>();
+                            .Select<String, InfosRHA>(l => InfosRHA.Parse(l))
+                            .OfType<InfosRHA>()
+                            .ToArray<InfosRHA>();
 
 
                 objStreamReader = new StreamReader(SHAFile + ".tmp.txt", System.Text.Encoding.Default);
@@ -202,27 +202,27 @@ namespace QUATEVIA.API.PP.SSR
                         InfosSHA OSHACurr = InfosSHA.Parse(strLigne);
 
 
-                        IEnumerable<DOMAINE.InfosRHA> IRHARecordU = RHARecord
+                        IEnumerable<InfosRHA> IRHARecordU = RHARecord
                                                             .Where(RHARecordCurr => RHARecordCurr.sNumSeqRHA == OSHACurr.sNumSeqRHA)
                                                             .Select(RHARecordCurr => RHARecordCurr);
 
                         // The first 42 characters of the SHA line are kept; everything after is
                         // rebuilt from the RHA records.
                         objRHA.Append(strLigne.Substring(0, 42));
-                        // Two-digit counts of distinct sCmdRHA and distinct sGME values for this
+                        // Two-digit counts of distinct sCM and distinct sGME values for this
                         // sequence; more than 99 would widen the field.
-                        objRHA.Append(IRHARecordU.Select(x => new { CmcCurr = x.sCmdRHA }).Distinct().Count().ToString("00"));
+                        objRHA.Append(IRHARecordU.Select(x => new { CmcCurr = x.sCM }).Distinct().Count().ToString("00"));
                         objRHA.Append(IRHARecordU.Select(x => new { GmdCurr = x.sGME }).Distinct().Count().ToString("00"));
 
                         // Sorted before Distinct, so groups come out in ascending order. Each
                         // group writes a 3-digit day total followed by its code, e.g. "045" +
                         // code.
-                        var cmcGroup = IRHARecordU.Select(x => new { CmcCurr = x.sCmdRHA }).OrderBy(x => x.CmcCurr).Distinct();
+                        var cmcGroup = IRHARecordU.Select(x => new { CmcCurr = x.sCM }).OrderBy(x => x.CmcCurr).Distinct();
                         foreach (var CmcGroupe in cmcGroup)
                         {
                             objRHA.Append(IRHARecordU
-                                .Where(x => x.sCmdRHA == CmcGroupe.CmcCurr && x.sNumSeqRHA == OSHACurr.sNumSeqRHA)
-                                .Select(x => new { iNbJourPresenceRHA = x.iNbJourPresenceRHA })
+                                .Where(x => x.sCM == CmcGroupe.CmcCurr && x.sNumSeqRHA == OSHACurr.sNumSeqRHA)
+                                .Select(x => new { iNbJourPresenceRHA = x.lJoursPres.Count })
                                 .Sum(x => x.iNbJourPresenceRHA).ToString("000") + CmcGroupe.CmcCurr);
                         }
 
@@ -231,7 +231,7 @@ namespace QUATEVIA.API.PP.SSR
                         {
                             objRHA.Append(IRHARecordU
                                 .Where(x => x.sGME == GmdGroupe.GmdCurr && x.sNumSeqRHA == OSHACurr.sNumSeqRHA)
-                                .Select(x => new { iNbJours = x.iNbJourPresenceRHA })
+                                .Select(x => new { iNbJours = x.lJoursPres.Count })
                                 .Sum(x => x.iNbJours).ToString("000") + GmdGroupe.GmdCurr);
                         }
 
@@ -286,17 +286,17 @@ namespace QUATEVIA.API.PP.SSR
 
                 objStreamWriter = new StreamWriter(RHAFile, false, System.Text.Encoding.Default);
 
-                // Only errors with a code count; they are grouped by unit and RHS sequence to give
-                // one error count per pair.
+                // Only errors with a code count; they are grouped by RHA and RHS sequence to give
+                // one error count per RHA line.
                 List<ErreurSSR> lstErreurs = _INFOS_ERR.FindAll(e => !String.IsNullOrEmpty(e.sCode_Err));
 
                 IEnumerable<CodeErreurRHA> erreurEnum = lstErreurs.GroupBy(e => new
                 {
-                    sCodeUO = e.sCodeUO,
+                    sNumSeqRHA = e.sNumSeqRHA,
                     iNumSeqRHS = e.iNumSeqRHS
                 }).Select(l => new CodeErreurRHA
                 {
-                    sCodeUO = l.Key.sCodeUO,
+                    sNumSeqRHA = l.Key.sNumSeqRHA,
                     iNumSeqRHS = l.Key.iNumSeqRHS,
                     sIndicateur = "E",
                     iNbErreur = l.Count()
@@ -307,9 +307,9 @@ namespace QUATEVIA.API.PP.SSR
                 {
                     if (strLigne.Trim().Length != 0)
                     {
-                        DOMAINE.InfosRHA RHACurr = DOMAINE.InfosRHA.Parse(strLigne);
+                        InfosRHA RHACurr = InfosRHA.Parse(strLigne);
 
-                        IEnumerable<CodeErreurRHA> matchErreur = erreurEnum.Where(e => e.sCodeUO == RHACurr.sCodeUO && e.iNumSeqRHS == RHACurr.iNumSeqRHS);
+                        IEnumerable<CodeErreurRHA> matchErreur = erreurEnum.Where(e => e.sNumSeqRHA == RHACurr.sNumSeqRHA && e.iNumSeqRHS == RHACurr.iNumSeqRHS);
 
                         if (matchErreur.Count<CodeErreurRHA>() > 0)
                         {
@@ -328,16 +328,16 @@ namespace QUATEVIA.API.PP.SSR
                             {
                                 // Takes characters 1 to 3 of the first matching error code; a code
                                 // shorter than 4 characters throws here.
-                                sCodeRetourOrigine = (_INFOS_ERR.Find(it => it.sCodeUO == RHACurr.sCodeUO && it.iNumSeqRHS == RHACurr.iNumSeqRHS).sCode_Err).Substring(1, 3);
+                                sCodeRetourOrigine = (_INFOS_ERR.Find(it => it.sNumSeqRHA == RHACurr.sNumSeqRHA && it.iNumSeqRHS == RHACurr.iNumSeqRHS).sCode_Err).Substring(1, 3);
                             }
                             else
                             {
                                 sCodeRetourOrigine = RHACurr.sCodeRetour;
                             }
-                            // Sets "X" only when a matching error has a unit code starting with
+                            // Sets "X" only when a matching error has an RHA number starting with
                             // neither "T" nor "R"; otherwise the flag is a blank.
-                            IEnumerable<CodeErreurRHA> notDupli = erreurEnum.Where(ev => ev.sCodeUO == RHACurr.sCodeUO && !ev.sCodeUO.StartsWith("T"));
-                            IEnumerable<CodeErreurRHA> onlyDupli = notDupli.Where(ev => ev.iNumSeqRHS == RHACurr.iNumSeqRHS && !ev.sCodeUO.StartsWith("R"));
+                            IEnumerable<CodeErreurRHA> notDupli = erreurEnum.Where(ev => ev.sNumSeqRHA == RHACurr.sNumSeqRHA && !ev.sNumSeqRHA.StartsWith("T"));
+                            IEnumerable<CodeErreurRHA> onlyDupli = notDupli.Where(ev => ev.iNumSeqRHS == RHACurr.iNumSeqRHS && !ev.sNumSeqRHA.StartsWith("R"));
 
                             if (onlyDupli.Count<CodeErreurRHA>() > 0)
                             {
@@ -357,7 +357,7 @@ namespace QUATEVIA.API.PP.SSR
 
 
                         // Columns 29 to 38 are replaced: sGME (6 chars), the return code (3) and
-                        // the error flag (1). Shorter values shift the rest of the line left.
+                        // the error flag (1), where InfosRHA reads them.
                         objLigneSha.Append(strLigne.Substring(0, 29));
                         objLigneSha.Append(sGME);
                         objLigneSha.Append(sCodeRetourOrigine);

@@ -68,7 +68,7 @@ namespace QUATEVIA.API.PP.SSR
         {
           // The result is read as a year followed by a two-digit week, e.g. 202407 gives year
           // 2024, week 7.
-          int sem = QUATEVIA.API.PP.SSR.commun.AppelDllExternes.CalculNumSem(DateEntree);
+          int sem = commun.AppelDllExternes.CalculNumSem(DateEntree);
           int SemEnt = System.Convert.ToInt32(sem.ToString().Substring(4, 2));
           int AnneeEnt = System.Convert.ToInt32(sem.ToString().Substring(0, 4));
           if ((System.Convert.ToInt32(AnneeSem) > AnneeEnt))

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using QUATEVIA.API.PP.SSR.CONTROLECOMP;
 using CtrlCompSSR.COMMUN;
-using CtrlCompSSR.Fichiers;
 
 namespace QUATEVIA.API.PP.SSR
 {

@@ -17,6 +17,8 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
         public string sSexe;
         public DateTime dDate_Ent_Sej;
         public DateTime dDate_Sor_Sej;
+        public bool hospitBool;
+        public bool bValide;
     }
 
     /// <summary>
@@ -38,6 +40,7 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
         public DateTime dDate_Sor_UM;
         public DateTime dDate_Sor_Sej;
         public long iLigne;
+        public bool bDernierActeFinSej;
     }
 
     /// <summary>
@@ -55,6 +58,8 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
         public string sTypHosp;
         public DateTime dDate_Ent_Sej;
         public DateTime dDate_Sor_Sej;
+        public string sCmd_BTDG;
+        public int iNumSortSPE;
     }
 
     public class RefInfosCtrlCdArr

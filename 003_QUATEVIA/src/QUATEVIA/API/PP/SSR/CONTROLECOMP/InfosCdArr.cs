@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 
 namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 
 namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
 {
@@ -57,6 +57,7 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
 
         public string sNumSeqRHA { get { return _sNumSeqRHA; } set { _sNumSeqRHA = value; } }
         public string sNumSeqRhs { get { return _sNumSeqRhs; } set { _sNumSeqRhs = value; } }
+        public int iNumSeqRHS { get { return Utils.SafeConvert(_sNumSeqRhs, 999); } }
         public string sCM { get { return _sCM; } set { _sCM = value; } }
         public string sGME { get { return _sGME; } set { _sGME = value; } }
         public List<DayOfWeek> lJoursPres { get { return _lJoursPres; } set { _lJoursPres = value; } }

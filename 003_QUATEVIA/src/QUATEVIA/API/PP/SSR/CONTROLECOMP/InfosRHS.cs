@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 
 namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
 {

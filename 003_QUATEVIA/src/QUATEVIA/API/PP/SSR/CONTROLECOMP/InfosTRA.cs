@@ -1,5 +1,5 @@
 using System;
-using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.COMMUN.CtlFichComp;
 
 namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
 {
@@ -24,6 +24,7 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
         public int iNumSeqRHS { get { return _iNumSeqRHS; } set { _iNumSeqRHS = value; } }
         public string sNumAdmin { get { return _sNumAdmin; } set { _sNumAdmin = value; } }
         public Int64 iNumLigne {get {return _iNumLigne;} set {_iNumLigne = value;}}
+        public string sIdent { get { return ToString(); } }
 
         #endregion
 
