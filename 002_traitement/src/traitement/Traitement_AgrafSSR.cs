@@ -869,7 +869,7 @@ namespace traitement
         public void InitialiseFINESSReference()
         {
             // Reloads the FINESS reference on every call, keeping only entries matching this
-            // FINESS on the Ssr column.
+            // PMSI FINESS.
             try
             {
                 if (_lstFinessRef == null)
@@ -881,7 +881,7 @@ namespace traitement
 
 
                 ControlFiness.CtrlFinessSrv finessRef = new ControlFiness.CtrlFinessSrv(sFichierReferenceFINESS);
-                _lstFinessRef = finessRef.RechListFinessParCol(ControlFiness.NomColonne.Ssr, sFiness).ToList();
+                _lstFinessRef = finessRef.RechListFinessParCol(ControlFiness.NomColonne.Finess_PMSI, sFiness).ToList();
 
                 //Transfert du référentiel pour contrôle de la validité des données à analyser
                 OCtrlUMCurr.lstFinessRef = _lstFinessRef;
