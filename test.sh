@@ -5,12 +5,14 @@ set -e
 cd "$(dirname "$0")"
 bash build.sh
 export MONO_IOMAP=all
-runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+# Le runner est copié dans out/ : Application.ExecutablePath (dossier d'installation lu par OFrmPp)
+# désigne alors out/, où sont l'exe, les DLL et sys/, tables/, doc/.
+cp -u "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/* out/
 set +e
 xvfb=()
 [ -z "$DISPLAY" ] && xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
 rm -f out/tests.xml
-(cd out && "${xvfb[@]}" mono "$runner" AgrafSsr.Tests.dll -noshadow -parallel none -xml tests.xml)
+(cd out && "${xvfb[@]}" mono xunit.console.exe AgrafSsr.Tests.dll -noshadow -parallel none -xml tests.xml)
 rc=$?
 set -e
 python3 - <<'PY'
