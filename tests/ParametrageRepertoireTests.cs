@@ -21,8 +21,9 @@ namespace AgrafSsr.Tests
             Directory.CreateDirectory(sRep);
             string sIni = Path.Combine(sRep, "agrafssr.tests.ini");
             File.WriteAllText(sIni, "[Param]\nAnnee=2013\n");
-            Settings.Default.RepertoireTravail = sRep;
+            Settings.Default.RepertoireTravail = "/tmp/autre";
             Settings.Default.Save();
+            Settings.Default.RepertoireTravail = sRep;      // comme le repli d'OFrmPp : non enregistré
             string sZip = Path.Combine(Path.GetTempPath(), "export.zip");
             Assert.True(ParamRepertoire.ExporterParametre(APPLI, sZip));
 

@@ -33,11 +33,14 @@ namespace Quatevia.Commun.ParametrageRepertoire
 
 		/// <summary>
 		/// Ecrit le profil de l'application sNomAppli dans l'archive sFichierZip (remplacée).
+		/// Les répertoires en cours sont d'abord enregistrés : le répertoire de travail de repli
+		/// que l'application choisit sans l'enregistrer fait ainsi partie du profil.
 		/// </summary>
 		public static bool ExporterParametre(string sNomAppli, string sFichierZip)
 		{
 			try
 			{
+				Settings.Default.Save();
 				if (File.Exists(sFichierZip))
 					File.Delete(sFichierZip);
 				using (ZipArchive oZip = ZipFile.Open(sFichierZip, ZipArchiveMode.Create))
