@@ -126,6 +126,8 @@ namespace AgrafSsr.Tests
                 Assert.Equal(3, tsAno.Length);
                 Assert.Equal(tsAno[0].Substring(30, 17), tsAno[2].Substring(30, 17));
                 Assert.NotEqual(tsAno[0].Substring(30, 17), tsAno[1].Substring(30, 17));
+                // Identifiant de séjour (CalcIdSej, dates lues jj/mm/aaaa) : 5 chiffres, pas XXXXX.
+                Assert.Matches("^[0-9]{5}$", tsAno[0].Substring(47, 5));
                 Assert.Equal(7, Lignes(oData, ".rha").Length);
                 Assert.Equal(2, Lignes(oData, ".ium").Length);
                 // Option "2" : 9000001/9000002 restent MED, 9100001 part en ATU, 9200001 en THROMBO.

@@ -534,8 +534,8 @@ namespace traitement.chainage
 		}
 
 		/// <summary>
-		/// DateRef must be ddmmyyyy; it is rebuilt as dd/mm/yyyy and parsed with the current
-		/// culture. Any failure, including an IPP shorter than 17 characters, returns "XXXXX1"; a
+		/// DateRef must be ddmmyyyy; it is rebuilt as dd/mm/yyyy and parsed as a French date
+		/// (fr-FR). Any failure, including an IPP shorter than 17 characters, returns "XXXXX1"; a
 		/// year before 1940 returns "XXXXX2".
 		/// </summary>
 		public static string CalcIdSej(string IPP, string DateRef)
@@ -544,7 +544,7 @@ namespace traitement.chainage
 			{
 				string sDateRef = DateRef.Substring(0,2) + @"/" + DateRef.Substring(2,2) + @"/" + DateRef.Substring(4,4);
 
-				DateTime dtDateRef = DateTime.Parse(sDateRef);
+				DateTime dtDateRef = DateTime.Parse(sDateRef, new System.Globalization.CultureInfo("fr-FR"));
 				if (dtDateRef.Year < 1940)
 					return "XXXXX2";
 
@@ -563,7 +563,7 @@ namespace traitement.chainage
 				int iMois     = iSum % 11 + 1;
 				int iAnnees   = 1940 + iSum % 11;
 
-				DateTime dtIdSejDateCalc = DateTime.Parse(iJours.ToString().PadLeft(2, '0') + @"/" + iMois.ToString().PadLeft(2, '0') + @"/" + iAnnees.ToString().PadLeft(4, '0'));
+				DateTime dtIdSejDateCalc = DateTime.Parse(iJours.ToString().PadLeft(2, '0') + @"/" + iMois.ToString().PadLeft(2, '0') + @"/" + iAnnees.ToString().PadLeft(4, '0'), new System.Globalization.CultureInfo("fr-FR"));
 				TimeSpan JourReel = dtDateRef.Subtract(dtIdSejDateCalc);
 
 				// The absolute day difference is padded to at least four digits and followed by
