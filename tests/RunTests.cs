@@ -79,7 +79,6 @@ namespace AgrafSsr.Tests
             OChUM.AffecterFichierSejour(OTt.sFicSejEnt);
             OChUM.Charger();
             OTt.OCtrlUMCurr.lstUMRef = OChUM.RenvoiListeUM();
-            OTt.VerifDonneesMod();
             OTt.GestionUM();
             OTt.CreationFichierUMFmtImport(OTt.sFicImportUMRtt, OTt.lstUM);
             var OGrUMCurr = new traitement.GestionUM.OGestionUM { sFichierSauvegarde = OCnfTt.sFicUMSvg, sFichierSauvegardeMnf = OCnfTt.sFicUMSvgMnf,
