@@ -79,7 +79,6 @@ namespace AgrafSsr.Tests
             OChUM.AffecterFichierSejour(OTt.sFicSejEnt);
             OChUM.Charger();
             OTt.OCtrlUMCurr.lstUMRef = OChUM.RenvoiListeUM();
-            OTt.VerifDonneesMod();
             OTt.GestionUM();
             OTt.CreationFichierUMFmtImport(OTt.sFicImportUMRtt, OTt.lstUM);
             var OGrUMCurr = new traitement.GestionUM.OGestionUM { sFichierSauvegarde = OCnfTt.sFicUMSvg, sFichierSauvegardeMnf = OCnfTt.sFicUMSvgMnf,
@@ -126,6 +125,8 @@ namespace AgrafSsr.Tests
                 Assert.Equal(3, tsAno.Length);
                 Assert.Equal(tsAno[0].Substring(30, 17), tsAno[2].Substring(30, 17));
                 Assert.NotEqual(tsAno[0].Substring(30, 17), tsAno[1].Substring(30, 17));
+                // Identifiant de séjour (CalcIdSej, dates lues jj/mm/aaaa) : 5 chiffres, pas XXXXX.
+                Assert.Matches("^[0-9]{5}$", tsAno[0].Substring(47, 5));
                 Assert.Equal(7, Lignes(oData, ".rha").Length);
                 Assert.Equal(2, Lignes(oData, ".ium").Length);
                 // Option "2" : 9000001/9000002 restent MED, 9100001 part en ATU, 9200001 en THROMBO.
