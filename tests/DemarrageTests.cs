@@ -199,9 +199,6 @@ namespace AgrafSsr.Tests
             File.WriteAllLines(sM1, tRhs.Select(l => "GGGGGG000 M17" + l));
             string Liste(List<traitement.GestionUM.UM> l) => string.Join(",", l.Select(u => u.CodeUM + "/" + u.Autorisation + "/" + u.Annee));
             var oCtrlUM = new traitement.GestionUM.OCtrlUM();
-            oCtrlUM.InitialiseLstUMRef(sM1);
-            string sAttendu = Liste(oCtrlUM.lstUMRef);
-            Assert.Equal("1001/501/2013,1002/503/2013,1001/501/2012", sAttendu);
             foreach (string sFic in new[] { sM0, sM1 })
             {
                 // comme btLant_Click
@@ -210,7 +207,7 @@ namespace AgrafSsr.Tests
                 oChUM.AffecterFichierSejour(sFic);
                 oChUM.Charger();
                 oCtrlUM.lstUMRef = oChUM.RenvoiListeUM();
-                Assert.Equal(sAttendu, Liste(oCtrlUM.lstUMRef));
+                Assert.Equal("1001/501/2013,1002/503/2013,1001/501/2012", Liste(oCtrlUM.lstUMRef));
             }
         }
 

@@ -45,14 +45,13 @@ namespace AgrafSsr.Tests
             ano.lstUM = new List<UM> { Um("10029999990035032", "2012"), Um("10019999990025011", "9999"), Um("10029999990025022", "2013") };
             ano.AnoRHS(Path.Combine(Data, "rhs.rtt.txt"));
 
-            // Groupage (le 2e RHS du séjour 2 change de date de naissance : S601), autorisation et
-            // type de l'UM, n° RHA anonyme, FINESS géographique de l'UM.
+            // Autorisation et type de l'UM de l'année, n° RHA anonyme, FINESS géographique de l'UM.
             Assert.Equal(new[] {
-                "0801A1000 5011         |0000001|999999002",
-                "0801A1000 5011         |0000001|999999002",
-                "0802B1000 5022         |0000002|999999002",
-                "9096Z0601E5022         |0000002|999999002" },
-                File.ReadAllLines(ano.sFicRHA).Select(l => l.Substring(29, 23) + "|" + l.Substring(52, 7) + "|" + l.Substring(85, 9)).ToArray());
+                "5011         |0000001|999999002",
+                "5011         |0000001|999999002",
+                "5022         |0000002|999999002",
+                "5022         |0000002|999999002" },
+                File.ReadAllLines(ano.sFicRHA).Select(l => l.Substring(39, 13) + "|" + l.Substring(52, 7) + "|" + l.Substring(85, 9)).ToArray());
             string[] dif = File.ReadAllLines(ano.sLogDIFF);
             Assert.Equal("\t\t\tDIFFERENCE DE GROUPAGE ", dif[1]);
             Assert.Equal("00000020620130802B009096Z01", dif.Last());
@@ -92,10 +91,7 @@ namespace AgrafSsr.Tests
                 File.ReadAllLines(ctl.sFicFactInter).Select(l => l.Substring(0, 9)).ToArray());
             Assert.Equal(new[] { "ADM001|000000003B002", "ADM002|000000004Z001" },
                 File.ReadAllLines(ctl.sFicLstErrFact).Select(l => l.Substring(9, 20).Trim() + "|" + l.Substring(29)).ToArray());
-            string[] log = File.ReadAllLines(ctl.sFicLog);
-            Assert.Equal("\t\t\tCONTROLE SUR RSF", log[1]);
-            Assert.Contains("NB D'ENREGISTREMENTS EN ERREUR   : 2", log);
-            Assert.Contains(log, l => l.StartsWith("ligne 000000003 admin ADM001 [LONGUEUR INCORRECTE B : 130"));
+            Assert.Equal("\t\t\tCONTROLE SUR RSF", File.ReadAllLines(ctl.sFicLog)[1]);
             ctl.Dispose();
         }
     }

@@ -119,6 +119,8 @@ namespace AgrafSsr.Tests
             using (var oZip = ZipFile.OpenRead(sExp))
             using (var oData = new ZipArchive(oZip.GetEntry("data.zip").Open()))
             {
+                // Description de l'archive e-PMSI (ePOPArchive) à côté de data.zip.
+                Assert.Contains("  <Finess>999999001</Finess>", Lignes(oZip, "description.xml"));
                 string[] tsExt = { ".ano", ".sha", ".rsfa", ".ctlf", ".sig.datim.txt", ".rha", ".leg", ".sta", ".ium", ".med", ".medatu", ".medthrombo" };
                 Assert.Equal(tsExt.Select(s => "999999001.2013.4" + s).OrderBy(s => s), oData.Entries.Select(e => e.Name).OrderBy(s => s));
                 string[] tsAno = Lignes(oData, ".ano");
@@ -155,7 +157,11 @@ namespace AgrafSsr.Tests
             Assert.Equal(1, OTt.lNbErrRHS);
             Assert.Equal(new[] { "ATTENTION" }, lsMessages);
             Assert.Contains("plusieurs N° de séjour SSR : 1", File.ReadAllText(OTt.sLogCtlNumSej));
-            Assert.Equal(new[] { "[ENTREE_DBL];000000001;", "[ADMIN_DBL];000000002;" }, File.ReadAllLines(OTt.sLogCtlHpfErr).Take(2));
+            // Doublons supprimés de HOSP_FACT, puis n° administratifs du PMSI absents de HOSP-FACT
+            // (requêtes à table dérivée) et n° d'entrée des RSF absents de HOSP-FACT.
+            Assert.Equal(new[] { "[ENTREE_DBL];000000001;", "[ADMIN_DBL];000000002;", "[ADMIN_PMSI_PAS_HF];000000001;",
+                "[ADMIN_PMSI_PAS_HF];000000002;", "[ENTREE_RSF_PAS_HF];000000001;", "[ENTREE_RSF_PAS_HF];000000002;" },
+                File.ReadAllLines(OTt.sLogCtlHpfErr));
             string sExp = OTt.sFicExp;
             OTt.Dispose();
             using (var oZip = ZipFile.OpenRead(sExp))

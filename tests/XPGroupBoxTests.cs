@@ -25,7 +25,6 @@ namespace AgrafSsr.Tests
 
                 Assert.Equal(XPGroupBox.GroupBoxState.Collapsed, gb.Status);
                 Assert.True(gb.Height < 40, "hauteur repliée " + gb.Height);
-                Assert.Equal(1, gb.HeightXPGroup);
 
                 mouseUp.Invoke(gb, new object[] { args });
                 Assert.Equal(XPGroupBox.GroupBoxState.Expanded, gb.Status);

@@ -9,11 +9,6 @@ namespace Quatevia.ePOP3.Interface.Client
     {
         public static void TransmitBasket(Basket oPanier, EPOPClientConfiguration oConf)
         {
-            // La fiche principale crée sa configuration sans la charger : elle l'est au premier envoi
-            if (oConf.Outbox == null)
-            {
-                oConf.LoadFromFile();
-            }
             string sDossier = Path.Combine(oConf.Outbox, oConf.EpmsiUser);
             Directory.CreateDirectory(sDossier);
             oPanier.Export(sDossier);

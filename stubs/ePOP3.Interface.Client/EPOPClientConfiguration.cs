@@ -8,12 +8,12 @@ namespace Quatevia.ePOP3.Interface.Client
 {
     public class EPOPClientConfiguration
     {
-        public const string NOM_FICHIER = "epop-client.cfg";
+        private const string NOM_FICHIER = "epop-client.cfg";
 
         public string EpmsiUser { get; set; }
         public string EpmsiPassword { get; set; }
         /// <summary>
-        /// Dossier local où les paniers sont déposés (null tant que LoadFromFile n'a pas été appelé)
+        /// Dossier local où les paniers sont déposés
         /// </summary>
         public string Outbox { get; private set; }
 

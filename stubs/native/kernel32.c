@@ -9,7 +9,7 @@
  *   number of bytes copied.
  * long long WritePrivateProfileString(section, key, value, file): sets key=value in [section],
  *   adding the key at the end of the section, or the section at the end of the file, or creating
- *   the file; a null value removes the key. The other lines are kept as they are. Returns 1, or 0
+ *   the file. The other lines are kept as they are. Returns 1, or 0
  *   when the file cannot be written.
  */
 #include <ctype.h>
@@ -52,7 +52,7 @@ int GetPrivateProfileString(const char *section, const char *cle, const char *de
                             char *tampon, int taille, const char *fichier)
 {
     char **lignes, *tout = NULL, tmp[4096];
-    const char *val = defaut ? defaut : "";
+    const char *val = defaut;
     long n, i;
     int dans = 0, lg;
     n = lire_lignes(fichier, &lignes, &tout);
@@ -61,16 +61,13 @@ int GetPrivateProfileString(const char *section, const char *cle, const char *de
         if (est_section(lignes[i], NULL)) dans = est_section(lignes[i], section);
         else if (dans && (v = valeur_cle(lignes[i], cle, tmp, sizeof tmp)) != NULL) { val = v; break; }
     }
-    if (taille <= 0) lg = 0;
-    else {
-        lg = (int)strlen(val);
-        if (lg > taille - 1) {
-            lg = taille - 1;
-            while (lg > 0 && ((unsigned char)val[lg] & 0xC0) == 0x80) lg--; /* whole UTF-8 characters */
-        }
-        memcpy(tampon, val, lg);
-        tampon[lg] = 0;
+    lg = (int)strlen(val);
+    if (lg > taille - 1) {
+        lg = taille - 1;
+        while (lg > 0 && ((unsigned char)val[lg] & 0xC0) == 0x80) lg--; /* whole UTF-8 characters */
     }
+    memcpy(tampon, val, lg);
+    tampon[lg] = 0;
     if (n >= 0) { free(tout); free(lignes); }
     return lg;
 }
@@ -100,13 +97,13 @@ long long WritePrivateProfileString(const char *section, const char *cle, const 
     }
     for (i = 0; i < n; i++) {
         if (i == trouvee) {
-            if (valeur) fprintf(f, "%s=%s\r\n", cle, valeur);
+            fprintf(f, "%s=%s\r\n", cle, valeur);
             continue;
         }
         fprintf(f, "%s\r\n", lignes[i]);
-        if (i == fin_section && trouvee < 0 && valeur) fprintf(f, "%s=%s\r\n", cle, valeur);
+        if (i == fin_section && trouvee < 0) fprintf(f, "%s=%s\r\n", cle, valeur);
     }
-    if (fin_section < 0 && valeur) fprintf(f, "[%s]\r\n%s=%s\r\n", section, cle, valeur);
+    if (fin_section < 0) fprintf(f, "[%s]\r\n%s=%s\r\n", section, cle, valeur);
     fclose(f);
     if (n >= 0) { free(tout); free(lignes); }
     return 1;

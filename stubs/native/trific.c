@@ -2,8 +2,8 @@
  * Stand-in for trific.dll (native sort DLL of the original install, not available here).
  * int trific(const char* ctlFile, unsigned long long* nbIn, unsigned long long* nbOut), Cdecl.
  * The control file (written by CTrier's callers) holds INPUTFILE(path), OUTPUTFILE(path),
- * FILETYPE(DELIMITED,"0x00" ,"0x0D,0x0A") (the last argument is the end of record written),
- * one or more KEY(String,ASC|DESC,0,offset,length) (0-based; compared byte by byte, a key
+ * FILETYPE(DELIMITED,"0x00" ,"0x0D,0x0A") (records are lines, written with CRLF),
+ * one or more KEY(String,ASC,0,offset,length) (0-based; compared byte by byte, a key
  * running past the end of a line is shorter) and optionally FILTER(DUPLICATES,RECORD), which
  * drops records identical to one already kept. The sort is stable. nbIn = records read,
  * nbOut = records written. Returns 0, or 1 (control file), 2 (input), 3 (output).
@@ -12,7 +12,7 @@
 
 #define NB_CLES 16
 
-static int nb_cles, cle_pos[NB_CLES], cle_lg[NB_CLES], cle_desc[NB_CLES];
+static int nb_cles, cle_pos[NB_CLES], cle_lg[NB_CLES];
 
 static int comparer_cle(const char *a, const char *b, int k)
 {
@@ -23,7 +23,7 @@ static int comparer_cle(const char *a, const char *b, int k)
     if (nb > n) nb = n;
     r = memcmp(na ? a + p : "", nb ? b + p : "", na < nb ? na : nb);
     if (r == 0) r = (na > nb) - (na < nb);
-    return cle_desc[k] ? -r : r;
+    return r;
 }
 
 static int comparer(const char *a, const char *b)
@@ -59,22 +59,10 @@ static char *argument(char *ligne, const char *mot)
     return ligne + n + 1;
 }
 
-/* "0x0D,0x0A" -> "\r\n" */
-static void separateur(const char *arg, char *sep)
-{
-    int n = 0;
-    const char *p = arg;
-    while ((p = strstr(p, "0x")) != NULL && n < 7) {
-        sep[n++] = (char)strtol(p + 2, NULL, 16);
-        p += 2;
-    }
-    if (n) sep[n] = 0;
-}
-
 int trific(const char *ctl, unsigned long long *nbIn, unsigned long long *nbOut)
 {
     char **cfg, *tcfg, **lignes, *tlig, **tmp, *arg, *entree = NULL, *sortie = NULL;
-    char sep[8] = "\r\n", *q;
+    char *q;
     long nc, n, i, j, debut = 0, ecrits = 0;
     int filtre = 0;
     FILE *f;
@@ -85,11 +73,6 @@ int trific(const char *ctl, unsigned long long *nbIn, unsigned long long *nbOut)
     for (i = 0; i < nc; i++) {
         if ((arg = argument(cfg[i], "INPUTFILE")) != NULL) entree = arg;
         else if ((arg = argument(cfg[i], "OUTPUTFILE")) != NULL) sortie = arg;
-        else if ((arg = argument(cfg[i], "FILETYPE")) != NULL) {
-            /* the last quoted argument is the end of record */
-            if ((q = strrchr(arg, '"')) != NULL) *q = 0;
-            if ((q = strrchr(arg, '"')) != NULL) separateur(q + 1, sep);
-        }
         else if ((arg = argument(cfg[i], "FILTER")) != NULL) filtre = strncasecmp(arg, "DUPLICATES", 10) == 0;
         else if ((arg = argument(cfg[i], "KEY")) != NULL && nb_cles < NB_CLES) {
             char *champ[5];
@@ -98,7 +81,6 @@ int trific(const char *ctl, unsigned long long *nbIn, unsigned long long *nbOut)
             if (nf < 2) continue;
             cle_pos[nb_cles] = atoi(champ[nf - 2]);
             cle_lg[nb_cles] = atoi(champ[nf - 1]);
-            cle_desc[nb_cles] = nf > 2 && strstr(champ[1], "DESC") != NULL;
             nb_cles++;
         }
     }
@@ -116,7 +98,7 @@ int trific(const char *ctl, unsigned long long *nbIn, unsigned long long *nbOut)
                 if (j < i) continue;
             }
             fputs(lignes[i], f);
-            fputs(sep, f);
+            fputs("\r\n", f);
             ecrits++;
         }
         if (fclose(f) != 0) f = NULL;

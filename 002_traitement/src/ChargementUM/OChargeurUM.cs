@@ -15,19 +15,19 @@ namespace ChargementUM
     /// </summary>
     public class OChargeurUM
     {
-        private OConfig _OConfCurr;
-        private string _sCle = String.Empty;
         private string _sFicSejour = String.Empty;
         private List<UM> _lstUM = new List<UM>();
 
+        /// <summary>
+        /// La configuration et la clé finess.annee.periode ne changent rien à la lecture : la liste
+        /// vient du seul fichier de séjour.
+        /// </summary>
         public void AffecterConfiguration(OConfig oConfig)
         {
-            _OConfCurr = oConfig;
         }
 
         public void AffecterCle(string sCle)
         {
-            _sCle = sCle;
         }
 
         public void AffecterFichierSejour(string sFicSejour)

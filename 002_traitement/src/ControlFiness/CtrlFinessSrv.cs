@@ -10,8 +10,7 @@ namespace ControlFiness
 	/// </summary>
 	public enum NomColonne
 	{
-		Finess_PMSI = 0,
-		Ssr = 3
+		Finess_PMSI = 0
 	}
 
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Windows.Forms;
 
 namespace OutilPROP
 {
@@ -11,10 +10,6 @@ namespace OutilPROP
 	/// </summary>
 	public class PropOutil
 	{
-		public PropOutil()
-		{
-		}
-
 		/// <summary>
 		/// Signature du contenu d'un fichier. Un fichier absent (.med.ori.txt quand il n'y a pas
 		/// de fichier MED) a la signature d'un contenu vide, d41d8cd98f00b204e9800998ecf8427e.
@@ -40,15 +35,6 @@ namespace OutilPROP
 					sbSignature.Append(bOctet.ToString("x2"));
 				return sbSignature.ToString();
 			}
-		}
-
-		/// <summary>
-		/// Signature du référentiel FINESS du répertoire de travail (comme
-		/// Traitement_AgrafSSR.CalcCtlFINESS_ref).
-		/// </summary>
-		public string CalcCtlFINESS_ref()
-		{
-			return CalculSignatureInFile(new configuration.OConfig(Application.ExecutablePath).sDirRef + @"\finess.ref");
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -11,59 +12,48 @@ namespace QUATEVIA.API.PP.UTILS
 	/// </summary>
 	public class Any2ansi
 	{
-		public Any2ansi()
-		{
-		}
-
 		/// <summary>
-		/// Compteurs rendus : lignes lues, lignes gardées, lignes écartées. bEcraser : la sortie et
-		/// le rapport sont remplacés (sinon complétés).
+		/// Compteurs rendus : lignes lues, lignes gardées, lignes écartées. La sortie et le rapport
+		/// sont remplacés.
 		/// Retour : 0 correct, 1 lecture de l'entrée, 2 écriture de la sortie, 3 écriture du rapport.
 		/// </summary>
 		public int any2ansi(string sFicEntree, string sFicSortie, string sFicLog, bool bEcraser,
 			int iColMin, int iColMax, out long lNbLignes, out long lNbOk, out long lNbNOk)
 		{
 			lNbLignes = lNbOk = lNbNOk = 0;
-			int iErreur = 1;
-			string sLigne;
+			List<string> lGardees = new List<string>(), lRapport = new List<string>();
 			try
 			{
-				using (StreamReader srEntree = new StreamReader(sFicEntree, Encoding.Default, true))
+				foreach (string sLigne in File.ReadLines(sFicEntree, Encoding.Default))
 				{
-					iErreur = 2;
-					using (StreamWriter swSortie = new StreamWriter(sFicSortie, !bEcraser, Encoding.Default))
-					{
-						iErreur = 3;
-						using (StreamWriter swLog = new StreamWriter(sFicLog, !bEcraser, Encoding.Default))
-						{
-							while (true)
-							{
-								iErreur = 1;
-								if ((sLigne = srEntree.ReadLine()) == null)
-									break;
-								lNbLignes++;
-								if (sLigne.Length >= iColMin && sLigne.Length <= iColMax)
-								{
-									iErreur = 2;
-									swSortie.WriteLine(sLigne);
-									lNbOk++;
-								}
-								else
-								{
-									iErreur = 3;
-									swLog.WriteLine("ligne {0} : {1} caractères, hors de [{2}-{3}]", lNbLignes, sLigne.Length, iColMin, iColMax);
-									lNbNOk++;
-								}
-							}
-							iErreur = 3;
-						}
-						iErreur = 2;
-					}
+					lNbLignes++;
+					if (sLigne.Length >= iColMin && sLigne.Length <= iColMax)
+						lGardees.Add(sLigne);
+					else
+						lRapport.Add(String.Format("ligne {0} : {1} caractères, hors de [{2}-{3}]", lNbLignes, sLigne.Length, iColMin, iColMax));
 				}
 			}
 			catch (Exception)
 			{
-				return iErreur;
+				return 1;
+			}
+			lNbOk = lGardees.Count;
+			lNbNOk = lRapport.Count;
+			try
+			{
+				File.WriteAllLines(sFicSortie, lGardees, Encoding.Default);
+			}
+			catch (Exception)
+			{
+				return 2;
+			}
+			try
+			{
+				File.WriteAllLines(sFicLog, lRapport, Encoding.Default);
+			}
+			catch (Exception)
+			{
+				return 3;
 			}
 			return 0;
 		}
