@@ -101,6 +101,24 @@ namespace AgrafSsr.Tests
             }
         }
 
+        [Fact]
+        public void LeGroupeMEDRestitueRepliRaccourcitLaFenetreEtUnClicLaRendEntiere()
+        {
+            using (var s = new Session())
+            {
+                OFrmPp frm = s.Demarrer();
+                int iHauteur = frm.Height, iGroupe = s.Champ<Quatevia.Windows.Forms.XPGroupBox>("xpGroupBox1").HeightXPGroup;
+                s.Champ<configuration.OGestionInterface>("OGstTt").EcritVariableIni("StatutMED", "1");     // écrit par Lancement, groupe replié
+                frm.Close();
+                frm = s.Demarrer();
+                var gb = s.Champ<Quatevia.Windows.Forms.XPGroupBox>("xpGroupBox1");
+                Assert.Equal(iHauteur - iGroupe, frm.Height);
+                Cursor.Position = gb.PointToScreen(new System.Drawing.Point(10, 5));     // clic sur l'en-tête
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gb, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0) });
+                Assert.Equal(iHauteur, frm.Height);
+            }
+        }
+
         // Ligne de iLg espaces, les valeurs posées à leur position.
         static string Ligne(int iLg, params (int, string)[] tChamps)
         {

@@ -145,16 +145,17 @@ namespace AgrafSsr.Tests
             string sDir = Path.Combine(Path.GetTempPath(), "run_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(sDir);
             string sRhs = Path.Combine(sDir, "rhs.txt"), sHosp = Path.Combine(sDir, "hospfact.txt");
-            // RHS : une ligne au caractère illicite ; un 4e séjour sous le n° administratif 000000002.
+            // RHS : une ligne au caractère illicite, une coupée à 100 caractères ; un 4e séjour sous le n° administratif 000000002.
             string[] tsRhs = File.ReadAllLines(Donnee("rhs.txt"));
-            File.WriteAllLines(sRhs, tsRhs.Concat(new[] { tsRhs[1].Replace("M07", "M*7"), tsRhs[6].Replace("0000003ADM0003  ", "0000004000000002") }));
+            File.WriteAllLines(sRhs, tsRhs.Concat(new[] { tsRhs[1].Replace("M07", "M*7"), tsRhs[2].Substring(0, 100), tsRhs[6].Replace("0000003ADM0003  ", "0000004000000002") }));
             // HOSP-FACT : l'entrée 000000001 sous deux n° administratifs, 000000002 sous deux entrées.
             File.WriteAllLines(sHosp, File.ReadAllLines(Donnee("hospfact.txt")).Concat(new[] { "ADM0003             000000001", "000000002           000000009" }));
             var lsMessages = new List<string>();
 
             Traitement_AgrafSSR OTt = Lancer(sRhs, sHosp, Donnee("med.txt"), Donnee("medatu.txt"), "3", lsMessages);
 
-            Assert.Equal(1, OTt.lNbErrRHS);
+            Assert.Equal(2, OTt.lNbErrRHS);
+            Assert.Contains("[LONGUEUR INVALIDE]", File.ReadAllText(OTt.sLogTtPrelSej));
             Assert.Equal(new[] { "ATTENTION" }, lsMessages);
             Assert.Contains("plusieurs N° de séjour SSR : 1", File.ReadAllText(OTt.sLogCtlNumSej));
             // Doublons supprimés de HOSP_FACT, puis n° administratifs du PMSI absents de HOSP-FACT

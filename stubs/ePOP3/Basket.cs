@@ -17,6 +17,8 @@ namespace Quatevia.ePOP3
 
         public void AddFile(string sFichier)
         {
+            if (!File.Exists(sFichier))
+                throw new FileNotFoundException("Fichier à envoyer absent : " + sFichier, sFichier);
             Fichiers.Add(sFichier);
         }
 

@@ -1049,13 +1049,13 @@ namespace AGRAF_SSR
 				this.Text = LibelleFrm();
 				
 				OCnfTt.VerifDossiers();
-				RestituEtaParam();
 
-				// The expanded heights are recorded after the saved state is restored. If the box
-				// comes back collapsed, these values describe the collapsed layout.
+				// The expanded heights are recorded before the saved state is restored, so a box
+				// that comes back collapsed is collapsed as by a click.
 				this.oriHeight = this.Height;
 				this.oriHeightXPBox = this.xpGroupBox1.HeightXPGroup;
 				this.oriHeightGbFICHCOMP = gbFICHCOMP.Height;
+				RestituEtaParam();
 
 				configuration.VirtualFoin OVFTt = new configuration.VirtualFoin();
 				// Unmounting before mounting avoids a mount left over from an earlier session.
@@ -1258,8 +1258,6 @@ namespace AGRAF_SSR
 					this._OCnfEpmsi=new EPOPClientConfiguration();
 					this._OCnfEpmsi.LoadFromFile();
 				}
-                if (!bTtOK)
-                    throw new OException("Vous ne pouvez faire d'envoi, il n'a pas été effectué de traitement valide");
                 Basket OB = new Basket( "" );
                 OB.AddFile(sFicExport);
                 // This signature is computed and its result is not used. The basket is sent with
@@ -1613,6 +1611,7 @@ namespace AGRAF_SSR
 				if ( string.IsNullOrEmpty( this.tbficMEDATU.Text ) )
 					this.sFicMEDATU = String.Empty;
 				OGstTt.EcritVariableIni( "FichierATU", this.sFicMEDATU );
+				OGstTt.EcritVariableIni( "FichierRHS", this.ztPathRhs.Text.Trim() );
 				OGstTt.EcritVariableIni( "StatutMED", ((int)xpGroupBox1.Status).ToString() );
 				OGstTt.EcritVariableIni( "OptionsMED", RenvoiOptionMED() );
 				// The stored "FichierUM" value is the previous sFicUM, and sFicUM takes the

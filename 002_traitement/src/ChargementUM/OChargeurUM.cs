@@ -49,10 +49,11 @@ namespace ChargementUM
                 oSR = new StreamReader(_sFicSejour, Encoding.Default);
                 while ((sLitEnr = oSR.ReadLine()) != null)
                 {
-                    if (sLitEnr.Trim() == string.Empty)
-                        continue;
                     // M0x : version en 9 et groupage absent ; M1x : version en 10 et 13 caractères de groupage
                     int iDecalage = (sLitEnr.Length > 12 && sLitEnr.Substring(10, 2) == "M1") ? 13 : 0;
+                    // ligne vide ou trop courte pour les champs d'UM : le contrôle de format des RHS la signale
+                    if (sLitEnr.Length < 122 + iDecalage)
+                        continue;
                     UM UMtmp = new UM();
                     UMtmp.CodeUM = sLitEnr.Substring(115 + iDecalage, 4);
                     UMtmp.Autorisation = sLitEnr.Substring(119 + iDecalage, 3);
