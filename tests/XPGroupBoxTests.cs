@@ -21,6 +21,11 @@ namespace AgrafSsr.Tests
 
                 var mouseUp = typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 var args = new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0);
+                gb.Status = XPGroupBox.GroupBoxState.Collapsed;     // état posé par le code, puis clic : hauteur d'origine
+                Assert.True(gb.Height < 40, "hauteur repliée par Status " + gb.Height);
+                mouseUp.Invoke(gb, new object[] { args });
+                Assert.Equal(200, gb.Height);
+
                 mouseUp.Invoke(gb, new object[] { args });
 
                 Assert.Equal(XPGroupBox.GroupBoxState.Collapsed, gb.Status);
@@ -29,7 +34,7 @@ namespace AgrafSsr.Tests
                 mouseUp.Invoke(gb, new object[] { args });
                 Assert.Equal(XPGroupBox.GroupBoxState.Expanded, gb.Status);
                 Assert.Equal(200, gb.Height);
-                Assert.Equal(2, nbEvenements);
+                Assert.Equal(4, nbEvenements);
                 gb.Refresh();
             }
         }

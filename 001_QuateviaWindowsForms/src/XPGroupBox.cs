@@ -80,7 +80,6 @@ namespace Quatevia.Windows.Forms
 		/// <summary>
 		/// Gets/Sets the Headerfont
 		/// </summary>
-		[DefaultValue(typeof(System.Drawing.Font), "Trebuchet MS; 9,75pt; style=Bold")]
 		[Category("Appearance")]
 		[Description("Obtient ou défini la police du texte de l'entête")]
 		public Font HeaderFont
@@ -264,10 +263,10 @@ namespace Quatevia.Windows.Forms
 			Graphics g = pevent.Graphics;
 
 			
-			System.Drawing.Brush brush = new System.Drawing.SolidBrush(this.BackColor);
 			// The whole client area is filled with BackColor first, so the corners outside the
 			// rounded paths show that colour.
-			g.FillRectangle(brush,new Rectangle(0,0,this.Width,this.Height));
+			using (System.Drawing.Brush brush = new System.Drawing.SolidBrush(this.BackColor))
+				g.FillRectangle(brush,new Rectangle(0,0,this.Width,this.Height));
 
 		}
 
@@ -327,9 +326,11 @@ namespace Quatevia.Windows.Forms
 			{
 				// Only the expanded state fills the body and draws its border. A collapsed box
 				// shows just the header.
-				e.Graphics.FillPath(  new SolidBrush(backColor) , gbRect );
+				using (Brush brsFond = new SolidBrush(backColor))
+					e.Graphics.FillPath(  brsFond , gbRect );
 				// paint border
-				e.Graphics.DrawPath(  new Pen(borderColor) , gbRect  );
+				using (Pen penBordure = new Pen(borderColor))
+					e.Graphics.DrawPath(  penBordure , gbRect  );
 			}
 
 			
@@ -338,7 +339,11 @@ namespace Quatevia.Windows.Forms
 				System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
 			
 			e.Graphics.FillPath	(   brsHeader , rectHeader  );
-			e.Graphics.DrawPath (   new Pen(borderColor) , rectHeader  );
+			using (Pen penBordure = new Pen(borderColor))
+				e.Graphics.DrawPath (   penBordure , rectHeader  );
+			brsHeader.Dispose();
+			rectHeader.Dispose();
+			gbRect.Dispose();
 
 
 
@@ -357,9 +362,10 @@ namespace Quatevia.Windows.Forms
 			StringFormat textFmt = StringFormat.GenericTypographic ;
 			textFmt.LineAlignment = StringAlignment.Center;
 
-			e.Graphics.DrawString	(Text , headerFont , new SolidBrush(headerForeColor) , 
-				new Rectangle(pad , 0 , Width - pad , headerHeight), textFmt
-				);
+			using (Brush brsTexte = new SolidBrush(headerForeColor))
+				e.Graphics.DrawString	(Text , headerFont , brsTexte , 
+					new Rectangle(pad , 0 , Width - pad , headerHeight), textFmt
+					);
 			textFmt.Dispose();
 
 
@@ -372,7 +378,8 @@ namespace Quatevia.Windows.Forms
 				e.Graphics.DrawImage(imageList1.Images[(int)state] , new Point(Width- 24 , (headerHeight-16)/2));
 
 				// draw separator
-				e.Graphics.DrawLine( new Pen(borderColor), new Point(Width - 32 , (headerHeight - 16) /2), new Point(Width - 32 , 16 + (headerHeight - 16)/2));
+				using (Pen penBordure = new Pen(borderColor))
+					e.Graphics.DrawLine( penBordure, new Point(Width - 32 , (headerHeight - 16) /2), new Point(Width - 32 , 16 + (headerHeight - 16)/2));
 				// A light line one pixel right of the border-coloured separator gives it a raised
 				// look.
 				e.Graphics.DrawLine(	SystemPens.ControlLight , new Point(Width - 31, 1 +(headerHeight-16)/2) , new Point(Width - 31, 17 + (headerHeight - 16)/2))	;
