@@ -10,7 +10,7 @@ namespace AgrafSsr.Tests
     {
         // Jeu tests/data/ctrlcomp : séjour 1000001 (semaines 2, 3, 5), 1000002 (entrée UM un
         // mercredi, lundi et mardi cochés), 1000003 (même patient que 1000001, en même temps).
-        static QUATEVIA.API.PP.SSR.CtrlCompSSR Traiter(string sDir)
+        static QUATEVIA.API.PP.SSR.CtrlCompSSR Traiter(string sDir, string sLog = null)
         {
             string F(string ext) => Path.Combine(sDir, "ctrlcomp." + ext);
             var ctrl = new QUATEVIA.API.PP.SSR.CtrlCompSSR
@@ -19,7 +19,7 @@ namespace AgrafSsr.Tests
                 RHSFile = F("rhs"), RHAFile = F("rha"), TraFile = F("tra"), AnoFile = F("ano"), SHAFile = F("sha"),
                 LegFile = F("leg"), LegDefFile = F("leg"),
                 LstExclusAdmin = new ArrayList { "ADM0003" }, LstExclusSej = new ArrayList(),
-                sNomLogD = sDir, sNomLogG = sDir
+                sNomLogD = sLog ?? sDir, sNomLogG = sLog ?? sDir
             };
             ctrl.Traitement();
             ctrl.Dispose();
@@ -74,19 +74,44 @@ namespace AgrafSsr.Tests
             Directory.Delete(sDir, true);
         }
 
+        // Lignes du journal détaillé du séjour 1000002 dont les RHS sont réécrits par fLigne.
+        static string[] LegSejour1000002(Func<string, string> fLigne)
+        {
+            string sDir = Prepare();
+            string sRhs = Path.Combine(sDir, "ctrlcomp.rhs");
+            File.WriteAllLines(sRhs, File.ReadAllLines(sRhs).Select(l => l.Substring(25, 7) != "1000002" ? l : fLigne(l)));
+            string[] leg = File.ReadAllLines(Traiter(sDir).sNomLogD).Where(l => l.Contains(";1000002;")).ToArray();
+            Directory.Delete(sDir, true);
+            return leg;
+        }
+
         [Fact]
         public void HdjSortieHorsDesSemainesDonneR804R805R806()
         {
             // Séjour 1000002 en hospitalisation de jour, sorti le 03/02/2012 (semaine 5, sans RHS),
             // présent lundi et mardi seulement en semaine 4.
-            string sDir = Prepare();
-            string sRhs = Path.Combine(sDir, "ctrlcomp.rhs");
-            File.WriteAllLines(sRhs, File.ReadAllLines(sRhs).Select(l => l.Substring(25, 7) != "1000002" ? l :
-                l.Substring(0, 72) + "03022012" + l.Substring(80, 14) + "2" + l.Substring(95, 10) + "03022012" + l.Substring(113, 8)
-                + (l.Substring(115, 2) == "04" ? "1100000" : l.Substring(121, 7)) + l.Substring(128)));
-            var ctrl = Traiter(sDir);
             Assert.Equal(new[] { "750000001;03;2012;1000002;1;2;R802;R805", "750000001;03;2012;1000002;2;3;C201;R804;R806" },
-                File.ReadAllLines(ctrl.sNomLogD).Where(l => l.Contains(";1000002;")).ToArray());
+                LegSejour1000002(l => l.Substring(0, 72) + "03022012" + l.Substring(80, 14) + "2" + l.Substring(95, 10) + "03022012" + l.Substring(113, 8)
+                + (l.Substring(115, 2) == "04" ? "1100000" : l.Substring(121, 7)) + l.Substring(128)));
+        }
+
+        [Fact]
+        public void HdjAChevalSurLAnneeDonneR804EtR806SurLaDerniereSemaine()
+        {
+            // Séjour 1000002 en HDJ du 26/12/2011 au 10/01/2012 (semaine 2, sans RHS) : semaine
+            // 52/2011 sans samedi ni dimanche, puis semaine 01/2012 sans lundi (trois jours de suite).
+            Assert.Equal(new[] { "750000001;03;2012;1000002;1;1;R804", "750000001;03;2012;1000002;2;3;C201;R804;R806" },
+                LegSejour1000002(l => l.Substring(0, 64) + "2612201110012012" + l.Substring(80, 14) + "226122011" + l.Substring(103, 2) + "10012012"
+                + l.Substring(113, 2) + (l.Substring(115, 2) == "03" ? "5220111111100" : "0120120111111") + l.Substring(128)));
+        }
+
+        [Fact]
+        public void EchecDuRapportGardeLExceptionDOrigine()
+        {
+            // Dossier des journaux absent : l'erreur d'écriture reste l'exception interne.
+            string sDir = Prepare();
+            Exception ex = Assert.ThrowsAny<Exception>(() => Traiter(sDir, Path.Combine(sDir, "absent")));
+            Assert.IsType<DirectoryNotFoundException>(ex.InnerException);
             Directory.Delete(sDir, true);
         }
     }

@@ -132,7 +132,7 @@ namespace CtrlCompSSR.DOMAINE
                 sIndicSej = pLigne.Substring(87, 1).Trim(),
                 sNumSej = pLigne.Substring(88, 20).Trim(),
                 sTransfert = pLigne.Substring(108, 1).Trim(),
-                sCdeCentreFinancier = pLigne.Substring(108, 18).Trim(),
+                sCdeCentreFinancier = pLigne.Substring(109, 17).Trim(),
                 sSousDPA = pLigne.Substring(126, 6).Trim(),
                 sPsyEnfant = pLigne.Substring(132, 5).Trim(),
                 sIndicErrPsy = pLigne.Substring(137, 5).Trim(),

@@ -129,12 +129,12 @@ namespace CtrlCompSSR.DOMAINE
             }
             catch (Exception ex)
             {
-                // Only the original message is carried into the new exception; the caught
-                // exception's inner exception is passed along, not the caught exception itself.
+                // The original message is carried into the new exception, which keeps the caught
+                // exception as its inner exception.
                 throw new Exception("CONTROLES COMPLEMENTAIRES"
                     + Environment.NewLine + "RAPPORTS"
                     + Environment.NewLine + ex.Message,
-                    ex.InnerException);
+                    ex);
             }
         }
 

@@ -161,10 +161,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                // Only the message is kept and the inner exception of the caught error is passed
-                // on, so the FileNotFoundException itself and its file name are lost from the
-                // chain.
-                throw new Exception("PARAMETRES" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("PARAMETRES" + Environment.NewLine + ex.Message, ex);
             }
         }
         //***************************************************************************************
@@ -217,9 +214,8 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                // Wraps any load error under "INITIALISATION", passing on the inner exception of
-                // the caught error rather than the error itself.
-                throw new Exception("INITIALISATION" + Environment.NewLine + ex.Message, ex.InnerException);
+                // Wraps any load error under "INITIALISATION", the caught error as inner exception.
+                throw new Exception("INITIALISATION" + Environment.NewLine + ex.Message, ex);
             }
         }
         //***************************************************************************************
@@ -245,7 +241,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CONTROLES COMPLEMENTAIRES DES RHS" + Environment.NewLine + "DISPOSE" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CONTROLES COMPLEMENTAIRES DES RHS" + Environment.NewLine + "DISPOSE" + Environment.NewLine + ex.Message, ex);
             }
         }
         //***************************************************************************************
@@ -254,15 +250,15 @@ namespace QUATEVIA.API.PP.SSR
         /// </summary>
         private void    InitREF_INFOS_SEJ()
         {
-            // Builds the stay reference table in three joins: per stay, the highest week number
-            // (and whether all its weeks are of one year), then the RHS line of that last week,
+            // Builds the stay reference table in three joins: per stay, the last week (year, then
+            // week number; and whether all its weeks are of one year), then the RHS line of that week,
             // then the TRA line written for that RHS line (same stay, TRA line number = RHS line).
             var REF_INFOS_SEJ_R1 = from rhs in _RHS
                            group rhs by rhs.sNumSej into resultat
                            select new
                            {
                                sNumSej          = resultat.Key,
-                               iNumSemMax       = resultat.Max(sem => sem.iNumSem),
+                               iNumSemMax       = resultat.Max(sem => sem.sAnneeSem + sem.iNumSem.ToString("00")),
                                bValide          = resultat.Select(an => an.sAnneeSem).Distinct().Count() == 1
                            };
             // ******************************************************
@@ -276,7 +272,7 @@ namespace QUATEVIA.API.PP.SSR
                                         new
                                         {
                                             sNumSej     = rhs.sNumSej,
-                                            iNumSemMax  = rhs.iNumSem
+                                            iNumSemMax  = rhs.sAnneeSem + rhs.iNumSem.ToString("00")
                                         }
                                         select new 
                                         { 

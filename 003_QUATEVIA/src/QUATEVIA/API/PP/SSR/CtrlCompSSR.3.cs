@@ -174,12 +174,10 @@ namespace QUATEVIA.API.PP.SSR
         }
       catch (Exception ex)
       {
-        // The new exception is given the inner exception of the caught one, not the caught one
-        // itself, so the original stack trace is lost. Only its message survives, appended to the
-        // label.
+        // The caught exception is kept as inner exception; its message is appended to the label.
         throw new Exception("ERREUR Stabilité code sexe" + 
         
-        Environment.NewLine + ex.Message, ex.InnerException);
+        Environment.NewLine + ex.Message, ex);
       }
     }
 
@@ -244,7 +242,7 @@ namespace QUATEVIA.API.PP.SSR
                 // Same wrapping as for the sex code, with the label naming the birth date check.
                 throw new Exception("ERREUR Stabilité date de naissance" + 
                 
-                Environment.NewLine + ex.Message, ex.InnerException);
+                Environment.NewLine + ex.Message, ex);
             }
         }
 
@@ -301,7 +299,7 @@ namespace QUATEVIA.API.PP.SSR
                 {
                     throw new Exception("ERREUR Stabilité date d'entrée du séjour" + 
                     
-                    Environment.NewLine + ex.Message, ex.InnerException);
+                    Environment.NewLine + ex.Message, ex);
                 }
 
             }
@@ -350,7 +348,7 @@ namespace QUATEVIA.API.PP.SSR
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception("ERREUR Stabilité date de sortie du séjour" + Environment.NewLine + ex.Message, ex.InnerException);
+                    throw new Exception("ERREUR Stabilité date de sortie du séjour" + Environment.NewLine + ex.Message, ex);
                 }
 
             }

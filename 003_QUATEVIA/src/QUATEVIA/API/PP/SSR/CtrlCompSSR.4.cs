@@ -27,7 +27,7 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // The rethrown message names the check that failed, followed by the original
                 // message.
-                throw new Exception("ERREUR Stabilité type d'hospitalisation" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Stabilité type d'hospitalisation" + System.Environment.NewLine + ex.Message, ex);
             }
 
         }
@@ -45,7 +45,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ERREUR Stabilité année" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Stabilité année" + System.Environment.NewLine + ex.Message, ex);
             }
 
         }
@@ -97,7 +97,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ERREUR Cohérence numéro de semaine" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Cohérence numéro de semaine" + System.Environment.NewLine + ex.Message, ex);
             }
         }
         /// <summary>
@@ -161,7 +161,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ERREUR Cohérence numéro de semaine" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Cohérence numéro de semaine" + System.Environment.NewLine + ex.Message, ex);
             }
         }
         private void CtrlCohInterDtEsJp()
@@ -205,7 +205,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ERREUR Cohérence entre les date d'entrée et journées de présences " + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Cohérence entre les date d'entrée et journées de présences " + System.Environment.NewLine + ex.Message, ex);
             }
         }
         /// <summary>
@@ -310,7 +310,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTRL SORTIE" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTRL SORTIE" + System.Environment.NewLine + ex.Message, ex);
             }
         }
         /// <summary>
@@ -415,7 +415,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTRL ENTREE" + System.Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTRL ENTREE" + System.Environment.NewLine + ex.Message, ex);
             }
         }
         #endregion

@@ -50,7 +50,7 @@ namespace QUATEVIA.API.PP.SSR
                 int iMemoireNombreDeJoursManquants;
 
                 // on boucle par sejour pour determiner si il ya des pb de coherences dans les jours couverts. Ce sont des alertes
-                foreach (RefInfosCohSej row in resgV101.OrderBy(x => x.sNumSej).ThenBy(y => y.iNumSem))
+                foreach (RefInfosCohSej row in resgV101.OrderBy(x => x.sNumSej).ThenBy(y => y.sAnnee).ThenBy(y => y.iNumSem))
                 {
                     // The run of missing days restarts on every week row. Runs crossing a week
                     // boundary are carried only by replaying the previous week's Saturday and
@@ -69,11 +69,12 @@ namespace QUATEVIA.API.PP.SSR
                     // inside the stay.
                     lstCurr = GetJourAControler(row);
 
-                    // The previous week's days count only for the same stay and the week number
-                    // exactly one higher. Any gap in week numbers restarts the run.
+                    // The previous week's days count only for the same stay and the next week: the
+                    // week number exactly one higher, or week 1 after the last week of the year
+                    // before (the week of 28 December). Any other gap restarts the run.
                     if (row.sNumSej != TRefCohSejPrev.sNumSej)
                         lstPrev = null;
-                    else if (row.iNumSem != (TRefCohSejPrev.iNumSem + 1))
+                    else if (row.iNumSem != (TRefCohSejPrev.iNumSem + 1) && !(row.iNumSem == 1 && TRefCohSejPrev.iNumSem == commun.AppelDllExternes.CalculNumSem("2812" + TRefCohSejPrev.sAnnee) % 100))
                         lstPrev = null;
 
                     // Replays the previous week's weekend to seed the counter. Any alert found
@@ -129,8 +130,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                // The new exception keeps ex.InnerException, not ex, as its inner exception.
-                throw new Exception("ALERTE Cohérence sur les permissions du patient" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ALERTE Cohérence sur les permissions du patient" + Environment.NewLine + ex.Message, ex);
             }
 
         }
@@ -166,7 +166,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTR PERMISSION InitJourACtrl" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTR PERMISSION InitJourACtrl" + Environment.NewLine + ex.Message, ex);
             }
             return lstBoolCurr;
         }
@@ -201,7 +201,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTR PERMISSION Controle_PERMISSION" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTR PERMISSION Controle_PERMISSION" + Environment.NewLine + ex.Message, ex);
             }
 
             return iNombreJourManquants;
@@ -253,7 +253,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTR PERMISSION Journees_a_controlerENTREE" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTR PERMISSION Journees_a_controlerENTREE" + Environment.NewLine + ex.Message, ex);
             }
 
             return lstBoolCurr;
@@ -303,7 +303,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("CTR PERMISSION Journees_a_controlerSORTIE" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("CTR PERMISSION Journees_a_controlerSORTIE" + Environment.NewLine + ex.Message, ex);
             }
             return lstBoolCurr;
         }
@@ -347,7 +347,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ALERTE Cohérence sur la présence du patient en HDJ" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ALERTE Cohérence sur la présence du patient en HDJ" + Environment.NewLine + ex.Message, ex);
             }
 
         }
@@ -404,7 +404,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ALERTE Cohérence entre la date de sortie et le n° de semaine" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ALERTE Cohérence entre la date de sortie et le n° de semaine" + Environment.NewLine + ex.Message, ex);
             }
         }
 
@@ -448,7 +448,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("ERREUR Doublons sur données administratives" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Doublons sur données administratives" + Environment.NewLine + ex.Message, ex);
             }
         }
         #endregion

@@ -127,9 +127,7 @@ namespace QUATEVIA.API.PP.SSR
           }
           catch (Exception ex)
           {
-              // Only the inner exception is kept as the cause, so the stack trace of ex itself is
-              // lost; its message is copied into the text.
-              throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex.InnerException);
+              throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex);
           }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -221,7 +219,7 @@ namespace QUATEVIA.API.PP.SSR
           }
           catch (Exception ex)
           {
-              throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex.InnerException);
+              throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex);
           }
         }
     }

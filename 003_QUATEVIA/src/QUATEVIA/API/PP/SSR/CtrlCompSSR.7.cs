@@ -111,9 +111,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                // Only the inner exception is passed on, so the caught exception's own stack is
-                // lost; only its message text is kept.
-                throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("ERREUR Cohérence entre les date de sortie et journées de présences " + Environment.NewLine + ex.Message, ex);
             }
         }
 
@@ -243,7 +241,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("GENERATION FICHIER DEFINITIF SHA" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("GENERATION FICHIER DEFINITIF SHA" + Environment.NewLine + ex.Message, ex);
             }
             finally
             {
@@ -326,9 +324,9 @@ namespace QUATEVIA.API.PP.SSR
                             //code 000, test series indique erreur
                             if (RHACurr.sCodeRetour == "000")
                             {
-                                // Takes characters 1 to 3 of the first matching error code; a code
-                                // shorter than 4 characters throws here.
-                                sCodeRetourOrigine = (_INFOS_ERR.Find(it => it.sNumSeqRHA == RHACurr.sNumSeqRHA && it.iNumSeqRHS == RHACurr.iNumSeqRHS).sCode_Err).Substring(1, 3);
+                                // Takes characters 1 to 3 of the first matching error that has a code;
+                                // a code shorter than 4 characters throws here.
+                                sCodeRetourOrigine = (lstErreurs.Find(it => it.sNumSeqRHA == RHACurr.sNumSeqRHA && it.iNumSeqRHS == RHACurr.iNumSeqRHS).sCode_Err).Substring(1, 3);
                             }
                             else
                             {
@@ -370,7 +368,7 @@ namespace QUATEVIA.API.PP.SSR
             }
             catch (Exception ex)
             {
-                throw new Exception("GENERATION FICHIER DEFINITIF RHA" + Environment.NewLine + ex.Message, ex.InnerException);
+                throw new Exception("GENERATION FICHIER DEFINITIF RHA" + Environment.NewLine + ex.Message, ex);
             }
             finally
             {

@@ -42,9 +42,9 @@ namespace QUATEVIA.API.PP.SSR
         }
         catch (System.Exception ex1)
         {
-          // Only the inner exception of the caught one is kept, wrapped under a file-specific
+          // The caught exception is kept as inner exception, wrapped under a file-specific
           // message.
-          throw new System.Exception("GENERATION FICHIER DEFINITIF LEG" + System.Environment.NewLine + ex1.Message, ex1.InnerException);
+          throw new System.Exception("GENERATION FICHIER DEFINITIF LEG" + System.Environment.NewLine + ex1.Message, ex1);
         }
       }
       finally

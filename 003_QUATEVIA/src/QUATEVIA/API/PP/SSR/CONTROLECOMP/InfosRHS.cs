@@ -87,8 +87,8 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
         {
             try
             {
-                // Counts are read but not used in the object; a non-numeric field yields 99 or 999
-                // through SafeConvert.
+                // The counts place the CdARR acts after the fixed part and the diagnoses; a
+                // non-numeric field yields 99 or 999 through SafeConvert.
                 int nbDiag = Utils.SafeConvert(sChaine.Substring(iPOS_NBDIAG, iTAILLE_NBDIAG), 99);
                 int nbCdArr = Utils.SafeConvert(sChaine.Substring(iPOS_NBCDARR, iTAILLE_NBCDARR), 999);
 
@@ -110,6 +110,7 @@ namespace QUATEVIA.API.PP.SSR.CONTROLECOMP
                     _dDateSorUm = Utils.Parse2DateTimeOrDefault(sChaine.Substring(105, 8), Utils.DATE_FIN_DEFAUT),
                     _sMvtEnt = sChaine.Substring(103, 2),
                     _sMvtSor = sChaine.Substring(113, 2),
+                    _lCdArr = InfosCdArr.Parse(sChaine.Substring(iTAILLE_FIXE + nbDiag * iTAILLE_INFOSDIAG, nbCdArr * iTAILLE_INFOSCDARR), iTAILLE_INFOSCDARR),
                     _ligne = count++
                 };
             }
