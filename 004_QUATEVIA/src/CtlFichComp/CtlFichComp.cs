@@ -28,6 +28,8 @@ namespace CtlFichComp
         private ArrayList _lstexclusadmin;
         private string _sNomLogG;
         private string _sNomLogD;
+        private string _sDossLogG;
+        private string _sDossLogD;
         private int _iErrNonId;
         private int _iNbLignFichComp;
 
@@ -98,8 +100,8 @@ namespace CtlFichComp
         /// Created empty on first read, so an unset list excludes nothing.
         /// </summary>
         public ArrayList LstExclusAdmin { get { if (_lstexclusadmin == null) { _lstexclusadmin = new ArrayList(); } return _lstexclusadmin; } set { _lstexclusadmin = value; } }
-        public String sNomLogG { get { return _sNomLogG; } set { _sNomLogG = value; } }
-        public String sNomLogD { get { return _sNomLogD; } set { _sNomLogD = value; } }
+        public String sNomLogG { get { return _sNomLogG; } set { _sNomLogG = _sDossLogG = value; } }
+        public String sNomLogD { get { return _sNomLogD; } set { _sNomLogD = _sDossLogD = value; } }
         #endregion
         #region "METHODES"
         /// <summary>
@@ -152,8 +154,8 @@ namespace CtlFichComp
                 }
                 // Log and working file names are built from the folder plus facility, year, period
                 // and the lower-cased type name, so _sNomTYP must be set before the run.
-                _sNomLogD = _sNomLogD + @"\" + _finess + "." + _year + "." + _period + "." + _sNomTYP.ToLower() + ".err.txt";
-                _sNomLogG = _sNomLogG + @"\" + _finess + "." + _year + "." + _period + "." + _sNomTYP.ToLower() + ".log.txt";
+                _sNomLogD = _sDossLogD + @"\" + _finess + "." + _year + "." + _period + "." + _sNomTYP.ToLower() + ".err.txt";
+                _sNomLogG = _sDossLogG + @"\" + _finess + "." + _year + "." + _period + "." + _sNomTYP.ToLower() + ".log.txt";
                 _sMedFileRtt = _sDossWks + @"\" + _sNomTYP.ToLower() + ".tmp.txt";
                 _INFOS_ERR = new List<ErreurFichComp>();
                 // The exclusion pass must precede the length pass, which depends on the line
@@ -761,9 +763,11 @@ namespace CtlFichComp
                 else { bReturn = false; }
                     
             }
-            catch
+            catch (Exception e)
             {
-                bReturn = false;
+                // Only the tables can fail here: a year they do not cover stops the run rather than
+                // reporting every dated line out of period.
+                throw new Exception("ANNEE " + iAnnee + " HORS DES TABLES DE SEMAINES" + System.Environment.NewLine + e.Message, e);
             }
           return bReturn;
         }

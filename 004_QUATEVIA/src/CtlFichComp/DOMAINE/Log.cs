@@ -197,8 +197,9 @@ namespace CtlFichComp.DOMAINE
                     // report.
                     List<ErreurFichComp> l_Effectif = Effectif();
                     srLog_General.WriteLine("NB D'ENREGISTREMENTS LUS                                                    : {0}", _iNbLues);
-                    // The total adds the unidentifiable records, which have no entry in the list.
-                    srLog_General.WriteLine("NB D'ENREGISTREMENTS EN ERREUR                                              : {0}", l_Effectif.Count + _iNbErrNonID);
+                    // A record counts once, by its line number, whatever its number of errors; the
+                    // total adds the unidentifiable records, which have no entry in the list.
+                    srLog_General.WriteLine("NB D'ENREGISTREMENTS EN ERREUR                                              : {0}", l_Effectif.Select(f => f.iNumLigne).Distinct().Count() + _iNbErrNonID);
                     // "DONT :" appears only when listed errors exist, so unidentifiable records
                     // alone print their line without this heading.
                     if (l_Effectif.Count > 0)
