@@ -179,8 +179,8 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
                                Convert.ToInt32(enreg.Substring(OFS_NOSEM_RHS + ofs, TAILL_NOSEM_RHS).Trim());
 
                 // Records stays that have at least one week in the reporting year. The second pass
-                // in ctlCoherRHS needs this list. The list is an instance field and is never
-                // cleared, so it accumulates across calls on the same instance.
+                // in ctlCoherRHS needs this list, which ctlCoherRHS empties at the start of each
+                // file.
                 if (date_rhs >= mois_cloture_rhs)
                 {
                     sejour = enreg.Substring(OFS_NUM_SEJOUR + ofs, TAIL_NUM_SEJOUR).Trim();
@@ -240,6 +240,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
             int lgEnreg = 0;
 
             _nb_rhs_errformat = _nb_rhs_horsperiode = 0;
+            _lstSejAnnee.Clear();
             
             long lcpt_hors_periode,
                  lcpt_long_format,
@@ -250,12 +251,15 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
 
             lcpt_hors_periode = lcpt_long_format = lcpt_carac_ill = lcpt_finess = lcpt_frmt_ill = lcpt_nbr_ill = 0;
 
-            StreamReader srRhs = new StreamReader(sNomFicRHS, Encoding.Default);
-            StreamWriter swRhsR = new StreamWriter(sFicResult + ".tmp.txt", false, Encoding.Default);
-            StreamWriter swRhsLog = new StreamWriter(sFicLog, false, Encoding.Default);
+            StreamReader srRhs = null;
+            StreamWriter swRhsR = null;
+            StreamWriter swRhsLog = null;
 
             try
             {
+                srRhs = new StreamReader(sNomFicRHS, Encoding.Default);
+                swRhsR = new StreamWriter(sFicResult + ".tmp.txt", false, Encoding.Default);
+                swRhsLog = new StreamWriter(sFicLog, false, Encoding.Default);
                 taille_act_ccam = taille_gp_morbide = 0;
                 lNbLu = lNbIgnore = lNbErr = 0;
 
@@ -443,11 +447,11 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
             }
             finally
             {
-                swRhsLog.Close();
+                if (swRhsLog != null) swRhsLog.Close();
                 swRhsLog = null;
-                srRhs.Close();
+                if (srRhs != null) srRhs.Close();
                 srRhs = null;
-                swRhsR.Close();
+                if (swRhsR != null) swRhsR.Close();
                 swRhsR = null;
 
                 // The temporary file is deleted even when the check fails. The result file, the
@@ -527,7 +531,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
 
         /// <summary>
         /// Test driver. It runs the check once on a plain file and once on a grouped file, reusing
-        /// one instance and so one stay list.
+        /// one instance.
         /// </summary>
         [STAThread]
         private static void Main(string[] args)
