@@ -10,13 +10,13 @@ namespace CtlFichComp.COMMUN
     {
 
         /// <summary>
-        /// récupére la version de l'assembly, en string, tronqué à ses 5 premiers caractères
+        /// récupére la version de l'assembly, en string, sur ses trois premiers nombres
         /// </summary>
         public static string AssemblyVersion
         {
             get
             {
-                return Assembly.GetExecutingAssembly().GetName().Version.ToString().Substring(0, 5);
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
             }
         }
     }
