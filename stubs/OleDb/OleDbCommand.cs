@@ -6,12 +6,9 @@
 //                                              table, SQLite within the database)
 //  - SELECT * INTO t FROM [Text;DATABASE=d].[f#txt]  -> Jet's Text driver: imports the fixed-width
 //                                              file d\f.txt described by its section of d\schema.ini
-//  - FROM (SELECT ... FROM t ...) without alias -> the derived table is known by the name of the
-//                                              first table it reads, so that t.col in the outer query
-//                                              reaches its columns
 //  - a name Jet cannot resolve is a parameter for Jet: with no value given the statement fails
 //    with Jet's message.
-// "?" positional parameters, TRIM, Is Null and [names] are SQLite's too.
+// "?" positional parameters, TRIM, Is Null, [names] and derived tables without alias are SQLite's too.
 // A DROP TABLE of a missing table fails, as with Jet.
 using System;
 using System.Collections.Generic;
@@ -109,8 +106,6 @@ namespace System.Data.OleDb
 		{
 			string sRequete = Regex.Replace(CommandText, @"^\s*DELETE\s+\*\s+FROM\b", "DELETE FROM", RegexOptions.IgnoreCase);
 			sRequete = Regex.Replace(sRequete, @"^\s*CREATE\s+INDEX\s+(\w+)\s+ON\s+(\w+)", "CREATE INDEX [$2.$1] ON $2", RegexOptions.IgnoreCase);
-			sRequete = Regex.Replace(sRequete, @"\bFROM\s*\((?<q>\s*SELECT\b(?>[^()]+|\((?<p>)|\)(?<-p>))*(?(p)(?!)))\)(?=\s*(WHERE|GROUP|\)|$))",
-				m => "FROM (" + m.Groups["q"].Value + ") AS " + Regex.Match(m.Groups["q"].Value, @"\bFROM\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value, RegexOptions.IgnoreCase);
 
 			SqliteCommand MaReq = new SqliteCommand(sRequete, Connection.Cnx);
 			foreach (object oValeur in Params.Valeurs)

@@ -439,7 +439,7 @@ namespace traitement.chainage
 						// HOSP_FACT; only the count is logged. The second query below keeps only
 						// stays whose TYPSEJ is '1' or '2', labelled as finished stays, and only
 						// those are written to the error report.
-						MaReqSql = new OleDbCommand("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ) WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", MonAccesBase);
+						MaReqSql = new OleDbCommand("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ) HOSP_PMSI WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", MonAccesBase);
 						ResReq = MaReqSql.ExecuteReader();
 						
 						while(ResReq.Read()) 
@@ -453,7 +453,7 @@ namespace traitement.chainage
 
 						// TYPSEJ values '1' and '2' are compared as text, matching how the column
 						// is defined in the schema file.
-						MaReqSql = new OleDbCommand("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ AND SRHAB_REF.TYPSEJ IN ('1','2')) WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", MonAccesBase);
+						MaReqSql = new OleDbCommand("SELECT NUMADMIN FROM (SELECT DISTINCT NUMADMIN FROM HOSP_PMSI,SRHAB_REF WHERE HOSP_PMSI.NUMSEJ = SRHAB_REF.NUMSEJ AND SRHAB_REF.TYPSEJ IN ('1','2')) HOSP_PMSI WHERE NOT EXISTS(SELECT NUMADMIN FROM HOSP_FACT WHERE HOSP_FACT.NUMADMIN = HOSP_PMSI.NUMADMIN)", MonAccesBase);
 						ResReq = MaReqSql.ExecuteReader();
 						iNbAdmin = 0;
 
