@@ -56,6 +56,11 @@ namespace AgrafSsr.Tests
             Assert.Equal("\t\t\tDIFFERENCE DE GROUPAGE ", dif[1]);
             Assert.Equal("00000020620130802B009096Z01", dif.Last());
             Assert.Equal(1, dif.Count(l => l.StartsWith("0000")));
+
+            // Sans l'UM 1002 de 2013, l'erreur remonte et le RHA de genrha garde ses quatre lignes.
+            ano.lstUM = new List<UM> { Um("10029999990035032", "2012"), Um("10019999990025011", "9999") };
+            Assert.ThrowsAny<Exception>(() => ano.AnoRHS(Path.Combine(Data, "rhs.rtt.txt")));
+            Assert.Equal(4, File.ReadAllLines(ano.sFicRHA).Length);
         }
 
         [Fact]

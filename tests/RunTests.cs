@@ -46,7 +46,8 @@ namespace AgrafSsr.Tests
             }
         }
 
-        static Traitement_AgrafSSR Lancer(Form frm, string sRhs, string sHosp, string sMed, string sMedAtu, string sOption)
+        // Le lancement jusqu'à la boîte des UM : références chargées, UM lues des RHS et contrôlées (GestionUM).
+        static Traitement_AgrafSSR Preparer(string sRhs, string sHosp, string sUM, string sFinessRef = null)
         {
             string sW = Path.Combine(Path.GetTempPath(), "run_" + Guid.NewGuid().ToString("N"));
             foreach (string sDos in new[] { "sys", "tables", "doc" })
@@ -67,9 +68,9 @@ namespace AgrafSsr.Tests
             OTt.sFicSejEnt = sRhs;
             OTt.sFicFctEnt = Donnee("rsf.txt");
             OTt.sFicHpfEnt = sHosp;
-            OTt.sFicImportUMOri = Donnee("um.txt");
+            OTt.sFicImportUMOri = sUM;
             OTt.sFichierReference = OCnfTt.sDirRef + "\\ref_autormed.txt";
-            OTt.sFichierReferenceFINESS = OCnfTt.sDirRef + "\\finess.ref";
+            OTt.sFichierReferenceFINESS = sFinessRef ?? OCnfTt.sDirRef + "\\finess.ref";
             OTt.InitialiseReference();
             OTt.InitialiseFINESSReference();
 
@@ -81,8 +82,19 @@ namespace AgrafSsr.Tests
             OTt.OCtrlUMCurr.lstUMRef = OChUM.RenvoiListeUM();
             OTt.GestionUM();
             OTt.CreationFichierUMFmtImport(OTt.sFicImportUMRtt, OTt.lstUM);
-            var OGrUMCurr = new traitement.GestionUM.OGestionUM { sFichierSauvegarde = OCnfTt.sFicUMSvg, sFichierSauvegardeMnf = OCnfTt.sFicUMSvgMnf,
+            return OTt;
+        }
+
+        static traitement.GestionUM.OGestionUM BoiteUM(Traitement_AgrafSSR OTt)
+        {
+            return new traitement.GestionUM.OGestionUM { sFichierSauvegarde = OTt.OCnfCurr.sFicUMSvg, sFichierSauvegardeMnf = OTt.OCnfCurr.sFicUMSvgMnf,
                 lstUMCurr = OTt.lstUM, lstAutorRef = OTt.lstAutorisationRef, lstFinessRef = OTt.lstFinessRef };
+        }
+
+        static Traitement_AgrafSSR Lancer(Form frm, string sRhs, string sHosp, string sMed, string sMedAtu, string sOption)
+        {
+            Traitement_AgrafSSR OTt = Preparer(sRhs, sHosp, Donnee("um.txt"));
+            var OGrUMCurr = BoiteUM(OTt);
             OGrUMCurr.ShowDialog(frm);
             Assert.True(OGrUMCurr.bValidation);
             OTt.lstUM = OGrUMCurr.lstUMCurr;
@@ -137,6 +149,53 @@ namespace AgrafSsr.Tests
                 Assert.Equal("9200001", Lignes(oData, ".medthrombo").Single().Substring(27, 9).Trim());
             }
             Directory.Delete(Settings.Default.RepertoireTravail, true);
+        }
+
+        [Fact]
+        public void LesUMGardentLeurDeclarationSSREtUneAutorisationInconnueResteAChoisir()
+        {
+            string sDir = Path.Combine(Path.GetTempPath(), "run_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sDir);
+            string sRef = Path.Combine(sDir, "finess.ref"), sUM = Path.Combine(sDir, "um.txt"), sRhs = Path.Combine(sDir, "rhs.txt");
+            // Référentiel FINESS par année (sans 9999) ; l'UM 0001 est d'abord déclarée sous un FINESS étranger (A105, effacé).
+            File.WriteAllLines(sRef, new[] { "Finess_PMSI;NoFinessEta;RaiSocEt;Ssr;Annee", "999999001;999999002;CENTRE SSR TEST;O;2013" });
+            File.WriteAllLines(sUM, new[] { "0001999999102501C" }.Concat(File.ReadAllLines(Donnee("um.txt"))));
+            Traitement_AgrafSSR OTt = Preparer(Donnee("rhs.txt"), Donnee("hospfact.txt"), sUM, sRef);
+            Assert.Equal("999999002", OTt.lstUM.Single(u => u.CodeUM == "0001").FinessGeographique);
+            Directory.Delete(Settings.Default.RepertoireTravail, true);
+
+            // Sans fichier d'UM ni sauvegarde, les UM viennent des RHS : l'autorisation 599 (UM 0001) est hors référence.
+            string[] tsRhs = File.ReadAllLines(Donnee("rhs.txt"));
+            tsRhs[0] = tsRhs[0].Substring(0, 132) + "599" + tsRhs[0].Substring(135);
+            File.WriteAllLines(sRhs, tsRhs);
+            var OGrUM = BoiteUM(Preparer(sRhs, Donnee("hospfact.txt"), ""));
+            string[] tsAutor = null;
+            using (var frm = new Form())
+            using (var tm = new Timer { Interval = 100 })
+            {
+                tm.Tick += (s, e) =>
+                {
+                    tsAutor = ((DataGridView)OGrUM.Controls["dgvGestionUM"]).Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Autorisations"].Value.ToString()).ToArray();
+                    OGrUM.Close();
+                };
+                tm.Start();
+                OGrUM.ShowDialog(frm);
+            }
+            Assert.Equal(new[] { "", "SSR affections de l appareil locomoteur" }, tsAutor);
+            Directory.Delete(Settings.Default.RepertoireTravail, true);
+            Directory.Delete(sDir, true);
+        }
+
+        [Fact]
+        public void UnFichierDeRHSVideArreteLeTraitementSurLErreurDeConversion()
+        {
+            // Le contrôle de format échoue avant d'écrire ses journaux : le rapport manque, l'erreur et sa cause restent.
+            string sRhs = Path.GetTempFileName();
+            Exception ex = Assert.ThrowsAny<Exception>(() => Lancer(sRhs, Donnee("hospfact.txt"), "", "", "1"));
+            Assert.Contains("Aucun enregistement dans le fichier d'entrée", ex.Message);
+            Assert.Contains("Traitement préliminaire ANSI", ex.InnerException.Message);
+            Directory.Delete(Settings.Default.RepertoireTravail, true);
+            File.Delete(sRhs);
         }
 
         [Fact]

@@ -219,12 +219,16 @@ namespace ZWBONSIkkaud0iexnB
             catch (Exception ex)
             {
                 // The report is written on failure too, so that errors found up to that point are
-                // kept. If the temp log or the ANSI log does not exist yet, CreerRapport throws
-                // and hides the first error.
-                CreerRapport();
-                // Only the message of the first exception is kept here, with its inner exception
-                // rather than the exception itself.
-                throw new OException("Contrôle de format des RHS" + Environment.NewLine + ex.Message, ex.InnerException, "ControlFmt");
+                // kept. If the temp log or the ANSI log does not exist yet, no report is written
+                // and the first error is still the one passed on, as inner exception.
+                try
+                {
+                    CreerRapport();
+                }
+                catch
+                {
+                }
+                throw new OException("Contrôle de format des RHS" + Environment.NewLine + ex.Message, ex, "ControlFmt");
             }
             finally
             {
@@ -401,11 +405,13 @@ namespace ZWBONSIkkaud0iexnB
         private void CreerRapport()
         {
             StreamReader OSRreader1 = new StreamReader(GetFicLogFmtTmp(), System.Text.Encoding.Default);
-            StreamReader OSRreader2 = new StreamReader(GetFicLogAnsi(), System.Text.Encoding.Default);
-            StreamWriter OSWreader = new StreamWriter(GetFicLogFmt(), false, System.Text.Encoding.Default);
+            StreamReader OSRreader2 = null;
+            StreamWriter OSWreader = null;
             string sLine = String.Empty;
             try
             {
+                OSRreader2 = new StreamReader(GetFicLogAnsi(), System.Text.Encoding.Default);
+                OSWreader = new StreamWriter(GetFicLogFmt(), false, System.Text.Encoding.Default);
                 OSWreader.WriteLine("------------------------------------------------------------------------");
                 OSWreader.WriteLine("\t\t\tCONTROLE PREALABLE DES RHS");
                 OSWreader.WriteLine();
@@ -430,8 +436,10 @@ namespace ZWBONSIkkaud0iexnB
             finally
             {
                 OSRreader1.Close();
-                OSRreader2.Close();
-                OSWreader.Close();
+                if (OSRreader2 != null)
+                    OSRreader2.Close();
+                if (OSWreader != null)
+                    OSWreader.Close();
                 sLine = null;
             }
         }

@@ -135,9 +135,9 @@ namespace traitement
             }
 
             /// <summary>
-            /// True for null-free input only if at least one character has a numeric value.
-            /// Example: "12A" gives 2 and passes, "ABC" gives -1 and fails. An empty string makes
-            /// Max throw, which is caught and returns false.
+            /// True for null-free input only if every character has a numeric value.
+            /// Example: "12A" gives -1 and fails, "123" gives 1 and passes. An empty string makes
+            /// Min throw, which is caught and returns false.
             /// </summary>
             protected static bool TestEntierPositif(string UM, string sNomChamp)
             {
@@ -149,7 +149,7 @@ namespace traitement
                     {
                         int[] iVerif = new int[UM.Length];
                         iVerif = UM.ToCharArray().Select(c => (int)Char.GetNumericValue(c)).ToArray();
-                        return iVerif.Max() >= 0;
+                        return iVerif.Min() >= 0;
                     }
                     catch
                     {

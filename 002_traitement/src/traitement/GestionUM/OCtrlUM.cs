@@ -228,11 +228,10 @@ namespace traitement.GestionUM
                         lstUMCtrl.Clear();
                         try
                         {
-                            // Last() throws InvalidOperationException when the FINESS has no SSR
-                            // entry, and the catch turns this into no match. The year test is a
-                            // substring Contains on the last matching Annee value, so a stored
-                            // "20132014" matches both 2013 and 2014.
-                            lstUMCtrl = lstUM.Where(h => h.CodeUM == UMtmp.CodeUM && lstFinessRef.Where(g => g.NoFinessEta == h.FinessGeographique && g.Ssr == "O").Select(k => k.Annee).Last().Contains(UMtmp.Annee)).ToList();
+                            // A declaration whose FINESS has no SSR entry is no match; the others
+                            // are still kept. The year test is a substring Contains on the last
+                            // matching Annee value, so a stored "20132014" matches both 2013 and 2014.
+                            lstUMCtrl = lstUM.Where(h => h.CodeUM == UMtmp.CodeUM && lstFinessRef.Where(g => g.NoFinessEta == h.FinessGeographique && g.Ssr == "O").Select(k => k.Annee).LastOrDefault()?.Contains(UMtmp.Annee) == true).ToList();
                         }
                         catch (InvalidOperationException)
                         {

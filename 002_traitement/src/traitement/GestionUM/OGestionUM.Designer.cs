@@ -275,7 +275,7 @@ namespace traitement.GestionUM {
         private string RenvoiLibelleAutorisation(string _sCode) {
             string sAutorisation = String.Empty;
             try {
-                if (_sCode.Trim() != string.Empty) { sAutorisation = lstAutorRef.Find(g => g.CodeAutorMed == _sCode).Libelle; }
+                if (_sCode.Trim() != string.Empty) { sAutorisation = lstAutorRef.Find(g => g.CodeAutorMed == _sCode)?.Libelle ?? string.Empty; }
             } catch (Exception ex) { throw new Exception("RenvoiCodeAurorisation()" + Environment.NewLine + ex.Message, ex.InnerException); } finally {
                 if (sAutorisation == string.Empty) { sAutorisation = new AutorMed().Libelle; }
             }

@@ -144,6 +144,7 @@ namespace traitement.chainage
 			int iNbSexe  = 0;
 			int iNbSecu  = 0;
 			int iNbDate  = 0;
+			int iNbErr   = 0;
 			bool bSexe;
 			bool bSecu;
 			bool bDate;
@@ -184,6 +185,7 @@ namespace traitement.chainage
 							if (bSecu) iNbSecu ++;
 							if (bSexe) iNbSexe ++;
 							if (bDate) iNbDate ++;
+							if (bSecu || bDate || bSexe) iNbErr ++;
 							sKEY = sKEYTmp;
 						}
 					}
@@ -191,7 +193,7 @@ namespace traitement.chainage
 				
 				// Runs after the loop so the counters are final; it copies the detail lines
 				// appended to the temporary log.
-				CreaLogChainage(iNbRead, iNbSecu, iNbDate, iNbSexe );
+				CreaLogChainage(iNbRead, iNbSecu, iNbDate, iNbSexe, iNbErr );
 			}
 			catch (Exception EErr)
 			{
@@ -302,10 +304,11 @@ namespace traitement.chainage
 			}
 		}
 
-		public void CreaLogChainage(int iNbLues, int iNbSecu, int iNbDate, int iNbSex)
+		public void CreaLogChainage(int iNbLues, int iNbSecu, int iNbDate, int iNbSex, int iNbErr)
 		{
-			StreamReader strRead  = new StreamReader(sFicLogTmp, Encoding.Default);
+			// The report is opened first: when it cannot be created, no reader is left open.
 			StreamWriter strWrite = new StreamWriter(sFicLog,    false,   Encoding.Default);
+			StreamReader strRead  = new StreamReader(sFicLogTmp, Encoding.Default);
 
 			string sLigne  = string.Empty;
 
@@ -321,10 +324,10 @@ namespace traitement.chainage
 				strWrite.WriteLine("------------------------------------------");
 				strWrite.WriteLine(); 
 				strWrite.WriteLine("\tNombre d'enregistrements lus      : {0}", iNbLues.ToString());
-				// Counters are per field, so a stay with two bad fields is counted twice; correct
-				// and erroneous totals are field counts, not distinct stays.
-				strWrite.WriteLine("\tNombre d'enregistrements corrects : {0}", (iNbLues - iNbDate - iNbSecu - iNbSex).ToString());
-				strWrite.WriteLine("\tNombre d'enregistrements erronés  : {0}", (iNbDate + iNbSecu + iNbSex).ToString());
+				// Correct and erroneous totals count stays; the detail counters below are per
+				// field, so a stay with two bad fields appears in two of them.
+				strWrite.WriteLine("\tNombre d'enregistrements corrects : {0}", (iNbLues - iNbErr).ToString());
+				strWrite.WriteLine("\tNombre d'enregistrements erronés  : {0}", iNbErr.ToString());
 				strWrite.WriteLine("\t\tdont erreur(s) sur le n° de sécurité sociale : {0}", iNbSecu.ToString());
 				strWrite.WriteLine("\t\tdont erreur(s) sur la date de naissance      : {0}", iNbDate.ToString());
 				strWrite.WriteLine("\t\tdont erreur(s) sur le sexe du patient        : {0}", iNbSex.ToString());

@@ -252,11 +252,11 @@ namespace traitement.chainage
 				sLigneCurr = StrIn.ReadLine();
 
 				// Traitement du premier enregistrement
-				if(sLigneCurr.Length > 59)
+				if(sLigneCurr != null && sLigneCurr.Length > 59)
 				{
-					// The first line is trimmed before padding, while later lines keep their raw
-					// substring. It is also tested against a fixed length of 59 rather than the
-					// field bounds used in the loop.
+					// The number is trimmed before padding, here as in the loop. The first line
+					// is tested against a fixed length of 59 rather than the field bounds used in
+					// the loop.
 					sNoDossierCurr = sLigneCurr.Substring(OFmtRSF_A.POS_NUM_ENTREE,OFmtRSF_A_SSR.LG_NUM_ENTREE).Trim();
 					StrOut.WriteLine("{0}{1}",sNoDossierCurr.PadLeft(OFmtRSF_A.LG_NUMADMINSEJ),sNoDossierCurr.PadLeft(OFmtRSF_A_SSR.LG_NUM_ENTREE));
 				}
@@ -271,7 +271,7 @@ namespace traitement.chainage
 						// Duplicates are dropped only when they sit on consecutive lines, because
 						// only the last written number is kept for comparison. The sort run
 						// afterwards with FILTER(DUPLICATES,RECORD) removes the rest.
-						sNoDossierCurr = sLigneCurr.Substring(OFmtRSF_A.POS_NUM_ENTREE,OFmtRSF_A_SSR.LG_NUM_ENTREE);
+						sNoDossierCurr = sLigneCurr.Substring(OFmtRSF_A.POS_NUM_ENTREE,OFmtRSF_A_SSR.LG_NUM_ENTREE).Trim();
 						// Suppression des doublons
 						if(sNoDossierCurr != sNoDossierMem)
 						{
@@ -301,11 +301,14 @@ namespace traitement.chainage
 		private void CreateFichCont(string FicEntree, string FicSortie)
 		{
 			StreamReader StrLectureCurr = new StreamReader(FicEntree,Encoding.Default);
-			StreamWriter StrSortieCurr = new StreamWriter(FicSortie,false,Encoding.Default);
-			StreamWriter StrLogCurr = new StreamWriter(sFicLog,false,Encoding.Default);
-			StreamWriter StrErrCurr = new StreamWriter(sFicErr,false,Encoding.Default);
+			StreamWriter StrSortieCurr = null;
+			StreamWriter StrLogCurr = null;
+			StreamWriter StrErrCurr = null;
 			try
 			{
+				StrSortieCurr = new StreamWriter(FicSortie,false,Encoding.Default);
+				StrLogCurr = new StreamWriter(sFicLog,false,Encoding.Default);
+				StrErrCurr = new StreamWriter(sFicErr,false,Encoding.Default);
 
 				int nbSansErrEnreg = 0;
 				int nbEnregMalForm = 0;
@@ -373,10 +376,13 @@ namespace traitement.chainage
 			}
 			finally
 			{
-				StrLogCurr.Close();
-				StrSortieCurr.Close();
+				if (StrLogCurr != null)
+					StrLogCurr.Close();
+				if (StrSortieCurr != null)
+					StrSortieCurr.Close();
 				StrLectureCurr.Close();
-				StrErrCurr.Close();
+				if (StrErrCurr != null)
+					StrErrCurr.Close();
 			}
 
 		}

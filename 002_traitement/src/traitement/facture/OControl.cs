@@ -153,11 +153,12 @@ namespace traitement.facture
 			// fact.err is read from the work directory passed in; it is expected to have been
 			// written by the native check.
 			StreamReader SR = new StreamReader (sFicOut + "\\fact.err", Encoding.Default);
-			StreamWriter SW = new StreamWriter (sFicLog, false, Encoding.Default);
+			StreamWriter SW = null;
 			string sEnrgt = String.Empty;
 			
 			try
 			{
+				SW = new StreamWriter (sFicLog, false, Encoding.Default);
 				SW.WriteLine ("------------------------------------------------------------------------");
 				SW.WriteLine ("\t\t\tCONTROLE SUR RSF");
 				SW.WriteLine ();
@@ -175,7 +176,8 @@ namespace traitement.facture
 			finally
 			{
 				SR.Close();
-				SW.Close();
+				if (SW != null)
+					SW.Close();
 				sEnrgt = null;
 			}
 		}

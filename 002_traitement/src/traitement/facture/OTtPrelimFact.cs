@@ -131,8 +131,8 @@ using commun;
 			commun.OAnyToAnsi OAny2Ansi = new commun.OAnyToAnsi();
 			OAny2Ansi.CreaAny2Ansi (sFicUtil,TmpCol.BasePath+"rsf.ansi", TmpCol.BasePath+"rsf.ansi.log", 1, 4000);
 			StreamReader sr = new StreamReader(TmpCol.BasePath+"rsf.ansi", System.Text.Encoding.Default);
-			StreamWriter swRTT = new StreamWriter(sFicFactRtt, false, System.Text.Encoding.Default);
-			StreamWriter swERR = new StreamWriter(sFicLog, false, System.Text.Encoding.Default); // 07/06/05
+			StreamWriter swRTT = null;
+			StreamWriter swERR = null; // 07/06/05
 			StringBuilder sbNumPMSI = new StringBuilder(255); // 02/05/07
 
 			string sTest = string.Empty;
@@ -147,6 +147,8 @@ using commun;
 
 			try
 			{
+				swRTT = new StreamWriter(sFicFactRtt, false, System.Text.Encoding.Default);
+				swERR = new StreamWriter(sFicLog, false, System.Text.Encoding.Default);
 				et();
 
                 swERR.WriteLine("------------------------------------------------------------------------");
@@ -168,11 +170,12 @@ using commun;
 							oRSFType.Typage(line.Substring(0,1));
 							
 							cpt_rec_tot_ok++;
-							// If the line is too short to hold the entry number, it is logged here
-							// but not added to cpt_rec_ko.
+							// If the line is too short to hold the entry number, it is logged and
+							// rejected here.
 							if (line.Length < OFmtRSF_A.POS_NUM_ENTREE+OFmtRSF_A_SSR.LG_NUM_ENTREE)
 							{
-								swERR.WriteLine("ligne n°{2} [LONGUEUR INCORRECTE :{1} car trouvés, {0} car attendus] :"+ line, oRSFType.iLongSus, line.Length, cpt_rec_tot_ok.ToString("########0") ) ;
+								swERR.WriteLine("ligne n°{2} [LONGUEUR INCORRECTE :{1} car trouvés, {0} car attendus] :{3}", oRSFType.iLongSus, line.Length, cpt_rec_tot_ok.ToString("########0"), line ) ;
+								cpt_rec_ko++;
 							}
 							else
 							{
@@ -185,7 +188,7 @@ using commun;
 								}
 								else if (oRSFType.iLongSus != line.Length)
 								{
-                                    swERR.WriteLine("ligne n°{2} [LONGUEUR INCORRECTE :{1} car trouvés, {0} car attendus] :"+ line, oRSFType.iLongSus, line.Length, cpt_rec_tot_ok.ToString("########0") ) ;
+                                    swERR.WriteLine("ligne n°{2} [LONGUEUR INCORRECTE :{1} car trouvés, {0} car attendus] :{3}", oRSFType.iLongSus, line.Length, cpt_rec_tot_ok.ToString("########0"), line ) ;
 									cpt_rec_ko++;
 								}
 								else
@@ -249,17 +252,19 @@ using commun;
 			}
 			catch (Exception t)
 			{
-				// Only the message of the caught exception is kept. The inner exception passed on
-				// is the caught exception's own inner one, so its stack trace is lost.
-				throw new OException("Traitement préliminaire RSF" + Environment.NewLine + t.Message, t.InnerException);
+				// The message of the caught exception is repeated, and the caught exception itself
+				// is passed on as inner exception.
+				throw new OException("Traitement préliminaire RSF" + Environment.NewLine + t.Message, t);
 			}
 			finally
 			{
 				// The finally block closes the streams whether or not an exception was raised, so
 				// the temp and log files are released before the exception reaches the caller.
-				swRTT.Close();
+				if (swRTT != null)
+					swRTT.Close();
 				sr.Close();
-				swERR.Close ();
+				if (swERR != null)
+					swERR.Close ();
 			}
 		}
 

@@ -334,7 +334,8 @@ namespace traitement.sejour {
                 srRHA.Close();
                 srRHSTrt.Close();
             }
-            catch {
+            catch (Exception ex) {
+                throw new OException("Ajout des UM dans le fichier RHA" + Environment.NewLine + ex.Message, ex);
             }
             finally {
                 if (srRHA != null) {
@@ -352,7 +353,8 @@ namespace traitement.sejour {
                     swRHT = null;
                 }
             }
-            // The temporary file replaces the RHA file only after all streams are closed.
+            // The temporary file replaces the RHA file only after all streams are closed, and
+            // only when every line was written.
             System.IO.File.Copy(sFicRHA + ".tmp.txt", sFicRHA, true);
             File.Delete(sFicRHA + ".tmp.txt");
 
@@ -365,11 +367,12 @@ namespace traitement.sejour {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Creer_lst_dif() {
             StreamReader srLogDIff = new StreamReader(_FicDif, Encoding.Default);
-            StreamWriter swLogDIff = new StreamWriter(sLogDIFF, false, Encoding.Default);
+            StreamWriter swLogDIff = null;
 
             string sFic = string.Empty;
 
             try {
+                swLogDIff = new StreamWriter(sLogDIFF, false, Encoding.Default);
                 // The header lists the fixed field widths of each .dif line; the lines themselves
                 // are copied below unchanged.
                 swLogDIff.WriteLine("------------------------------------------------------------------------");
@@ -399,7 +402,8 @@ namespace traitement.sejour {
             }
             finally {
                 srLogDIff.Close();
-                swLogDIff.Close();
+                if (swLogDIff != null)
+                    swLogDIff.Close();
                 sFic = null;
             }
         }

@@ -961,6 +961,7 @@ namespace traitement.sejour
       finally
       {
         oCtrier = null;
+        sr1.Close();
         sr1 = null;
       }
     }
@@ -1177,6 +1178,7 @@ namespace traitement.sejour
       finally
       {
         oCtrier = null;
+        sr1.Close();
         sr1 = null;
       }
     }
@@ -1351,6 +1353,8 @@ namespace traitement.sejour
       }
       finally
       {
+        sr1.Close();
+        sw1.Close();
         sr1 = null;
         if (File.Exists(this.sFicLogCtlExp + ".srt"))
         {
