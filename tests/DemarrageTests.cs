@@ -25,13 +25,14 @@ namespace AgrafSsr.Tests
             readonly string sXdgAvant = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             readonly Timer tmMessage = new Timer { Interval = 200 };
             public OFrmPp Frm;
+            public Func<Form, bool> Reponse;     // rend vrai pour une boîte qu'il a traitée lui-même
 
             public Session([CallerMemberName] string sNom = "")
             {
                 Base = Dossier(sNom);
                 tmMessage.Tick += (s, e) =>
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is OFrmPp) && !(f is FrmParam)).ToList())
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is OFrmPp) && !(f is FrmParam) && !(Reponse?.Invoke(f) ?? false)).ToList())
                     {
                         Messages.Add(f.Text);
                         f.Close();
@@ -98,6 +99,41 @@ namespace AgrafSsr.Tests
                 Assert.Equal(7, cbPeriode.Items.Count);
                 Assert.Equal("Période de test (M0)", cbPeriode.Items[6]);
                 Assert.Contains("signature=\"" + s.Champ<string>("sSignature") + "\"", File.ReadAllText("sys/agraf-ssr.sig"));
+            }
+        }
+
+        [Fact]
+        public void UnProfilQuiNePeutEtreCreeEstSignaleEtLaFenetreSeLibere()
+        {
+            using (var s = new Session())
+            {
+                File.WriteAllText(Path.Combine(s.Base, "QUATEVIA"), "");     // un fichier à la place du dossier du profil
+                var frm = new OFrmPp();                                      // échec avant OCnfTt et OGstTt
+                frm.Dispose();
+                Assert.Equal(new[] { "Avertissement" }, s.Messages);
+            }
+        }
+
+        [Fact]
+        public void LEnvoiEPMSIDeposeLePanierDansLeDossierDeEpopClientCfg()
+        {
+            using (var s = new Session())
+            {
+                s.Demarrer();
+                string sExp = Path.Combine(s.Base, "999999001.2013.4.ano_rha_rsfa.zip"), sDepot = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "outbox", "demarrage");
+                File.WriteAllText(sExp, "zip");
+                typeof(OFrmPp).GetField("sFicExport", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s.Frm, sExp);
+                s.Reponse = f =>
+                {
+                    if (!(f is Quatevia.ePOP3.Interface.Client.EPMSILoginForm)) return false;
+                    foreach (TextBox tb in f.Controls.OfType<TextBox>()) tb.Text = "demarrage";
+                    f.BeginInvoke((Action)(() => f.Controls.OfType<Button>().First().PerformClick()));     // OK
+                    return true;
+                };
+                s.Appel("btEnvoiEPop_Click", s.Frm, EventArgs.Empty);
+                Assert.Empty(s.Messages);
+                Assert.Equal("zip", File.ReadAllText(Path.Combine(sDepot, Path.GetFileName(sExp))));     // Outbox=outbox lu par LoadFromFile
+                Directory.Delete(sDepot, true);
             }
         }
 

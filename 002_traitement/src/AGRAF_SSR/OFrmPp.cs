@@ -251,10 +251,12 @@ namespace AGRAF_SSR
 		[System.Diagnostics.DebuggerNonUserCode]
 		protected override void Dispose( bool disposing )
 		{
-			// OGstTt and OCnfTt are disposed before the designer components. They are assumed
-			// non-null, which holds only if the constructor got past their creation.
-			OGstTt.Dispose();
-			OCnfTt.Dispose();
+			// OGstTt and OCnfTt are disposed before the designer components; they stay null when
+			// the constructor failed before their creation.
+			if ( OGstTt != null )
+				OGstTt.Dispose();
+			if ( OCnfTt != null )
+				OCnfTt.Dispose();
 			
 			if( disposing && (components != null) )
 			{
@@ -1614,11 +1616,9 @@ namespace AGRAF_SSR
 				OGstTt.EcritVariableIni( "FichierRHS", this.ztPathRhs.Text.Trim() );
 				OGstTt.EcritVariableIni( "StatutMED", ((int)xpGroupBox1.Status).ToString() );
 				OGstTt.EcritVariableIni( "OptionsMED", RenvoiOptionMED() );
-				// The stored "FichierUM" value is the previous sFicUM, and sFicUM takes the
-				// text-box value only on the next line. Keep this order in mind when moving either
-				// line.
-				OGstTt.EcritVariableIni( "FichierUM", this.sFicUM );
+				// sFicUM takes the text-box value (typed or cleared) before it is stored.
 				this.sFicUM = this.tbFicImportUM.Text;
+				OGstTt.EcritVariableIni( "FichierUM", this.sFicUM );
 
 				// The UM error state is reset before the number check and the reference loads, so
 				// errors from the last run do not appear in this one.
@@ -1697,7 +1697,8 @@ namespace AGRAF_SSR
 
 				// The UM dialog opens on the first run, after a new UM file is chosen, or when the
 				// data has changed. Otherwise the existing UM list is written out again without
-				// asking the user.
+				// asking the user. The finally block below sets TraitementInitial back on every
+				// run: OTt is new at each click and only GestionUM fills its UM list.
 				if (TraitementInitial || ModifFichierEnt || OTt.VerifDonneesMod())
 				{
 					ModifFichierEnt = false;
@@ -1775,7 +1776,15 @@ namespace AGRAF_SSR
 				OTt.Dispose();
 
 			}
-			GestionLog();
+			try
+			{
+				GestionLog();
+			}
+			catch ( Exception uex )
+			{
+				MessageBox.Show(uex.Message, "Avertissement", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
 			// The general report opens on its own only when the status text does not say the run
 			// was cancelled. Both catch blocks above set that text.
 			if ( this.sbEtTt.Text != "Traitement annulé" )
