@@ -46,8 +46,9 @@ namespace commun
 						case 3:
 							throw new OException ("Problème d'écriture du rapport" + Environment.NewLine);
 						default:
-							// No line accepted is reported as an empty input; every line read
-							// being accepted is also rejected here, as unusable.
+							// any2ansi returns the lines read, kept and rejected in that order, so
+							// lNbLuOk holds the lines read and lNbLuLigne the rejected ones: an
+							// empty input, or one whose every line is rejected, is refused.
 							if (lNbLuOk == 0)
 								throw new OException ("Aucun enregistement dans le fichier d'entrée" + Environment.NewLine);
 							else

@@ -15,9 +15,9 @@ namespace commun
         /// <returns></returns>
         public OTable_BD(string pSgnAppli, string pSgnCNAM)
         {
+            OTabCreateBD();
             _ExpCurr = new OCommun_BD._Export(pSgnAppli, pSgnCNAM);
             _DatimCurr = new OCommun_BD._DatIm();
-            OTabCreateBD();
         }
 
         /// <summary>

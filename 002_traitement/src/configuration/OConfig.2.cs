@@ -84,8 +84,8 @@ namespace configuration
             return _sDirOut = newSDirOut;
         }
         /// <summary>
-        /// Each read appends "\AGRAFSSR" to the stored path, creating that folder if needed, so a
-        /// second read returns a nested path.
+        /// Returns the "\AGRAFSSR" subfolder of the stored path, creating it if needed; the stored
+        /// path is left as set.
         /// </summary>
         public string sDirWksPmsi
         {
@@ -95,17 +95,11 @@ namespace configuration
                     throw new Exception("Répertoire des fichiers de travail non initialisé");
                 if (!Directory.Exists(_sDirWksPmsi))
                     throw new Exception("Répertoire des fichiers de travail non existant");
-                if (Directory.Exists(_sDirWksPmsi + "\\AGRAFSSR"))
-                {
-                    _sDirWksPmsi = _sDirWksPmsi + "\\AGRAFSSR";
-                }
-
-                else
+                if (!Directory.Exists(_sDirWksPmsi + "\\AGRAFSSR"))
                 {
                     Directory.CreateDirectory(_sDirWksPmsi + "\\AGRAFSSR");
-                    _sDirWksPmsi = _sDirWksPmsi + "\\AGRAFSSR";
                 }
-                return _sDirWksPmsi;
+                return _sDirWksPmsi + "\\AGRAFSSR";
             }
             set
             {

@@ -416,16 +416,22 @@ namespace configuration
             // Disabling the resolver stops external entities and DTDs from being fetched while
             // reading the signature file.
             xrSignature.XmlResolver = null;
-            while (xrSignature.Read())
+            try
             {
-                // If the element appears more than once, the last signature attribute wins; if it
-                // is missing, s stays empty.
-                if (xrSignature.Name == this.RenvoiNomLogiciel().ToLower() && xrSignature.NodeType == XmlNodeType.Element)
+                while (xrSignature.Read())
                 {
-                    s = xrSignature.GetAttribute("signature");
+                    // If the element appears more than once, the last signature attribute wins; if it
+                    // is missing, s stays empty.
+                    if (xrSignature.Name == this.RenvoiNomLogiciel().ToLower() && xrSignature.NodeType == XmlNodeType.Element)
+                    {
+                        s = xrSignature.GetAttribute("signature");
+                    }
                 }
             }
-            xrSignature.Close();
+            finally
+            {
+                xrSignature.Close();
+            }
 
             // The comparison is exact and case-sensitive.
             if (s != sSgnACmp)

@@ -123,11 +123,15 @@ public DateTime RenvDimPrecSemDu4 (DateTime dt4DuMois)
 		public string RenvoiPer (ComboBox OPeriode)
 		{
 			string sPer = OPeriode.Text;
+			string sPeriode = RenvoiPeriode();
 			int iPer ;
+			// Same fallback to monthly as CreaPeriode, which built the list.
+			if (sPeriode!="6" && sPeriode!="3" && sPeriode!="2" && sPeriode!="1")
+				sPeriode = "1";
 			if (sPer.Trim()!=String.Empty && OPeriode.Items.Contains (sPer))
-				iPer = (OPeriode.Items.IndexOf (sPer) + 1) * Convert.ToInt32 (RenvoiPeriode());
+				iPer = (OPeriode.Items.IndexOf (sPer) + 1) * Convert.ToInt32 (sPeriode);
 			else
-				iPer = (OPeriode.SelectedIndex + 1) * Convert.ToInt32 (RenvoiPeriode());
+				iPer = (OPeriode.SelectedIndex + 1) * Convert.ToInt32 (sPeriode);
 			
 			// An unselected box with no matching text gives index -1 and so a value of 0; this
 			// guard then sets 1 only for a negative result.

@@ -148,8 +148,8 @@ namespace exportation
             }
         }
         /// <summary>
-        /// Writes the header with the file count and signatures, then the lines of one file. The
-        /// list is sorted first, so only the first path in ordinal order is written.
+        /// Writes the header with the file count and signatures, then the lines of each queued
+        /// file, in ordinal order of their paths.
         /// </summary>
         public void GenereExport()
         {
@@ -159,8 +159,7 @@ namespace exportation
                 if (File.Exists(OConfCurr.sDirExp + "/" + _sNomExp))
                     File.Delete(OConfCurr.sDirExp + "/" + _sNomExp);
                 _bExpOpen = _oDATIM.CreationDatim(OConfCurr.sDirExp + "/" + _sNomExp);
-                // Count padded to three digits: 9 files give "009". The count covers every queued
-                // file even though only one is written.
+                // Count padded to three digits: 9 files give "009".
                 _oDATIM.NbFic = _lstExport.Count.ToString().PadLeft(3, '0');
                 _oDATIM.SgnAppli = _sSgnAppli;
                 _oDATIM.SgnCNAM = _sSgnDATIM;
@@ -169,7 +168,8 @@ namespace exportation
                 _lstExport.Sort();
                 // Throws when nothing was queued; the catch then closes the export if it was
                 // opened.
-                using (System.IO.StreamReader sr = new System.IO.StreamReader(_lstExport[0]))
+                do
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(_lstExport[iNbFichierATraiter]))
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(_oDATIM._mySorExp.FileName, true, Encoding.Default))
                 {
                     string sLigne;
@@ -196,6 +196,7 @@ namespace exportation
                     sr.Close();
                     iNbFichierATraiter++;
                 }
+                while (iNbFichierATraiter < _lstExport.Count);
                 _oDATIM.FermerDatim();
             }
             catch (System.Exception objException)

@@ -10,30 +10,33 @@ namespace exportation
         public _DatIm()
         {
             _myBaseDeDonneesDatIm = new System.Data.DataTable();
+            System.Data.DataTable dtDatIm = myBaseDeDonneesDatIm;
         }
 
         private System.Data.DataTable _myBaseDeDonneesDatIm;
         /// <summary>
-        /// Each read adds the three columns and six rows again, so a second read throws on the
-        /// duplicate column. The accessors below rely on one read having been done to create the
-        /// rows.
+        /// The three columns and six rows are added on the first read, which the constructor does
+        /// for the accessors below.
         /// </summary>
         public System.Data.DataTable myBaseDeDonneesDatIm
         {
             get
             {
                
-                _myBaseDeDonneesDatIm.Columns.Add("Zone", System.Type.GetType("System.Int32"));
-                _myBaseDeDonneesDatIm.Columns.Add("Libelle", System.Type.GetType("System.String"));
-                _myBaseDeDonneesDatIm.Columns.Add("Valeur", System.Type.GetType("System.String"));
+                if (_myBaseDeDonneesDatIm.Columns.Count == 0)
+                {
+                    _myBaseDeDonneesDatIm.Columns.Add("Zone", System.Type.GetType("System.Int32"));
+                    _myBaseDeDonneesDatIm.Columns.Add("Libelle", System.Type.GetType("System.String"));
+                    _myBaseDeDonneesDatIm.Columns.Add("Valeur", System.Type.GetType("System.String"));
              
 
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 0, "Unique", "DATIM" });
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 1, "Versions applicatives", "" });
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 2, "Edition utilisateur", "" });
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 3, "Signature CNAM", "" });
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 4, "Nombre de fichiers à intégrer", "" });
-                _myBaseDeDonneesDatIm.Rows.Add(new object[] { 5, "Installation unicoque", "" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 0, "Unique", "DATIM" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 1, "Versions applicatives", "" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 2, "Edition utilisateur", "" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 3, "Signature CNAM", "" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 4, "Nombre de fichiers à intégrer", "" });
+                    _myBaseDeDonneesDatIm.Rows.Add(new object[] { 5, "Installation unicoque", "" });
+                }
                 return _myBaseDeDonneesDatIm;
             }
         }

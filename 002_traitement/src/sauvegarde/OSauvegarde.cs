@@ -326,7 +326,8 @@ namespace sauvegarde
                 {
                     _sSignDATIM += oPropOutil.CalculSignatureInFile(OConfCurr.sDirSauvIn + "\\" + _Par + ".medatu.ori.txt");
                 }
-                 // Throws if the work folder has no file starting with that name.
+                 // The pattern has no wildcard: it finds the file named exactly _Par.medthrombo,
+                 // which Traitement_AgrafSSR.Sauvegarde creates when absent.
                  _sSignDATIM += oPropOutil.CalculSignatureInFile(System.IO.Directory.GetFiles(OConfCurr.sDirWks, _Par + ".medthrombo")[0]);
                 
                  foreach (string sFic in lstSigSortie)

@@ -12,28 +12,33 @@ namespace sauvegarde
         public _DatIm() 
         {
             _mmyBaseDeDonneesDatIm = new System.Data.DataTable();
+            System.Data.DataTable dtDatIm = myBaseDeDonneesDatIm;
         }
 
         #region Description des champs constituants la table Datim
         private System.Data.DataTable _mmyBaseDeDonneesDatIm;
         
         /// <summary>
-        /// Each read adds columns and rows again; a second read throws on the duplicate column.
+        /// Columns and rows are added on the first read, which the constructor does for the
+        /// accessors below.
         /// </summary>
         public System.Data.DataTable myBaseDeDonneesDatIm
         {
             get
             {
-                _mmyBaseDeDonneesDatIm.Columns.Add("Zone", System.Type.GetType("System.Int32"));
-                _mmyBaseDeDonneesDatIm.Columns.Add("Libelle", System.Type.GetType("System.String"));
-                _mmyBaseDeDonneesDatIm.Columns.Add("Valeur", System.Type.GetType("System.String"));
+                if (_mmyBaseDeDonneesDatIm.Columns.Count == 0)
+                {
+                    _mmyBaseDeDonneesDatIm.Columns.Add("Zone", System.Type.GetType("System.Int32"));
+                    _mmyBaseDeDonneesDatIm.Columns.Add("Libelle", System.Type.GetType("System.String"));
+                    _mmyBaseDeDonneesDatIm.Columns.Add("Valeur", System.Type.GetType("System.String"));
 
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 0, "Unique", "DATIM" });
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 1, "Versions applicatives", "" });
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 2, "Edition utilisateur", "" });
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 3, "Signature CNAM", "" });
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 4, "Nombre de fichiers à intégrer", "" });
-                _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 5, "Installation unicoque", "" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 0, "Unique", "DATIM" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 1, "Versions applicatives", "" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 2, "Edition utilisateur", "" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 3, "Signature CNAM", "" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 4, "Nombre de fichiers à intégrer", "" });
+                    _mmyBaseDeDonneesDatIm.Rows.Add(new object[] { 5, "Installation unicoque", "" });
+                }
                 return _mmyBaseDeDonneesDatIm;
             }
         }

@@ -94,7 +94,7 @@ namespace traitement.rapport {
                     oStreamWriter.WriteLine("</CONT>");
 
                     for (int j = 0; j < this[i].Count; j++) {
-                        oStreamWriter.WriteLine("<FICERR name=\"{0}\"><![CDATA[{1}]]></FICERR>", this[i][j].sLib, this[i][j].sLog);
+                        oStreamWriter.WriteLine("<FICERR name=\"{0}\"><![CDATA[{1}]]></FICERR>", System.Security.SecurityElement.Escape(this[i][j].sLib), this[i][j].sLog);
                     }
 
                     oStreamWriter.WriteLine("</LOG>");
