@@ -138,6 +138,22 @@ namespace AgrafSsr.Tests
         }
 
         [Fact]
+        public void UnCheminMEDSaisiEstCeluiQueLeLancementRetient()
+        {
+            using (var s = new Session())
+            {
+                s.Demarrer();
+                string sRun = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "testdata", "run");
+                s.Champ<TextBox>("ztPathRhs").Text = Path.Combine(sRun, "rhs.txt");
+                s.Champ<TextBox>("ztPathRsf").Text = Path.Combine(sRun, "rsf.txt");
+                s.Champ<TextBox>("tbFicMED").Text = Path.Combine(sRun, "med.txt");     // saisi, sans le bouton
+                s.Appel("btLant_Click", s.Frm, EventArgs.Empty);                        // arrêté à la boîte des UM, fermée
+                Assert.Equal(Path.Combine(sRun, "med.txt"), s.Champ<string>("sFicMED"));
+                Assert.Equal(Path.Combine(sRun, "med.txt"), s.Champ<configuration.OGestionInterface>("OGstTt").RenvoiVariableIni("FichierMED"));
+            }
+        }
+
+        [Fact]
         public void LeGroupeMEDRestitueRepliRaccourcitLaFenetreEtUnClicLaRendEntiere()
         {
             using (var s = new Session())

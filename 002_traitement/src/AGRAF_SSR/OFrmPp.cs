@@ -1607,11 +1607,10 @@ namespace AGRAF_SSR
 				if ( !File.Exists( this.ztPathRsf.Text.Trim() ) )
 					throw new FileNotFoundException( "Fichier de RSF absent, veuillez le renseigner" );
 
-				if ( string.IsNullOrEmpty( this.tbFicMED.Text ) )
-					this.sFicMED = String.Empty;
+				// The medication paths take the text-box values (typed, chosen or cleared).
+				this.sFicMED = this.tbFicMED.Text;
 				OGstTt.EcritVariableIni( "FichierMED", this.sFicMED );
-				if ( string.IsNullOrEmpty( this.tbficMEDATU.Text ) )
-					this.sFicMEDATU = String.Empty;
+				this.sFicMEDATU = this.tbficMEDATU.Text;
 				OGstTt.EcritVariableIni( "FichierATU", this.sFicMEDATU );
 				OGstTt.EcritVariableIni( "FichierRHS", this.ztPathRhs.Text.Trim() );
 				OGstTt.EcritVariableIni( "StatutMED", ((int)xpGroupBox1.Status).ToString() );
