@@ -17,7 +17,7 @@ namespace Quatevia.Windows.Forms
 
 		public event EventHandler StateChanged;		
 		private GroupBoxState state = GroupBoxState.Expanded;
-		private Color backColor = Color.FromArgb(239, 243 , 255);
+		private Color backgroundColor = Color.FromArgb(239, 243 , 255);
 		private Color headerForeColor = Color.FromArgb(48, 72 , 110);
 		private Color borderColor = Color.FromArgb(183, 202 , 234);
 		private Color headerBackColor = Color.FromArgb(195, 214 , 255);
@@ -47,10 +47,10 @@ namespace Quatevia.Windows.Forms
 		[Description("Obtient ou défini la couleur du fond du groupe")]		
 		public Color BackgroundColor
 		{
-			get{return this.backColor;}
+			get{return this.backgroundColor;}
 			set
 			{
-				this.backColor = value;
+				this.backgroundColor = value;
 				this.Invalidate(true);
 
 
@@ -303,8 +303,7 @@ namespace Quatevia.Windows.Forms
 				// Child controls sit below the header. For example, Width 200, Height 100 and
 				// headerHeight 20 give X 1, Y 21, width 198 and height 72, which leaves 8 px free
 				// at the bottom.
-				Rectangle retRect = new Rectangle(1, this.headerHeight + 1, Width - 2 , Height - headerHeight - 8); 
-				return retRect;
+				return new Rectangle(1, this.headerHeight + 1, Width - 2 , Height - headerHeight - 8); 
 			}
 		}
 
@@ -326,7 +325,7 @@ namespace Quatevia.Windows.Forms
 			{
 				// Only the expanded state fills the body and draws its border. A collapsed box
 				// shows just the header.
-				using (Brush brsFond = new SolidBrush(backColor))
+				using (Brush brsFond = new SolidBrush(backgroundColor))
 					e.Graphics.FillPath(  brsFond , gbRect );
 				// paint border
 				using (Pen penBordure = new Pen(borderColor))
@@ -335,7 +334,7 @@ namespace Quatevia.Windows.Forms
 
 			
 			// paint header
-			System.Drawing.Brush brsHeader =		new System.Drawing.Drawing2D.LinearGradientBrush(headerRect , headerBackColor , backColor , 
+			System.Drawing.Brush brsHeader =		new System.Drawing.Drawing2D.LinearGradientBrush(headerRect , headerBackColor , backgroundColor , 
 				System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
 			
 			e.Graphics.FillPath	(   brsHeader , rectHeader  );
