@@ -31,9 +31,9 @@ namespace commun
 						true,
 						iNbCarMin,
 						iNbCarMax,
+						out lNbLuLigne,
 						out lNbLuOk,
-						out lnbLuNOk,
-						out lNbLuLigne);
+						out lnbLuNOk);
 		
 					// Return codes 1 to 3 are I/O failures of the converter; any other value is
 					// treated as a completed run whose counters are then checked.
@@ -46,13 +46,12 @@ namespace commun
 						case 3:
 							throw new OException ("Problème d'écriture du rapport" + Environment.NewLine);
 						default:
-							// any2ansi returns the lines read, kept and rejected in that order, so
-							// lNbLuOk holds the lines read and lNbLuLigne the rejected ones: an
+							// any2ansi returns the lines read, kept and rejected in that order: an
 							// empty input, or one whose every line is rejected, is refused.
-							if (lNbLuOk == 0)
+							if (lNbLuLigne == 0)
 								throw new OException ("Aucun enregistement dans le fichier d'entrée" + Environment.NewLine);
 							else
-								if (lNbLuOk == lNbLuLigne)
+								if (lNbLuLigne == lnbLuNOk)
 									throw new OException ("Aucun enregistrement exploitable" + Environment.NewLine);
 							break;
 					} //switch
