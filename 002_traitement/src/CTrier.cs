@@ -14,7 +14,6 @@ public class CTrier
 	{
         // The return code is passed on unchanged, and the two line counts are filled in by the
         // native sort.
-        Int32 nRet = trific(sNomFicSSP, out dNbLigTT, out dNbLigFilt);
-        return nRet;
+        return trific(sNomFicSSP, out dNbLigTT, out dNbLigFilt);
 	}
 }

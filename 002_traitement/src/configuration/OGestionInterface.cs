@@ -150,14 +150,11 @@ public DateTime RenvDimPrecSemDu4 (DateTime dt4DuMois)
 	
 		public string RenvoiVariableIni (string sParametre)
 		{
-			string sRetour=String.Empty;
 			if (OIni==null)
 			{
 				OIni = new  Ini.IniFile (ConfCurr.sFicIni);
 			}
-			sRetour = OIni.IniReadValue ("Param", sParametre);
-			
-			return sRetour;
+			return OIni.IniReadValue ("Param", sParametre);
 		}
 
 		public void EcritVariableIni (string sParametre, string sValeur)
