@@ -14,48 +14,48 @@ namespace QUATEVIA.API.PP.SSR
         /// <summary>
         /// Contrôle des paramètres puis chargement des fichiers et des référentiels.
         /// </summary>
-        private void Y0uYBAyeT()
+        private void Initialisation()
         {
             ParamValidation();
             Init();
         }
         /// <summary>R800</summary>
-        private void YctMmJCer()
+        private void ControleR800()
         {
             CtrlCohInterSem();
         }
         /// <summary>R801</summary>
-        private void hhKauOZso()
+        private void ControleR801()
         {
             CtrlCohInterNumSem();
         }
         /// <summary>R802 / R803</summary>
-        private void LwUose6jr()
+        private void ControleR802R803()
         {
             CtrlCohInterDtEsJp();
         }
         /// <summary>Alertes R804</summary>
-        private void gu()
+        private void AlertesR804()
         {
             fMaj_Alerte_R804();
         }
         /// <summary>Alertes R805</summary>
-        private void eXxWnN1LS()
+        private void AlertesR805()
         {
             fMaj_Alerte_805();
         }
         /// <summary>R806</summary>
-        private void N2I2rEeAw()
+        private void ControleR806()
         {
-            fMaj_Alerte_803();
+            fMaj_Alerte_806();
         }
         /// <summary>A901</summary>
-        private void gv()
+        private void ControleA901()
         {
             fMaj_Erreur_Donnees_Administratives_En_Doublon();
         }
         /// <summary>Fichier LEG définitif</summary>
-        private void uCBuCPVjF()
+        private void GenereLegDef()
         {
             WriteLegDef_File();
         }
@@ -66,11 +66,11 @@ namespace QUATEVIA.API.PP.SSR
         /// Same -1/0/1 answer as ComparerAnneeSemaineEntAvecSemaineRHS: 0 when the ddMMyyyy date
         /// falls in the RHS week, -1 when the RHS week is earlier, 1 when later.
         /// </summary>
-        private int GetWeekNumberOfMonth(string sDate, int iNumSem, string sAnnee)
+        private int ComparerSemaineDateEsAvecSemaineRHS(string sDate, int iNumSem, string sAnnee)
         {
             return ComparerAnneeSemaineEntAvecSemaineRHS(sDate, iNumSem, sAnnee);
         }
-        private int intGetNumeroSemaine_ActeDebut(string sDate, int iNumSem, string sAnnee)
+        private int ComparerSemaineJourAControler(string sDate, int iNumSem, string sAnnee)
         {
             return ComparerAnneeSemaineEntAvecSemaineRHS(sDate, iNumSem, sAnnee);
         }

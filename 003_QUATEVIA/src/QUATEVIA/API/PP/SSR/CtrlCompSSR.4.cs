@@ -172,8 +172,8 @@ namespace QUATEVIA.API.PP.SSR
                 {
                     // The date is passed as a ddMMyyyy string, for example 5 March 2024 gives
                     // "05032024", together with the week number and the year.
-                    int numWeek3 = GetWeekNumberOfMonth(infos.dDate_Ent_UM.Day.ToString("00") + infos.dDate_Ent_UM.Month.ToString("00") + infos.dDate_Ent_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
-                    int numWeek4 = GetWeekNumberOfMonth(infos.dDate_Sor_UM.Day.ToString("00") + infos.dDate_Sor_UM.Month.ToString("00") + infos.dDate_Sor_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
+                    int numWeek3 = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Ent_UM.Day.ToString("00") + infos.dDate_Ent_UM.Month.ToString("00") + infos.dDate_Ent_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
+                    int numWeek4 = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Sor_UM.Day.ToString("00") + infos.dDate_Sor_UM.Month.ToString("00") + infos.dDate_Sor_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
                     // A result of 0 means the entry date falls in this week, so presence days
                     // before the entry day are checked. A result of -1 raises R802 directly.
                     if (numWeek3 == 0)

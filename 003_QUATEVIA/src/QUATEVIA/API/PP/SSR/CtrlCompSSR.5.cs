@@ -155,12 +155,12 @@ namespace QUATEVIA.API.PP.SSR
                 };
 
                 //  est ce que la date d'entree a eut lieu dans la semaine de prise en charge à controler= => TRUE 
-                if (intGetNumeroSemaine_ActeDebut(TRefCohSej.dDate_Ent_UM.Day.ToString("00") + TRefCohSej.dDate_Ent_UM.Month.ToString("00") + TRefCohSej.dDate_Ent_UM.Year.ToString("0000"),
+                if (ComparerSemaineJourAControler(TRefCohSej.dDate_Ent_UM.Day.ToString("00") + TRefCohSej.dDate_Ent_UM.Month.ToString("00") + TRefCohSej.dDate_Ent_UM.Year.ToString("0000"),
                     TRefCohSej.iNumSem, TRefCohSej.sAnnee) == 0)
                     lstBoolCurr = InitJourACtrl_ENTREE(lstBoolCurr, TRefCohSej.dDate_Ent_UM.DayOfWeek);
 
                 //  est ce que la date de sortie a eut lieu dans la semaine de prise en charge à controler= => TRUE 
-                if (intGetNumeroSemaine_ActeDebut(TRefCohSej.dDate_Sor_UM.Day.ToString("00") + TRefCohSej.dDate_Sor_UM.Month.ToString("00") + TRefCohSej.dDate_Sor_UM.Year.ToString("0000"),
+                if (ComparerSemaineJourAControler(TRefCohSej.dDate_Sor_UM.Day.ToString("00") + TRefCohSej.dDate_Sor_UM.Month.ToString("00") + TRefCohSej.dDate_Sor_UM.Year.ToString("0000"),
                     TRefCohSej.iNumSem, TRefCohSej.sAnnee) == 0)
                     lstBoolCurr = InitJourACtrl_SORTIE(lstBoolCurr, TRefCohSej.dDate_Sor_UM.DayOfWeek);
             }
@@ -363,7 +363,7 @@ namespace QUATEVIA.API.PP.SSR
         ///  
         ///  
         /// </summary>
-        private void fMaj_Alerte_803()
+        private void fMaj_Alerte_806()
         {
             List<string> lstLocalLight;
             IEnumerable<ErreurSSR> rowsRESULT;
@@ -380,7 +380,7 @@ namespace QUATEVIA.API.PP.SSR
                 // Collects the stays having at least one row whose iNumSem equals the value
                 // refInst derives from that row's exit date. A stay collected here raises no R806.
                 lstLocalLight.AddRange((from TcohSejour in _REF_INFOS_COH_SEJ
-                                        where TcohSejour.iNumSem == refInst.getAnne_Civil_TV(TcohSejour.dDate_Sor_UM)
+                                        where TcohSejour.iNumSem == refInst.getNumSemaine(TcohSejour.dDate_Sor_UM)
                                         select TcohSejour.sNumSej)
                                              .ToList<string>());
 

@@ -125,15 +125,15 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // Steps run in this fixed order; the overlap check comes after the earlier
                 // controls and before file generation.
-                Y0uYBAyeT();
-                YctMmJCer();
-                hhKauOZso();
-                LwUose6jr();
-                gu();
+                Initialisation();
+                ControleR800();
+                ControleR801();
+                ControleR802R803();
+                AlertesR804();
                 ControleSejoursIntercalaires();
-                eXxWnN1LS();
-                N2I2rEeAw();
-                gv();
+                AlertesR805();
+                ControleR806();
+                ControleA901();
                 GenereFichiers();
             }
             catch (Exception ex)
@@ -159,7 +159,7 @@ namespace QUATEVIA.API.PP.SSR
                 // codes in it, but they do reach GrGlb and the log.
                 _INFOS_ERR.AddRange(_ALERTES);
                 GrGlb();
-                uCBuCPVjF();
+                GenereLegDef();
             }
             catch (Exception ex)
             {
