@@ -334,11 +334,9 @@ namespace CtrlCompSSR.DOMAINE
         {
             // Returns the errors whose code is in the stab set; the reports built here do not use
             // it.
-            List<ErreurSSR> OLsterreurStab = _OlstErr.
+            return _OlstErr.
                                                         Where(f => QUATEVIA.API.PP.SSR.GENRHACodesErreurs.OLstErrStab.Contains(f.sCode_Err)).
                                                         ToList();
-
-            return OLsterreurStab;
         }
 
         /// <summary>
@@ -347,11 +345,9 @@ namespace CtrlCompSSR.DOMAINE
         /// <returns>La liste des erreurs de cohérence séjour</returns>
         private List<ErreurSSR> OLstErreurCohSej()
         {
-            List<ErreurSSR> OLstErreurCoherenceSejour = _OlstErr.
+            return _OlstErr.
                                                                     Where(f => QUATEVIA.API.PP.SSR.GENRHACodesErreurs.OLstErrCohSej.Contains(f.sCode_Err)).                                                                    
                                                                     ToList();
-
-            return OLstErreurCoherenceSejour;
         }
 
         /// <summary>
@@ -362,11 +358,9 @@ namespace CtrlCompSSR.DOMAINE
         {
             // Alerts are filtered with the same stay-coherence code set as errors, which is what
             // makes the subtraction in the general report line up code for code.
-            List<ErreurSSR> OLstAlerteCoherenceSejour = _OlstAlerte.
+            return _OlstAlerte.
                                                                         Where(f => QUATEVIA.API.PP.SSR.GENRHACodesErreurs.OLstErrCohSej.Contains(f.sCode_Err)).                                                                        
                                                                         ToList();
-
-            return OLstAlerteCoherenceSejour;
         }
 
         /// <summary>
@@ -375,11 +369,9 @@ namespace CtrlCompSSR.DOMAINE
         /// <returns>La liste des erreurs inter-séjour</returns>
         private List<ErreurSSR> OLstErreurInter()
         {
-            List<ErreurSSR> OLsterreurStab = _OlstErr.
+            return _OlstErr.
                                                             Where(f => QUATEVIA.API.PP.SSR.GENRHACodesErreurs.OLstErrCohInter.Contains(f.sCode_Err)).
                                                             ToList();
-
-            return OLsterreurStab;
         }
 
         /// <summary>
@@ -388,11 +380,9 @@ namespace CtrlCompSSR.DOMAINE
         /// <returns>La liste des alertes inter-séjour</returns>
         private List<ErreurSSR> OLstAlerteCtrlInter()
         {
-            List<ErreurSSR> OLstAlerteCoherenceSejour = _OlstAlerte.
+            return _OlstAlerte.
                                                                         Where(f => QUATEVIA.API.PP.SSR.GENRHACodesErreurs.OLstErrCohInter.Contains(f.sCode_Err)).
                                                                         ToList();
-
-            return OLstAlerteCoherenceSejour;
         }
 
         /// <summary>
@@ -429,7 +419,7 @@ namespace CtrlCompSSR.DOMAINE
                     OSW.Write("{0};{1};{2};{3};{4};{5}", _sFiness,
                                                     _iPeriode.ToString().PadLeft(2, '0'),
                                                     _sAnnee,
-                                                    ErrsTri.Key.sNumSej.ToString().PadLeft(7,' '),
+                                                    ErrsTri.Key.sNumSej.PadLeft(7,' '),
                                                     ErrsTri.Key.iNumSeqRHS.ToString(),
                                                     ErrsTri.Count().ToString());
 

@@ -121,21 +121,21 @@ namespace QUATEVIA.API.PP.SSR
         /// </summary>
         private void GetErrControlesCompFinaux()
         {
-            var _Select1 = File.ReadAllLines(LegFile, Encoding.Default)
-                               .Select(l => new { ID = l, LOF = l.Split(';').Skip(6).Where(c => c.Trim().Length != 0) });
-            foreach (var local_1 in _Select1)
+            var lstLignesLeg = File.ReadAllLines(LegFile, Encoding.Default)
+                               .Select(l => new { sLigne = l, lstCodes = l.Split(';').Skip(6).Where(c => c.Trim().Length != 0) });
+            foreach (var ligneLeg in lstLignesLeg)
             {
-                string sNumSeqRHALocal = local_1.ID.Substring(18, 7);
-                int iNumSeqRHS = Convert.ToInt32(local_1.ID.Substring(26, 3));
-                var _Select44 = _TRA.Where(t => t.sNumSeqRHA == sNumSeqRHALocal).Select(t => t.sNumSej);
-                foreach (string _Foreach in local_1.LOF)
+                string sNumSeqRHALocal = ligneLeg.sLigne.Substring(18, 7);
+                int iNumSeqRHS = Convert.ToInt32(ligneLeg.sLigne.Substring(26, 3));
+                var lstNumSejRHA = _TRA.Where(t => t.sNumSeqRHA == sNumSeqRHALocal).Select(t => t.sNumSej);
+                foreach (string sCode in ligneLeg.lstCodes)
                 {
                     _INFOS_ERR.Add(new ErreurSSR()
                     {
                         iNumSeqRHS = iNumSeqRHS,
-                        sNumSej = _Select44.First(),
+                        sNumSej = lstNumSejRHA.First(),
                         sNumSeqRHA = sNumSeqRHALocal,
-                        sCode_Err = _Foreach.Trim()
+                        sCode_Err = sCode.Trim()
                     });
                 }
             }

@@ -16,12 +16,12 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // Each RHS week is paired with its stay's last week; an S604 is added for each week
                 // whose hospitalisation type differs from the last one.
-                var lToto = from s in _REF_INFOS_STAB
+                var lErrS604 = from s in _REF_INFOS_STAB
                             join r in _REF_INFOS_SEJ on s.sNumSej equals r.sNumSej
                             where s.sTypeHosp != r.sTypeHosp
                             select new ErreurSSR() { sNumSej = s.sNumSej, sNumSeqRHA = s.sNumSeqRHA, iNumSeqRHS = s.iNumSeqRHS, sCode_Err = "S604" };
 
-                _INFOS_ERR.AddRange(lToto);
+                _INFOS_ERR.AddRange(lErrS604);
             }
             catch (Exception ex)
             {
@@ -37,11 +37,11 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // The join is on the stay number, so one S605 is added for each RHS week whose
                 // year differs from the year of the stay's last week.
-                var lToto = from s in _REF_INFOS_STAB
+                var lErrS605 = from s in _REF_INFOS_STAB
                             join r in _REF_INFOS_SEJ on s.sNumSej equals r.sNumSej
                             where s.sAnnee != r.sAnnee
                             select new ErreurSSR() { sNumSej = s.sNumSej, sNumSeqRHA = s.sNumSeqRHA, iNumSeqRHS = s.iNumSeqRHS, sCode_Err = "S605" };
-                _INFOS_ERR.AddRange(lToto);
+                _INFOS_ERR.AddRange(lErrS605);
             }
             catch (Exception ex)
             {
@@ -63,11 +63,11 @@ namespace QUATEVIA.API.PP.SSR
                 string defNum = "@@@@@@@";
                 // Only valid stays (all weeks of one year) are checked for gaps. A coherence line
                 // whose stay number matches several valid stay records is visited once per match.
-                var lToto = from s in _REF_INFOS_SEJ
+                var lSejValides = from s in _REF_INFOS_SEJ
                             where s.bValide == true
                             select s;
                 var lCohSej = from c in _REF_INFOS_COH_SEJ
-                              join s in lToto on c.sNumSej equals s.sNumSej
+                              join s in lSejValides on c.sNumSej equals s.sNumSej
                               select c;
                 // The gap test needs records sorted by stay and then by week, because each week is
                 // compared only with the one just before it.
@@ -172,32 +172,32 @@ namespace QUATEVIA.API.PP.SSR
                 {
                     // The date is passed as a ddMMyyyy string, for example 5 March 2024 gives
                     // "05032024", together with the week number and the year.
-                    int numWeek3 = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Ent_UM.Day.ToString("00") + infos.dDate_Ent_UM.Month.ToString("00") + infos.dDate_Ent_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
-                    int numWeek4 = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Sor_UM.Day.ToString("00") + infos.dDate_Sor_UM.Month.ToString("00") + infos.dDate_Sor_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
+                    int iCmpSemEnt = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Ent_UM.Day.ToString("00") + infos.dDate_Ent_UM.Month.ToString("00") + infos.dDate_Ent_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
+                    int iCmpSemSor = ComparerSemaineDateEsAvecSemaineRHS(infos.dDate_Sor_UM.Day.ToString("00") + infos.dDate_Sor_UM.Month.ToString("00") + infos.dDate_Sor_UM.Year.ToString("0000"), infos.iNumSem, infos.sAnnee);
                     // A result of 0 means the entry date falls in this week, so presence days
                     // before the entry day are checked. A result of -1 raises R802 directly.
-                    if (numWeek3 == 0)
+                    if (iCmpSemEnt == 0)
                     {
-                        DayOfWeek dRefWeek3;
+                        DayOfWeek dJourEnt;
 
-                        dRefWeek3 = infos.dDate_Ent_UM.DayOfWeek;
+                        dJourEnt = infos.dDate_Ent_UM.DayOfWeek;
                         // The entry check runs before the exit check on the same record, and both
                         // read the record's presence list.
-                        infos.lJoursPres = Corps(dRefWeek3, infos);
+                        infos.lJoursPres = Debut(dJourEnt, infos);
                     }
-                    else if (numWeek3 == -1)
+                    else if (iCmpSemEnt == -1)
                     {
                         _INFOS_ERR.Add(new ErreurSSR() { sNumSeqRHA = infos.sNumSeqRHA, iNumSeqRHS = infos.iNumSeqRHS, sCode_Err = "R802", sNumSej = infos.sNumSej });
                     }
                     // A result of 0 means the exit date falls in this week, so presence days after
                     // the exit day are checked. A result of 1 raises R803 directly.
-                    if (numWeek4 == 0)
+                    if (iCmpSemSor == 0)
                     {
-                        DayOfWeek dRefWeek4;
-                        dRefWeek4 = infos.dDate_Sor_UM.DayOfWeek;
-                        infos.lJoursPres = Fin(dRefWeek4, infos);
+                        DayOfWeek dJourSor;
+                        dJourSor = infos.dDate_Sor_UM.DayOfWeek;
+                        infos.lJoursPres = Fin(dJourSor, infos);
                     }
-                    else if (numWeek4 == 1)
+                    else if (iCmpSemSor == 1)
                     {
                         _INFOS_ERR.Add(new ErreurSSR() { sNumSeqRHA = infos.sNumSeqRHA, iNumSeqRHS = infos.iNumSeqRHS, sCode_Err = "R803", sNumSej = infos.sNumSej });
                     }
@@ -213,14 +213,14 @@ namespace QUATEVIA.API.PP.SSR
         /// through to the next one, so every later day up to Sunday is checked. An exit on Sunday
         /// has no case and can never be flagged.
         /// </summary>
-        private List<DayOfWeek> Fin(DayOfWeek dRefWeek4, RefInfosCohSej infos)
+        private List<DayOfWeek> Fin(DayOfWeek dJourSor, RefInfosCohSej infos)
         {
             try
             {
                 // The flag ensures that at most one R803 is added per record, however many late
                 // days are marked present.
                 bool bErr = true;
-                switch (dRefWeek4)
+                switch (dJourSor)
                 {
                     case DayOfWeek.Monday:
                         {
@@ -318,14 +318,14 @@ namespace QUATEVIA.API.PP.SSR
         /// in the week is checked. An entry on Monday has no case and can never be flagged. Sunday
         /// is treated as the last day of the week.
         /// </summary>
-        private List<DayOfWeek> Corps(DayOfWeek dRefWeek3, RefInfosCohSej infos)
+        private List<DayOfWeek> Debut(DayOfWeek dJourEnt, RefInfosCohSej infos)
         {
             try
             {
                 // The flag ensures that at most one R802 is added per record, however many early
                 // days are marked present.
                 bool bErr = true;
-                switch (dRefWeek3)
+                switch (dJourEnt)
                 {
                     case DayOfWeek.Sunday:
                         {

@@ -29,7 +29,7 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // sur les sejours.
 
-                var resgV101 = from refCohSej in _REF_INFOS_COH_SEJ
+                var lstCohSejHDJ = from refCohSej in _REF_INFOS_COH_SEJ
                                join infoSej in _REF_INFOS_SEJ.Where(x => x.hospitBool == true) on refCohSej.sNumSej equals infoSej.sNumSej
                                select refCohSej;
 
@@ -50,7 +50,7 @@ namespace QUATEVIA.API.PP.SSR
                 int iMemoireNombreDeJoursManquants;
 
                 // on boucle par sejour pour determiner si il ya des pb de coherences dans les jours couverts. Ce sont des alertes
-                foreach (RefInfosCohSej row in resgV101.OrderBy(x => x.sNumSej).ThenBy(y => y.sAnnee).ThenBy(y => y.iNumSem))
+                foreach (RefInfosCohSej row in lstCohSejHDJ.OrderBy(x => x.sNumSej).ThenBy(y => y.sAnnee).ThenBy(y => y.iNumSem))
                 {
                     // The run of missing days restarts on every week row. Runs crossing a week
                     // boundary are carried only by replaying the previous week's Saturday and
@@ -325,11 +325,11 @@ namespace QUATEVIA.API.PP.SSR
         {
             try
             {
-                var pparRefCh = from refCohSej in _REF_INFOS_COH_SEJ
+                var lstCohSejHDJ = from refCohSej in _REF_INFOS_COH_SEJ
                                 join infoSej in _REF_INFOS_SEJ.Where(x => x.hospitBool == true) on refCohSej.sNumSej equals infoSej.sNumSej
                                 select refCohSej;
 
-                foreach (RefInfosCohSej row in pparRefCh)
+                foreach (RefInfosCohSej row in lstCohSejHDJ)
                 {
                     // The alert is raised when the week's lJoursPres holds seven entries. No check
                     // for an existing entry is made, so duplicate rows give duplicate alerts.
@@ -365,7 +365,7 @@ namespace QUATEVIA.API.PP.SSR
         /// </summary>
         private void fMaj_Alerte_806()
         {
-            List<string> lstLocalLight;
+            List<string> lstSejSemSortie;
             IEnumerable<ErreurSSR> rowsRESULT;
             RefInstance refInst;
 
@@ -374,12 +374,12 @@ namespace QUATEVIA.API.PP.SSR
                 refInst = new RefInstance();
 
 
-                lstLocalLight = new List<string>();
+                lstSejSemSortie = new List<string>();
 
 
                 // Collects the stays having at least one row whose iNumSem equals the value
                 // refInst derives from that row's exit date. A stay collected here raises no R806.
-                lstLocalLight.AddRange((from TcohSejour in _REF_INFOS_COH_SEJ
+                lstSejSemSortie.AddRange((from TcohSejour in _REF_INFOS_COH_SEJ
                                         where TcohSejour.iNumSem == refInst.getNumSemaine(TcohSejour.dDate_Sor_UM)
                                         select TcohSejour.sNumSej)
                                              .ToList<string>());
@@ -390,7 +390,7 @@ namespace QUATEVIA.API.PP.SSR
                 // goes to _INFOS_ERR, not _ALERTES.
                 rowsRESULT = from TcohSejour in _REF_INFOS_COH_SEJ
                              where TcohSejour.bDernierActeFinSej == true
-                             where !lstLocalLight.Contains(TcohSejour.sNumSej) == true
+                             where !lstSejSemSortie.Contains(TcohSejour.sNumSej) == true
                              where !LstExclusSej.Contains(TcohSejour.sNumSej) == true
                              select new ErreurSSR()
                              {
@@ -418,7 +418,7 @@ namespace QUATEVIA.API.PP.SSR
             {
                 // Joins coherence rows with _TRA on the stay number, so each pair of coherence row
                 // and admission row is a separate result.
-                var pparRefCh = from TCohSej in _REF_INFOS_COH_SEJ
+                var lstCohSejTRA = from TCohSej in _REF_INFOS_COH_SEJ
                                 join TAdmi in _TRA on TCohSej.sNumSej equals TAdmi.sNumSej
                                 select new
                                 {
@@ -428,7 +428,7 @@ namespace QUATEVIA.API.PP.SSR
                                     TAdmi.sNumAdmin
                                 };
 
-                foreach (var row in pparRefCh)
+                foreach (var row in lstCohSejTRA)
                 {
                     // An A901 is made for each joined row whose stay or admission number is
                     // excluded. A stay with several rows or admissions therefore gives several

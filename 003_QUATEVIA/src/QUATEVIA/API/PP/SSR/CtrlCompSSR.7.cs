@@ -179,7 +179,7 @@ namespace QUATEVIA.API.PP.SSR
             String strLigne = String.Empty;
 
 
-            StringBuilder objRHA = new StringBuilder();
+            StringBuilder objLigneSHA = new StringBuilder();
             InfosRHA[] RHARecord = null;
             try
             {
@@ -206,11 +206,11 @@ namespace QUATEVIA.API.PP.SSR
 
                         // The first 42 characters of the SHA line are kept; everything after is
                         // rebuilt from the RHA records.
-                        objRHA.Append(strLigne.Substring(0, 42));
+                        objLigneSHA.Append(strLigne.Substring(0, 42));
                         // Two-digit counts of distinct sCM and distinct sGME values for this
                         // sequence; more than 99 would widen the field.
-                        objRHA.Append(IRHARecordU.Select(x => new { CmcCurr = x.sCM }).Distinct().Count().ToString("00"));
-                        objRHA.Append(IRHARecordU.Select(x => new { GmdCurr = x.sGME }).Distinct().Count().ToString("00"));
+                        objLigneSHA.Append(IRHARecordU.Select(x => new { CmcCurr = x.sCM }).Distinct().Count().ToString("00"));
+                        objLigneSHA.Append(IRHARecordU.Select(x => new { GmdCurr = x.sGME }).Distinct().Count().ToString("00"));
 
                         // Sorted before Distinct, so groups come out in ascending order. Each
                         // group writes a 3-digit day total followed by its code, e.g. "045" +
@@ -218,7 +218,7 @@ namespace QUATEVIA.API.PP.SSR
                         var cmcGroup = IRHARecordU.Select(x => new { CmcCurr = x.sCM }).OrderBy(x => x.CmcCurr).Distinct();
                         foreach (var CmcGroupe in cmcGroup)
                         {
-                            objRHA.Append(IRHARecordU
+                            objLigneSHA.Append(IRHARecordU
                                 .Where(x => x.sCM == CmcGroupe.CmcCurr && x.sNumSeqRHA == OSHACurr.sNumSeqRHA)
                                 .Select(x => new { iNbJourPresenceRHA = x.lJoursPres.Count })
                                 .Sum(x => x.iNbJourPresenceRHA).ToString("000") + CmcGroupe.CmcCurr);
@@ -227,15 +227,15 @@ namespace QUATEVIA.API.PP.SSR
                         var gmdGroup = IRHARecordU.Select(x => new { GmdCurr = x.sGME }).OrderBy(x => x.GmdCurr).Distinct();
                         foreach (var GmdGroupe in gmdGroup)
                         {
-                            objRHA.Append(IRHARecordU
+                            objLigneSHA.Append(IRHARecordU
                                 .Where(x => x.sGME == GmdGroupe.GmdCurr && x.sNumSeqRHA == OSHACurr.sNumSeqRHA)
                                 .Select(x => new { iNbJours = x.lJoursPres.Count })
                                 .Sum(x => x.iNbJours).ToString("000") + GmdGroupe.GmdCurr);
                         }
 
-                        objStreamWriter.WriteLine("{0}", objRHA.ToString());
+                        objStreamWriter.WriteLine("{0}", objLigneSHA.ToString());
                         // Clears the buffer so each output line holds only its own record.
-                        objRHA.Remove(0, objRHA.Length);
+                        objLigneSHA.Remove(0, objLigneSHA.Length);
                     }
                 }
             }
@@ -277,7 +277,7 @@ namespace QUATEVIA.API.PP.SSR
             string sCodeRetourOrigine = "000";
             string sCodeErreurOrigine = "0";
             string strLigne = String.Empty;
-            StringBuilder objLigneSha = new StringBuilder();
+            StringBuilder objLigneRHA = new StringBuilder();
             try
             {
                 objStreamReader = new StreamReader(RHAFile + ".tmp.txt", System.Text.Encoding.Default);
@@ -356,13 +356,13 @@ namespace QUATEVIA.API.PP.SSR
 
                         // Columns 29 to 38 are replaced: sGME (6 chars), the return code (3) and
                         // the error flag (1), where InfosRHA reads them.
-                        objLigneSha.Append(strLigne.Substring(0, 29));
-                        objLigneSha.Append(sGME);
-                        objLigneSha.Append(sCodeRetourOrigine);
-                        objLigneSha.Append(sCodeErreurOrigine);
-                        objLigneSha.Append(strLigne.Substring(39));
-                        objStreamWriter.WriteLine("{0}", objLigneSha.ToString());
-                        objLigneSha.Remove(0, objLigneSha.Length);
+                        objLigneRHA.Append(strLigne.Substring(0, 29));
+                        objLigneRHA.Append(sGME);
+                        objLigneRHA.Append(sCodeRetourOrigine);
+                        objLigneRHA.Append(sCodeErreurOrigine);
+                        objLigneRHA.Append(strLigne.Substring(39));
+                        objStreamWriter.WriteLine("{0}", objLigneRHA.ToString());
+                        objLigneRHA.Remove(0, objLigneRHA.Length);
                     }
                 }
             }

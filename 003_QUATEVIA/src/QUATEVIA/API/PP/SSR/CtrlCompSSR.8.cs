@@ -10,7 +10,7 @@ namespace QUATEVIA.API.PP.SSR
     private void WriteLegDef_File()
     {
       // The second argument false means an existing file is overwritten, not appended to.
-      System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(((string) (_legDef_file)), false, System.Text.Encoding.Default);
+      System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(_legDef_file, false, System.Text.Encoding.Default);
       try
       {
         try
@@ -28,9 +28,8 @@ namespace QUATEVIA.API.PP.SSR
           {
             // Period 3 becomes "03" and RHS sequence 5 becomes "005"; the count includes duplicate
             // codes.
-            streamWriter.Write("{0};{1};{2};{3};{4};{5}", new object[] {_finess, _period.ToString().PadLeft(2, System.Convert.ToChar("0")), _year, group.Key.sNumSeqRHA.ToString().PadLeft(7, System.Convert.ToChar(" ")), group.Key.iNumSeqRHS.ToString("000"), System.Linq.Enumerable.Count<global::CtrlCompSSR.COMMUN.ErreurSSR>(group)});
-            var grp = group;
-            foreach (global::CtrlCompSSR.COMMUN.ErreurSSR err in System.Linq.Enumerable.OrderBy<global::CtrlCompSSR.COMMUN.ErreurSSR, string>(grp, delegate(global::CtrlCompSSR.COMMUN.ErreurSSR e)
+            streamWriter.Write("{0};{1};{2};{3};{4};{5}", new object[] {_finess, _period.ToString().PadLeft(2, System.Convert.ToChar("0")), _year, group.Key.sNumSeqRHA.PadLeft(7, System.Convert.ToChar(" ")), group.Key.iNumSeqRHS.ToString("000"), System.Linq.Enumerable.Count<global::CtrlCompSSR.COMMUN.ErreurSSR>(group)});
+            foreach (global::CtrlCompSSR.COMMUN.ErreurSSR err in System.Linq.Enumerable.OrderBy<global::CtrlCompSSR.COMMUN.ErreurSSR, string>(group, delegate(global::CtrlCompSSR.COMMUN.ErreurSSR e)
             {
               return e.sCode_Err;
             }))
