@@ -18,29 +18,27 @@ namespace QUATEVIA.API.PP.SSR
         /// filter keeps are stored in _REF_INFOS_COH_INTER.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void NMOfMMSKI()
+        private void InitREF_INFOS_COH_INTER()
         {
-            InfosTRA[] _TRA_local1 = _TRA;
-            InfosANO[] _ANO_local1 = _ANO;
             // Each cached delegate is built on first use and reused afterwards. The fields are not
             // locked, so two threads may each build one, which is harmless.
-            IEnumerable<v<InfosTRA, InfosANO>> source = Enumerable.Join(_TRA_local1, _ANO_local1, bn ?? (bn = new Func<InfosTRA, string>(QECYMrTRsA)), bo ?? (bo = new Func<InfosANO, string>(FeEYkjFS5r)), bp ?? (bp = new Func<InfosTRA, InfosANO, v<InfosTRA, InfosANO>>(gx)));
+            IEnumerable<TraAno<InfosTRA, InfosANO>> source = Enumerable.Join(_TRA, _ANO, dlgCleTraCohInter ?? (dlgCleTraCohInter = new Func<InfosTRA, string>(CleTraCohInter)), dlgCleAnoCohInter ?? (dlgCleAnoCohInter = new Func<InfosANO, string>(CleAnoCohInter)), dlgTraAnoCohInter ?? (dlgTraAnoCohInter = new Func<InfosTRA, InfosANO, TraAno<InfosTRA, InfosANO>>(TraAnoCohInter)));
 
             // Only the InfosTRA element of each joined pair goes into a group, so anomaly data
             // past the join key is dropped at this point.
             var group = Enumerable.GroupBy(
                 source, 
-                bq ?? (bq = new Func<v<InfosTRA, InfosANO>, w<string, string, string, string, string>>(wpFYrP2VbU)),
-                br ?? (br = new Func<v<InfosTRA, InfosANO>, InfosTRA>(he3YfgwhQD)));
-            var select1 = Enumerable.Select(group, bs ?? (bs = new Func<IGrouping<w<string, string, string, string, string>, InfosTRA>, x<string, string, string, string, string>>(Q7GY4WeHLo)));
+                dlgCleGroupeCohInter ?? (dlgCleGroupeCohInter = new Func<TraAno<InfosTRA, InfosANO>, CleTraAno<string, string, string, string, string>>(CleGroupeCohInter)),
+                dlgTraDuGroupeCohInter ?? (dlgTraDuGroupeCohInter = new Func<TraAno<InfosTRA, InfosANO>, InfosTRA>(TraDuGroupeCohInter)));
+            var select1 = Enumerable.Select(group, dlgInfosGroupeCohInter ?? (dlgInfosGroupeCohInter = new Func<IGrouping<CleTraAno<string, string, string, string, string>, InfosTRA>, InfosTraAno<string, string, string, string, string>>(InfosGroupeCohInter)));
             var source2 = Enumerable.Join(
                 select1,
                 _REF_INFOS_SEJ,
-                bt ?? (bt = new Func<x<string, string, string, string, string>, string>(Ty3YAP414C)),
-                bu ?? (bu = new Func<RefInfosStabilite, string>(gy)),
-                bv ?? (bv = new Func<x<string, string, string, string, string>, RefInfosStabilite, y<x<string, string, string, string, string>, RefInfosStabilite>>(TjZYjfkJSO)));
-            var where = Enumerable.Where(source2, bw ?? (bw = new Func<y<x<string, string, string, string, string>, RefInfosStabilite>, bool>(x9IY6BLS15)));
-            var select2 = Enumerable.Select(where, bx ?? (bx = new Func<y<x<string, string, string, string, string>, RefInfosStabilite>, RefInfosCohInter>(joYYZEGKSE)));
+                dlgCleInfosCohInter ?? (dlgCleInfosCohInter = new Func<InfosTraAno<string, string, string, string, string>, string>(CleInfosCohInter)),
+                dlgCleSejCohInter ?? (dlgCleSejCohInter = new Func<RefInfosStabilite, string>(CleSejCohInter)),
+                dlgInfosSejCohInter ?? (dlgInfosSejCohInter = new Func<InfosTraAno<string, string, string, string, string>, RefInfosStabilite, TraAnoSej<InfosTraAno<string, string, string, string, string>, RefInfosStabilite>>(InfosSejCohInter)));
+            var where = Enumerable.Where(source2, dlgFiltreCohInter ?? (dlgFiltreCohInter = new Func<TraAnoSej<InfosTraAno<string, string, string, string, string>, RefInfosStabilite>, bool>(FiltreCohInter)));
+            var select2 = Enumerable.Select(where, dlgResultatCohInter ?? (dlgResultatCohInter = new Func<TraAnoSej<InfosTraAno<string, string, string, string, string>, RefInfosStabilite>, RefInfosCohInter>(ResultatCohInter)));
             // ToArray forces the whole lazy chain to run here, so the result is fixed as of this
             // call.
             _REF_INFOS_COH_INTER = Enumerable.ToArray(select2);
@@ -52,56 +50,54 @@ namespace QUATEVIA.API.PP.SSR
         /// yields one row per match.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void EsJ4Nspmg()
+        private void InitREF_INFOS_CTRL_CDARR()
         {
-            InfosRHS[] _RHS_local1 = _RHS;
-            InfosTRA[] _TRA_local1 = _TRA;
-            IEnumerable<u<InfosRHS, InfosTRA>> source = Enumerable.Join(_RHS_local1, _TRA_local1, bz ?? 
+            IEnumerable<RhsTra<InfosRHS, InfosTRA>> source = Enumerable.Join(_RHS, _TRA, dlgCleRhsCdArr ?? 
                 
-                (bz = new Func<InfosRHS, string>(gz)), ca ?? 
+                (dlgCleRhsCdArr = new Func<InfosRHS, string>(CleRhsCdArr)), dlgCleTraCdArr ?? 
                 
-                (ca = new Func<InfosTRA, string>(jmxYvAtg3w)), cb ?? 
+                (dlgCleTraCdArr = new Func<InfosTRA, string>(CleTraCdArr)), dlgRhsTraCdArr ?? 
                 
-                (cb = new Func<InfosRHS, InfosTRA, u<InfosRHS, InfosTRA>>(DPpYm9KM2N)));
+                (dlgRhsTraCdArr = new Func<InfosRHS, InfosTRA, RhsTra<InfosRHS, InfosTRA>>(RhsTraCdArr)));
 
-            var aggregate = Enumerable.Where(source, cc ?? 
-                (cc = new Func<u<InfosRHS, InfosTRA>, bool>(ha))); 
+            var where = Enumerable.Where(source, dlgFiltreCdArr ?? 
+                (dlgFiltreCdArr = new Func<RhsTra<InfosRHS, InfosTRA>, bool>(FiltreCdArr))); 
             
-            var select = Enumerable.Select(aggregate, cd ?? 
+            var select = Enumerable.Select(where, dlgResultatCdArr ?? 
 
-                (cd = new Func<u<InfosRHS, InfosTRA>, RefInfosCtrlCdArr>(hb)));
+                (dlgResultatCdArr = new Func<RhsTra<InfosRHS, InfosTRA>, RefInfosCtrlCdArr>(ResultatCdArr)));
 
             _REF_INFOS_CTRL_CDARR = Enumerable.ToArray(select);
         }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ScUAFFtVu()
+    private void GetErrControlesCompFinaux()
     {
             // ReadAllLines loads the whole legend file at once and decodes it with the system's
             // default ANSI code page, so the file must be written in that encoding.
-            var _Select1 =
+            var lstLignesLeg =
                         Enumerable.Select(File.ReadAllLines(LegFile,
-                        Encoding.Default), ce ?? (ce = new Func<string, z<string, string[]>>(o4MYeTXs3y)));
-            foreach (z<string, string[]> local_1 in
-                      _Select1)
+                        Encoding.Default), dlgDecoupeLigneLeg ?? (dlgDecoupeLigneLeg = new Func<string, LigneLeg<string, string[]>>(DecoupeLigneLeg)));
+            foreach (LigneLeg<string, string[]> ligneLeg in
+                      lstLignesLeg)
             {
-                // ID is sliced at fixed offsets: characters 18 to 24 are kept as the RHA sequence
+                // sLigne is sliced at fixed offsets: characters 18 to 24 are kept as the RHA sequence
                 // number and characters 26 to 28 as the RHS sequence number, so every legend line
                 // must be at least 29 characters long or Substring throws
                 // ArgumentOutOfRangeException.
-                var _LocalAA3b = new b(){sNumSeqRHALocal=local_1.ID.Substring(18, 7)};
+                var oFiltreRHA = new FiltreNumSeqRHA(){sNumSeqRHALocal=ligneLeg.sLigne.Substring(18, 7)};
                 // Convert.ToInt32 throws FormatException if those three characters are not digits,
                 // which stops processing of the remaining legend lines.
-                int iNumSeqRHS = Convert.ToInt32(local_1.ID.Substring(26, 3));
-                var _Where3 = 
-                Enumerable.Where(_TRA, _LocalAA3b.hx);
+                int iNumSeqRHS = Convert.ToInt32(ligneLeg.sLigne.Substring(26, 3));
+                var lstTraRHA = 
+                Enumerable.Where(_TRA, oFiltreRHA.EstDuRHA);
 
-                var _Select44 = 
-                Enumerable.Select<InfosTRA, aa<string>>(_Where3, cf ?? 
-                (cf = new Func<InfosTRA, aa<string>>(hc)));
+                var lstNumSejRHA = 
+                Enumerable.Select<InfosTRA, NumSejTra<string>>(lstTraRHA, dlgNumSejDuTra ?? 
+                (dlgNumSejDuTra = new Func<InfosTRA, NumSejTra<string>>(NumSejDuTra)));
                 // One error entry is added per code in the line's list, all sharing the same stay
                 // and sequence numbers.
-                foreach (string _Foreach in local_1.LOF)
+                foreach (string sCode in ligneLeg.lstCodes)
                 {
                     // Errors already added for earlier lines stay in _INFOS_ERR when a later line
                     // fails, because nothing here rolls them back.
@@ -109,9 +105,9 @@ namespace QUATEVIA.API.PP.SSR
                     {
                         iNumSeqRHS = iNumSeqRHS,
                         sNumSej = 
-                        Enumerable.First(_Select44).sNumSej,
-                        sNumSeqRHA = _LocalAA3b.sNumSeqRHALocal,
-                        sCode_Err = _Foreach.Trim()
+                        Enumerable.First(lstNumSejRHA).sNumSej,
+                        sNumSeqRHA = oFiltreRHA.sNumSeqRHALocal,
+                        sCode_Err = sCode.Trim()
                     });
                 }
             }
@@ -122,7 +118,7 @@ namespace QUATEVIA.API.PP.SSR
     /// date, entry date and exit date.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void cP7LlxFDH()
+    private void CtrlStabilSexe()
     {
       try
       {
@@ -130,45 +126,40 @@ namespace QUATEVIA.API.PP.SSR
         RefInfosStabilite[] infosSej = _REF_INFOS_SEJ;
 
 
-                if (cg == null) { cg = new Func<RefInfosStabilite, string>(c4qYojJ383); }
-
-                var unknow_lk = cg;
+                if (dlgCleStabSexe == null) { dlgCleStabSexe = new Func<RefInfosStabilite, string>(CleStabSexe); }
 
 
-                if (ch == null) 
-                { ch = new Func<RefInfosStabilite, string>(G05YhQO14W); }
 
-                var unknow_ll = ch;
+                if (dlgCleSejSexe == null) 
+                { dlgCleSejSexe = new Func<RefInfosStabilite, string>(CleSejSexe); }
+
                 
 
-                if (ci == null)
+                if (dlgStabSejSexe == null)
                 {
-                    ci = new Func<RefInfosStabilite, RefInfosStabilite, ab<RefInfosStabilite, RefInfosStabilite>>(FIrYCK4rFp);
+                    dlgStabSejSexe = new Func<RefInfosStabilite, RefInfosStabilite, StabSej<RefInfosStabilite, RefInfosStabilite>>(StabSejSexe);
                 }
 
-                var unknow_lm = ci;
                 // Enumerable.Join is lazy, so the join, filter and projection only run inside
                 // AddRange below. Any exception they raise is therefore still caught by this try
                 // block.
-                var result = Enumerable.Join<RefInfosStabilite, RefInfosStabilite, string, ab<RefInfosStabilite, RefInfosStabilite>>(infosStabilites, infosSej, 
+                var result = Enumerable.Join<RefInfosStabilite, RefInfosStabilite, string, StabSej<RefInfosStabilite, RefInfosStabilite>>(infosStabilites, infosSej, 
                 
-                unknow_lk, unknow_ll , unknow_lm);
+                dlgCleStabSexe, dlgCleSejSexe , dlgStabSejSexe);
 
 
-                if (cj == null)
+                if (dlgFiltreSexe == null)
                 {
-                    cj = new Func<ab<RefInfosStabilite, RefInfosStabilite>, bool>(KOqYdEOiHV);
+                    dlgFiltreSexe = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, bool>(FiltreSexe);
                 }
-                var unknow_lo = cj;
 
                 var where =
-                    Enumerable.Where(result, unknow_lo);
+                    Enumerable.Where(result, dlgFiltreSexe);
 
-                if (ck == null) { ck = new Func<ab<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(hd); }
-                var unknow_lp = ck;
+                if (dlgErreurSexe == null) { dlgErreurSexe = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(ErreurSexe); }
 
                 var select =
-                    Enumerable.Select(where, unknow_lp);
+                    Enumerable.Select(where, dlgErreurSexe);
 
                 _INFOS_ERR.AddRange(select);
         }
@@ -186,7 +177,7 @@ namespace QUATEVIA.API.PP.SSR
         /// because Join discards unmatched keys.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void plfjHD4kF()
+        private void CtrlStabilDateNaiss()
         {
             try
             {
@@ -194,47 +185,42 @@ namespace QUATEVIA.API.PP.SSR
                 RefInfosStabilite[] infosSej = _REF_INFOS_SEJ;
 
 
-                if (cl == null) {
-                    cl = new Func<RefInfosStabilite, string>(MD0YX5mhGZ); 
+                if (dlgCleStabDateNaiss == null) {
+                    dlgCleStabDateNaiss = new Func<RefInfosStabilite, string>(CleStabDateNaiss); 
                 }
-                var t = cl;
 
 
-                if (cm == null) {
-                    cm = new Func<RefInfosStabilite, string>(MxSYOWVyfn);
+                if (dlgCleSejDateNaiss == null) {
+                    dlgCleSejDateNaiss = new Func<RefInfosStabilite, string>(CleSejDateNaiss);
                 }
-                var t2 = cm;
 
 
-                if (cn == null) {
-                    cn = new Func<RefInfosStabilite,
-                        RefInfosStabilite, ab<RefInfosStabilite, RefInfosStabilite>>(rM0YxBQOsw);
+                if (dlgStabSejDateNaiss == null) {
+                    dlgStabSejDateNaiss = new Func<RefInfosStabilite,
+                        RefInfosStabilite, StabSej<RefInfosStabilite, RefInfosStabilite>>(StabSejDateNaiss);
                 }
-                var t3 = cn;
 
 
 
 
-                var temp = Enumerable.Join(
+                var join = Enumerable.Join(
                 infosStabilites, infosSej, 
-                t,t2,t3);
+                dlgCleStabDateNaiss,dlgCleSejDateNaiss,dlgStabSejDateNaiss);
 
-                if (co == null) {
-                    co = new 
-                        Func<ab<RefInfosStabilite, 
-                RefInfosStabilite>, bool>(G4wYWUgemf);
+                if (dlgFiltreDateNaiss == null) {
+                    dlgFiltreDateNaiss = new 
+                        Func<StabSej<RefInfosStabilite, 
+                RefInfosStabilite>, bool>(FiltreDateNaiss);
                 }
 
-                var t4 = co;
-                var where = Enumerable.Where(temp, t4);
+                var where = Enumerable.Where(join, dlgFiltreDateNaiss);
 
-                if (cp == null) {
-                    cp = new 
-                    Func<ab<RefInfosStabilite, 
-                RefInfosStabilite>, ErreurSSR>(s8gY2Oe8s7);
+                if (dlgErreurDateNaiss == null) {
+                    dlgErreurDateNaiss = new 
+                    Func<StabSej<RefInfosStabilite, 
+                RefInfosStabilite>, ErreurSSR>(ErreurDateNaiss);
                 }
-                var t5 = cp;
-                var select = Enumerable.Select(where, t5);
+                var select = Enumerable.Select(where, dlgErreurDateNaiss);
                 _INFOS_ERR.AddRange(select);
             }
             catch (Exception ex)
@@ -250,7 +236,7 @@ namespace QUATEVIA.API.PP.SSR
             /// Entry date check, using the same join, filter and error-building steps.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private void nxn6DjWKi()
+            private void CtrlStabilDateEnt()
             {
                 try
                 {
@@ -258,38 +244,33 @@ namespace QUATEVIA.API.PP.SSR
                     RefInfosStabilite[] infosSej = _REF_INFOS_SEJ;
 
 
-                    if (cq == null) { cq = new Func<RefInfosStabilite, string>(dZZY9bFRsX); }
-
-                    var t = cq;
+                    if (dlgCleStabDateEnt == null) { dlgCleStabDateEnt = new Func<RefInfosStabilite, string>(CleStabDateEnt); }
 
 
-                    if (cr == null) { cr = new Func<RefInfosStabilite, string>(tXsYJmEKYq); }
 
-                    var t2 = cr;
-                    if (cs == null)
+                    if (dlgCleSejDateEnt == null) { dlgCleSejDateEnt = new Func<RefInfosStabilite, string>(CleSejDateEnt); }
+
+                    if (dlgStabSejDateEnt == null)
                     {
-                        cs = new Func<RefInfosStabilite,
-                            RefInfosStabilite, ab<RefInfosStabilite, RefInfosStabilite>>
-                        (exCYyDGFZk);
+                        dlgStabSejDateEnt = new Func<RefInfosStabilite,
+                            RefInfosStabilite, StabSej<RefInfosStabilite, RefInfosStabilite>>
+                        (StabSejDateEnt);
                     }
-                    var t3 = cs;
 
                     var join =
-                        Enumerable.Join(infosStabilites, infosSej, t, t2, t3);
+                        Enumerable.Join(infosStabilites, infosSej, dlgCleStabDateEnt, dlgCleSejDateEnt, dlgStabSejDateEnt);
 
-                    if (ct == null) { ct = new Func<ab<RefInfosStabilite, RefInfosStabilite>, bool>(he); }
+                    if (dlgFiltreDateEnt == null) { dlgFiltreDateEnt = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, bool>(FiltreDateEnt); }
 
-                    var t4 = ct;
 
                     var where =
-                        Enumerable.Where(join, t4);
+                        Enumerable.Where(join, dlgFiltreDateEnt);
 
-                    if (cu == null) { cu = new Func<ab<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(OlsYI7xPbk); }
+                    if (dlgErreurDateEnt == null) { dlgErreurDateEnt = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(ErreurDateEnt); }
 
-                    var t5 = cu;
 
                     var select =
-                        Enumerable.Select(where, t5);
+                        Enumerable.Select(where, dlgErreurDateEnt);
 
                     _INFOS_ERR.AddRange(select);
                 }
@@ -308,7 +289,7 @@ namespace QUATEVIA.API.PP.SSR
             /// _INFOS_ERR keeps them in the order the checks were run.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private void C1pZBwOan()
+            private void CtrlStabilDateSor()
             {
                 try
                 {
@@ -316,33 +297,28 @@ namespace QUATEVIA.API.PP.SSR
                     RefInfosStabilite[] infosSej = _REF_INFOS_SEJ;
 
 
-                    if (cv == null) { cv = new Func<RefInfosStabilite, string>(yKDYuZleLA); }
-
-                    var t = cv;
+                    if (dlgCleStabDateSor == null) { dlgCleStabDateSor = new Func<RefInfosStabilite, string>(CleStabDateSor); }
 
 
-                    if (cw == null) { cw = new Func<RefInfosStabilite, string>(VmOY8r0O2i); }
 
-                    var t2 = cw;
-                    if (cx == null)
+                    if (dlgCleSejDateSor == null) { dlgCleSejDateSor = new Func<RefInfosStabilite, string>(CleSejDateSor); }
+
+                    if (dlgStabSejDateSor == null)
                     {
-                        cx = new Func<RefInfosStabilite,
-                            RefInfosStabilite, ab<RefInfosStabilite, RefInfosStabilite>>
-                        (uMdY0b1Qie);
+                        dlgStabSejDateSor = new Func<RefInfosStabilite,
+                            RefInfosStabilite, StabSej<RefInfosStabilite, RefInfosStabilite>>
+                        (StabSejDateSor);
                     }
-                    var t3 = cx;
 
-                    var join = Enumerable.Join(infosStabilites, infosSej, t, t2, t3);
+                    var join = Enumerable.Join(infosStabilites, infosSej, dlgCleStabDateSor, dlgCleSejDateSor, dlgStabSejDateSor);
 
-                    if (cy == null) { cy = new Func<ab<RefInfosStabilite, RefInfosStabilite>, bool>(L7PYFQvv6P); }
+                    if (dlgFiltreDateSor == null) { dlgFiltreDateSor = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, bool>(FiltreDateSor); }
 
-                    var t4 = cy;
-                    var where = Enumerable.Where(join, t4);
+                    var where = Enumerable.Where(join, dlgFiltreDateSor);
 
-                    if (cz == null) { cz = new Func<ab<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(FNkYSkq2E5); }
+                    if (dlgErreurDateSor == null) { dlgErreurDateSor = new Func<StabSej<RefInfosStabilite, RefInfosStabilite>, ErreurSSR>(ErreurDateSor); }
 
-                    var t5 = cz;
-                    var select = Enumerable.Select(where, t5);
+                    var select = Enumerable.Select(where, dlgErreurDateSor);
 
                     _INFOS_ERR.AddRange(select);
                 }

@@ -206,12 +206,12 @@ namespace QUATEVIA.API.PP.SSR
               }
 
               // Filtering inside the query gives the same result as the loop test in ctrlInterRHA.
-              var ddd = (from h in _REF_INFOS_COH_INTER
+              var MesRejetTY = (from h in _REF_INFOS_COH_INTER
                          join t in _TRA
                          on h.sNumSej equals t.sNumSej
                          where lstR20N.Contains(h.sNumSej)
                          select new { iRHSeq = h.iNumSeqRHS, sNumSej = h.sNumSej, sNumSeqRHA = t.sNumSeqRHA });
-              foreach (var h in ddd)
+              foreach (var h in MesRejetTY)
               {
                   _ALERTES.Add(new ErreurSSR() { iNumSeqRHS = h.iRHSeq, sNumSej = h.sNumSej, sNumSeqRHA = h.sNumSeqRHA, sCode_Err = "A900" });
               }
