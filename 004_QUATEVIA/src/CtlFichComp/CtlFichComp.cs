@@ -7,6 +7,7 @@ using System.IO;
 
 using CtlFichComp.COMMUN;
 using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.SSR.CtlFichComp;
 
 namespace CtlFichComp
 {
@@ -304,7 +305,7 @@ namespace CtlFichComp
                         else
                         {
                             //INFOS ERREUR
-                            _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = iIndex, sCode_Err = "F102" });
+                            _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = iIndex, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_ADMIN_EXCLUS });
                         }
                     }
                     else
@@ -348,13 +349,13 @@ namespace CtlFichComp
                     {
                         _iErrNonId++;
                     }
-                    else if (_sLigne.Length != 84)
+                    else if (_sLigne.Length != QUATEVIA.API.PP.SSR.FICHCOMP.InfosFichComp.iLONGUEUR_ENRGT)
                     {
-                        _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = Convert.ToInt32(_sLigne.Substring(_sLigne.Length - 10, 10)), sCode_Err = "F104" });
+                        _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = Convert.ToInt32(_sLigne.Substring(_sLigne.Length - 10, 10)), sCode_Err = SSR_FICHCOMPCodesErreurs.PB_LONGUEUR_INVALIDE });
                     }
                     else if (_sLigne.Substring(54, 10).Contains('-') || _sLigne.Substring(64, 10).Contains('-'))
                     {
-                        _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = Convert.ToInt32(_sLigne.Substring(74, 10)), sCode_Err = "F109" });
+                        _INFOS_ERR.Add(new ErreurFichComp() { sNumAdmin = _sLigne.Substring(11, 20), sCodeUCD = _sLigne.Substring(39, 15).Trim(), iNumLigne = Convert.ToInt32(_sLigne.Substring(74, 10)), sCode_Err = SSR_FICHCOMPCodesErreurs.PB_TYPE_NOMBRE });
                     }
                     else
                     {
@@ -383,7 +384,7 @@ namespace CtlFichComp
                 // F101.
                 var x = from fichcomp in _FICHCOMP
                         where fichcomp.sFiness != _finess
-                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = "F101" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_FINESS };
 
                 _INFOS_ERR.AddRange(x);
             }
@@ -399,7 +400,7 @@ namespace CtlFichComp
                 // Lines whose service type differs from sTYPfichier are rejected with F105.
                 var x = from fichcomp in _FICHCOMP
                         where fichcomp.sTypePrest != _sTYP
-                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = "F105" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_TYP_PREST_INVALIDE };
 
                 _INFOS_ERR.AddRange(x);
             }
@@ -415,7 +416,7 @@ namespace CtlFichComp
                 // Compared as-is with the reference list, so a code must match an entry exactly.
                 var x = from fichcomp in _FICHCOMP
                         where !_CODE_UCD_REF.Contains(fichcomp.sCodeUCD)
-                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = "F108" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_CODE_INEXISTANT };
 
                 _INFOS_ERR.AddRange(x);
             }
@@ -430,7 +431,7 @@ namespace CtlFichComp
             {
                 var x = from fichcomp in _FICHCOMP
                         where fichcomp.dDateAdmin == QUATEVIA.API.PP.COMMUN.CtlFichComp.Utils.DATE_FIN_DEFAUT
-                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = "F107" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_DATE_NON_RENSEIGNEE };
 
                 _INFOS_ERR.AddRange(x);
             }
@@ -445,7 +446,7 @@ namespace CtlFichComp
             {
                 var x = from fichcomp in _FICHCOMP
                         where !VerifNoSem(fichcomp.dDateAdmin, _period, Convert.ToInt32(_year)) && fichcomp.dDateAdmin != QUATEVIA.API.PP.COMMUN.CtlFichComp.Utils.DATE_FIN_DEFAUT
-                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = "F103" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomp.sNumAdmin, sCodeUCD = fichcomp.sCodeUCD, iNumLigne = fichcomp.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_HORS_PERIODE };
 
                 _INFOS_ERR.AddRange(x);
             }
@@ -492,7 +493,7 @@ namespace CtlFichComp
                 foreach (var r in res) { if (!LstLigne.Contains(r.iNumLigne)) { LstLigne.Add(r.iNumLigne); } }
                 var y2 = from totOK in y
                          where !LstLigne.Contains(totOK.iNumLigne)
-                         select new ErreurFichComp() { sNumAdmin = totOK.sNumAdmin, sCodeUCD = totOK.sCodeUCD, iNumLigne = totOK.iNumLigne, sCode_Err = "F106" };
+                         select new ErreurFichComp() { sNumAdmin = totOK.sNumAdmin, sCodeUCD = totOK.sCodeUCD, iNumLigne = totOK.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_DATE_ERRONEE };
 
                 _INFOS_ERR.AddRange(y2);
                 // Among matched lines, a date before the stay entry, or a stay with the default
@@ -509,7 +510,7 @@ namespace CtlFichComp
                 // offending one.
                 var z = from fichcomptot in y
                         where LstNumAdmin2.Contains(fichcomptot.sNumAdmin)
-                        select new ErreurFichComp() { sNumAdmin = fichcomptot.sNumAdmin, sCodeUCD = fichcomptot.sCodeUCD, iNumLigne = fichcomptot.iNumLigne, sCode_Err = "F110" };
+                        select new ErreurFichComp() { sNumAdmin = fichcomptot.sNumAdmin, sCodeUCD = fichcomptot.sCodeUCD, iNumLigne = fichcomptot.iNumLigne, sCode_Err = SSR_FICHCOMPCodesErreurs.PB_DATE_ENTESEJ_ERR };
 
                 _INFOS_ERR.AddRange(z);
             }
