@@ -732,7 +732,7 @@ namespace CtlFichComp
             {
                 // The lower bound is week 01 of the year before the given year. For example, a
                 // year of 2012 gives 201101.
-                iSemFin = ((iAnnee - 1) * 100) + 1;
+                iSemIni = ((iAnnee - 1) * 100) + 1;
 
                 // Each even period picks its upper bound from its table, indexed by year minus
                 // 2011. Any other period value, odd ones included, falls back to the period-12
@@ -740,27 +740,27 @@ namespace CtlFichComp
                 switch (iTrimestre)
                 {
                     case 2:
-                        iSemIni = tabSem2[iAnnee - iIndexYear];
+                        iSemFin = tabSem2[iAnnee - iIndexYear];
                         break;
                     case 4:
-                        iSemIni = tabSem4[iAnnee - iIndexYear];
+                        iSemFin = tabSem4[iAnnee - iIndexYear];
                         break;
                     case 6:
-                        iSemIni = tabSem6[iAnnee - iIndexYear];
+                        iSemFin = tabSem6[iAnnee - iIndexYear];
                         break;
                     case 8:
-                        iSemIni = tabSem8[iAnnee - iIndexYear];
+                        iSemFin = tabSem8[iAnnee - iIndexYear];
                         break;
                     case 10:
-                        iSemIni = tabSem10[iAnnee - iIndexYear];
+                        iSemFin = tabSem10[iAnnee - iIndexYear];
                         break;
                     case 12:
                     default:
-                        iSemIni = tabSem12[iAnnee - iIndexYear];
+                        iSemFin = tabSem12[iAnnee - iIndexYear];
                         break;
                 }
                 // Both bounds are inclusive and compare YYYYWW numbers.
-                if(value >= iSemFin &&  value <= iSemIni) { bReturn = true; }
+                if(value >= iSemIni &&  value <= iSemFin) { bReturn = true; }
                 else { bReturn = false; }
                     
             }
