@@ -774,10 +774,9 @@ namespace CtlFichComp
         }
         private String RenvoiDate8(DateTime dDateCurr)
         {
-            int iJour = dDateCurr.Day;
             // Builds the day-month-year string passed to CalculNumSem. For example, 5 March 2012
             // gives "05032012".
-            return iJour.ToString("00") + dDateCurr.Month.ToString("00") + dDateCurr.Year.ToString("0000");
+            return dDateCurr.Day.ToString("00") + dDateCurr.Month.ToString("00") + dDateCurr.Year.ToString("0000");
         }
         #endregion
     }

@@ -315,8 +315,8 @@ namespace CtlFichComp.DOMAINE
                                             _sFiness,
                                             _iPeriode.ToString().PadLeft(2, '0'),
                                             _sAnnee,
-                                            item.Key.sNumAdmin.ToString().PadLeft(20, ' '),
-                                            item.Key.sCodeUCD.ToString().PadLeft(15, ' '),
+                                            item.Key.sNumAdmin.PadLeft(20, ' '),
+                                            item.Key.sCodeUCD.PadLeft(15, ' '),
                                             item.Key.iNumLigne.ToString("##########"),
                                             item.Count());
 

@@ -121,9 +121,9 @@ namespace QUATEVIA.API.PP.COMMUN.CtlFichComp
                 // A year outside 1..9999 makes the constructor throw, which returns
                 // DATE_FIN_DEFAUT.
                 return new DateTime(
-                          int.Parse(year.ToString()),
-                          int.Parse(m.ToString()),
-                          int.Parse(d.ToString())
+                          year,
+                          m,
+                          d
                           );
             }
             catch
