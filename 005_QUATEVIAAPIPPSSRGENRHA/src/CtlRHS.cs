@@ -125,24 +125,24 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
         /// <returns></returns>
         private bool ctlPeriode(string enreg, int ofs, int trimestre, int annee)
         {
-            int[] tab_limite_2011 = { 201108, 201208, 201309, 201409, 201509  };
-            int[] tab_cloture_limite_2011 = { 201117, 201217, 201317, 201417, 201518 };
-            int[] tab_limite_2012 = { 201126, 201226, 201326, 201426, 201526 };
-            int[] tab_limite_2013 = { 201134, 201235, 201335, 201435, 201535 };
-            int[] tab_limite_2014 = { 201143, 201243, 201344, 201444, 201544 };
-            int[] tab_cloture_limite_2014 = { 201152, 201252, 201352, 201452, 201553 };
+            int[] tab_limite_m2 = { 201108, 201208, 201309, 201409, 201509  };
+            int[] tab_limite_m4 = { 201117, 201217, 201317, 201417, 201518 };
+            int[] tab_limite_m6 = { 201126, 201226, 201326, 201426, 201526 };
+            int[] tab_limite_m8 = { 201134, 201235, 201335, 201435, 201535 };
+            int[] tab_limite_m10 = { 201143, 201243, 201344, 201444, 201544 };
+            int[] tab_limite_m12 = { 201152, 201252, 201352, 201452, 201553 };
 
             int limite_date_sup = 0;
-            int mois_cloture_rhs = 999999;
-            int mois_deb_rhs = 999999;
+            int sem_cloture_rhs = 999999;
+            int sem_deb_rhs = 999999;
             string sejour = string.Empty;
 
             try
             {
                 // For annee 2012 the lower bound is 201101, the first week of the previous year,
                 // and the closing value is 201201.
-                mois_deb_rhs = (annee - 1) * 100 + 1;
-                mois_cloture_rhs = annee * 100 + 1;
+                sem_deb_rhs = (annee - 1) * 100 + 1;
+                sem_cloture_rhs = annee * 100 + 1;
 
                 switch (trimestre)
                 {
@@ -151,24 +151,24 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
                         // only annee 2011 to 2015 find a limit. Any other year, or an unreadable
                         // year or week field, throws and is caught below, so the line is treated
                         // as out of period.
-                        limite_date_sup = tab_limite_2011[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m2[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                     case 4:
-                        limite_date_sup = tab_cloture_limite_2011[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m4[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                     case 6:
-                        limite_date_sup = tab_limite_2012[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m6[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                     case 8:
-                        limite_date_sup = tab_limite_2013[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m8[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                     case 10:
-                        limite_date_sup = tab_limite_2014[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m10[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                     // Any trimestre other than 2, 4, 6, 8 or 10 uses the year-end table.
                     case 12:
                     default:
-                        limite_date_sup = tab_cloture_limite_2014[annee - ANNEE_DEB_BIMESTRIEL];
+                        limite_date_sup = tab_limite_m12[annee - ANNEE_DEB_BIMESTRIEL];
                         break;
                 }
 
@@ -181,7 +181,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
                 // Records stays that have at least one week in the reporting year. The second pass
                 // in ctlCoherRHS needs this list, which ctlCoherRHS empties at the start of each
                 // file.
-                if (date_rhs >= mois_cloture_rhs)
+                if (date_rhs >= sem_cloture_rhs)
                 {
                     sejour = enreg.Substring(OFS_NUM_SEJOUR + ofs, TAIL_NUM_SEJOUR).Trim();
                     if (!_lstSejAnnee.Contains(sejour))
@@ -190,7 +190,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
 
                 // The line is kept when lower bound <= date_rhs <= limit. For example, trimestre 2
                 // and annee 2012 give the limit 201208, so 201205 passes and 201209 is rejected.
-                return date_rhs < mois_deb_rhs ||  date_rhs > limite_date_sup ? false : true;
+                return date_rhs < sem_deb_rhs ||  date_rhs > limite_date_sup ? false : true;
             }
             catch
             { return false; }
