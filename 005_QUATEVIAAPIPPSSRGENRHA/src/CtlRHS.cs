@@ -538,7 +538,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
         {
             string sDirWork = @"C:\projetVS\SSR\CtlFmt\fichiers_test";
             CtlRHS ctlrhs = new CtlRHS();
-            long lcpt_lu = 0, lcpt_useable = 0, lcpt_err = 0;
+            long lcpt_lu = 0, lcpt_ignore = 0, lcpt_err = 0;
 
             string sNomFicRHS = sDirWork + @"\RHS_M05.txt";
             string sFicResult = sDirWork + @"\res.txt";
@@ -556,7 +556,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
                             iTrimestre,
                             iAnnee,
                             out lcpt_lu,
-                            out lcpt_useable,
+                            out lcpt_ignore,
                             out lcpt_err);
 
             sNomFicRHS = sDirWork + @"\RHS_M05.grp.txt";
@@ -567,7 +567,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
             iTrimestre = 3;
             iAnnee = 2008;
 
-            lcpt_lu = lcpt_useable = lcpt_err = 0;
+            lcpt_lu = lcpt_ignore = lcpt_err = 0;
 
             ctlrhs.ctlCoherRHS(sNomFicRHS,
                             sFicResult,
@@ -577,7 +577,7 @@ namespace QUATEVIA.API.PP.SSR.GENRHA
                             iTrimestre,
                             iAnnee,
                             out lcpt_lu,
-                            out lcpt_useable,
+                            out lcpt_ignore,
                             out lcpt_err);
         }
     }
