@@ -21,7 +21,7 @@ namespace traitement
         private configuration.OConfig CnfCurr;
         private exportation.OExportation OExpCurr;
         private sauvegarde.OSauvegarde OSvgCurr;
-        private ZWBONSIkkaud0iexnB.ORHS OTtPrlSejCurr;
+        private traitement.sejour.ORHS OTtPrlSejCurr;
         private traitement.sejour.OAnoSej AnoSejCurr;
         private string NomFicEntOri = string.Empty;
         private string FicSejEnt = string.Empty;
@@ -89,7 +89,7 @@ namespace traitement
         {
             OExpCurr = new exportation.OExportation();
             OSvgCurr = new sauvegarde.OSauvegarde();
-            OTtPrlSejCurr = new ZWBONSIkkaud0iexnB.ORHS();
+            OTtPrlSejCurr = new traitement.sejour.ORHS();
             AnoSejCurr = new traitement.sejour.OAnoSej();
             OCtlSequencesCurr = new QUATEVIA.API.PP.SSR.CtrlCompSSR();
             OTtPrlFctCurr = new traitement.facture.OTtPrelimFact();

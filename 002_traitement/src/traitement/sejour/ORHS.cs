@@ -5,7 +5,7 @@ using configuration;
 using commun;
 using System.IO;
 
-namespace ZWBONSIkkaud0iexnB
+namespace traitement.sejour
 {
     /// <summary>
     /// Checks one rehabilitation-care activity file for one facility, quarter and year: converts it
