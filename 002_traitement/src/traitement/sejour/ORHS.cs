@@ -95,7 +95,7 @@ namespace traitement.sejour
         {
             if ((_sParametres != null) && (_sParametres != String.Empty))
             {
-                return (String)(_OConfCurr.sDirWks + @"\" + _sParametres + ".rhs.rtt.txt");
+                return _OConfCurr.sDirWks + @"\" + _sParametres + ".rhs.rtt.txt";
             }
             else
             {
@@ -105,27 +105,27 @@ namespace traitement.sejour
 
         public string GetFicLogFmt()
         {
-            return (String)(_OConfCurr.sDirLog + @"\" + _sParametres + ".fmt.log.txt");
+            return _OConfCurr.sDirLog + @"\" + _sParametres + ".fmt.log.txt";
         }
 
         string GetFicLogFmtTmp()
         {
-            return (String)(_OConfCurr.sDirWks + @"\" + _sParametres + ".fmt.log.tmp");
+            return _OConfCurr.sDirWks + @"\" + _sParametres + ".fmt.log.tmp";
         }
 
         public string GetFicErrFmt()
         {
-            return (String)(_OConfCurr.sDirLog + @"\" + _sParametres + ".fmt.err.txt");
+            return _OConfCurr.sDirLog + @"\" + _sParametres + ".fmt.err.txt";
         }
 
         public string GetFicErrFmtTmp()
         {
-            return (String)(_OConfCurr.sDirWks + @"\" + _sParametres + ".fmt.err.tmp");
+            return _OConfCurr.sDirWks + @"\" + _sParametres + ".fmt.err.tmp";
         }
 
         public string GetFicLogCtlSej()
         {
-            return (String)(_OConfCurr.sDirLog + @"\" + _sParametres + ".ctlsej.log.txt");
+            return _OConfCurr.sDirLog + @"\" + _sParametres + ".ctlsej.log.txt";
         }
 
         public long GetNbErrFmt()
@@ -155,17 +155,17 @@ namespace traitement.sejour
 
         string GetFicTri()
         {
-            return (String)(_OConfCurr.sDirWks + @"\tri.ssp");
+            return _OConfCurr.sDirWks + @"\tri.ssp";
         }
 
         string GetFicRHSTemp()
         {
-            return (String)(_OConfCurr.sDirWks + "\\rhs_temp.txt");
+            return _OConfCurr.sDirWks + "\\rhs_temp.txt";
         }
 
         string GetFicLogAnsi()
         {
-            return (String)(_OConfCurr.sDirWks + @"\rhs_ansi.log.txt");
+            return _OConfCurr.sDirWks + @"\rhs_ansi.log.txt";
         }
         #endregion
 
@@ -265,7 +265,7 @@ namespace traitement.sejour
         private void RetraiterFichier(string sFicIn, string sFicOut)
         {
             StreamReader OSRreader = new StreamReader(sFicIn, System.Text.Encoding.Default);
-            StreamWriter OSWreader = new StreamWriter(sFicOut, false, System.Text.Encoding.Default);
+            StreamWriter OSWriter = new StreamWriter(sFicOut, false, System.Text.Encoding.Default);
             traitement.chainage.format.OFmtRHS OFmt = new traitement.chainage.format.OFmtRHS();
             string sLine = String.Empty;
             try
@@ -279,11 +279,11 @@ namespace traitement.sejour
                         // The padding width is LG_INFO_GRP minus LG_VER_FMT, followed by the
                         // format version, so the prefix is LG_INFO_GRP long. The sort keys in
                         // TrierFichier add LG_INFO_GRP for this reason.
-                        OSWreader.WriteLine(String.Empty.PadRight(traitement.chainage.format.OFmtRHS.LG_INFO_GRP - traitement.chainage.format.OFmtRHS.LG_VER_FMT, ' ') + OFmt.sFmtGp + sLine);
+                        OSWriter.WriteLine(String.Empty.PadRight(traitement.chainage.format.OFmtRHS.LG_INFO_GRP - traitement.chainage.format.OFmtRHS.LG_VER_FMT, ' ') + OFmt.sFmtGp + sLine);
                     }
                     else
                     {
-                        OSWreader.WriteLine(sLine);
+                        OSWriter.WriteLine(sLine);
                     }
                 }
             }
@@ -294,7 +294,7 @@ namespace traitement.sejour
             finally
             {
                 OSRreader.Close();
-                OSWreader.Close();
+                OSWriter.Close();
                 OFmt = null;
             }
         }
@@ -313,10 +313,10 @@ namespace traitement.sejour
                     case 0:
                         // This position is counted in the raw record. Records that already carry
                         // the grouping block have the type at 94, which is 13 characters later.
-                        iPos = 81;
+                        iPos = traitement.chainage.format.OFmtRHS.POS_TYPE_ACTIVITE;
                         break;
                     default:
-                        iPos = 94;
+                        iPos = traitement.chainage.format.OFmtRHS.POS_TYPE_ACTIVITE + traitement.chainage.format.OFmtRHS.LG_INFO_GRP;
                         break;
                 }
                 // A line shorter than iPos + 1 characters throws here, and this aborts the whole
@@ -406,27 +406,27 @@ namespace traitement.sejour
         {
             StreamReader OSRreader1 = new StreamReader(GetFicLogFmtTmp(), System.Text.Encoding.Default);
             StreamReader OSRreader2 = null;
-            StreamWriter OSWreader = null;
+            StreamWriter OSWriter = null;
             string sLine = String.Empty;
             try
             {
                 OSRreader2 = new StreamReader(GetFicLogAnsi(), System.Text.Encoding.Default);
-                OSWreader = new StreamWriter(GetFicLogFmt(), false, System.Text.Encoding.Default);
-                OSWreader.WriteLine("------------------------------------------------------------------------");
-                OSWreader.WriteLine("\t\t\tCONTROLE PREALABLE DES RHS");
-                OSWreader.WriteLine();
-                OSWreader.WriteLine("  Date du traitement: {0}", DateTime.Now.ToString());
-                OSWreader.WriteLine("  Fichier d'entrée  : {0}", GetFicRHSOri());
-                OSWreader.WriteLine("------------------------------------------------------------------------");
-                OSWreader.WriteLine();
+                OSWriter = new StreamWriter(GetFicLogFmt(), false, System.Text.Encoding.Default);
+                OSWriter.WriteLine("------------------------------------------------------------------------");
+                OSWriter.WriteLine("\t\t\tCONTROLE PREALABLE DES RHS");
+                OSWriter.WriteLine();
+                OSWriter.WriteLine("  Date du traitement: {0}", DateTime.Now.ToString());
+                OSWriter.WriteLine("  Fichier d'entrée  : {0}", GetFicRHSOri());
+                OSWriter.WriteLine("------------------------------------------------------------------------");
+                OSWriter.WriteLine();
                 // recuperer les erreurs de longueur invalide
                 while ((sLine = OSRreader2.ReadLine()) != null)
                 {
-                    OSWreader.WriteLine("[LONGUEUR INVALIDE] :" + sLine);
+                    OSWriter.WriteLine("[LONGUEUR INVALIDE] :" + sLine);
                 }
                 while ((sLine = OSRreader1.ReadLine()) != null)
                 {
-                    OSWreader.WriteLine(sLine);
+                    OSWriter.WriteLine(sLine);
                 }
             }
             catch
@@ -438,8 +438,8 @@ namespace traitement.sejour
                 OSRreader1.Close();
                 if (OSRreader2 != null)
                     OSRreader2.Close();
-                if (OSWreader != null)
-                    OSWreader.Close();
+                if (OSWriter != null)
+                    OSWriter.Close();
                 sLine = null;
             }
         }
