@@ -300,33 +300,33 @@ namespace traitement.sejour {
                 int iOffAnnee = 117;
                 int iLongUMannee = 4;
                 swRHT = new StreamWriter(sFicRHA + ".tmp.txt", false, Encoding.Default);
-                string sFic2 = string.Empty;
-                string sFic3 = string.Empty;
+                string sLigneRHS = string.Empty;
+                string sLigneRHA = string.Empty;
 
-                while ((sFic2 = srRHSTrt.ReadLine()) != null) {
+                while ((sLigneRHS = srRHSTrt.ReadLine()) != null) {
                     // Takes the unit code at offset 128 and the year at offset 117 of the input
                     // line, four characters each.
-                    string UM = sFic2.Substring(iOffUM, iLongUMannee);
-                    string Annee = sFic2.Substring(iOffAnnee, iLongUMannee);
+                    string UM = sLigneRHS.Substring(iOffUM, iLongUMannee);
+                    string Annee = sLigneRHS.Substring(iOffAnnee, iLongUMannee);
 
                     // A unit whose year is "9999" matches any year; otherwise its year must equal
                     // the one on the line. Find returns the first match in list order.
                     traitement.GestionUM.UM oUM = _lstUM.Find(p => p.CodeUM == UM && (p.Annee == "9999" || p.Annee == Annee));
 
-                    sFic3 = srRHA.ReadLine();
+                    sLigneRHA = srRHA.ReadLine();
                     // Output line layout: the first 39 RHA characters, the authorisation padded to
                     // 3, the hospitalisation type padded to 1 and nine blanks. Then come 33
                     // characters from offset 52, the site code padded to 9 and the rest from
                     // offset 94. Padding never truncates, so a longer value shifts every later
                     // field.
                     swRHT.WriteLine("{0}{1}{2}{3}{4}{5}{6}",
-                        sFic3.Substring(0, iOffsetNumSejourRHA),
+                        sLigneRHA.Substring(0, iOffsetNumSejourRHA),
                         oUM.Autorisation.PadLeft(3, ' '),
                         oUM.TypeHosp.PadLeft(1, ' '),
                         string.Empty.PadLeft(9),
-                        sFic3.Substring(iOffsetNumSejourRHA + iLongNumSejRHA, 33),
+                        sLigneRHA.Substring(iOffsetNumSejourRHA + iLongNumSejRHA, 33),
                         oUM.FinessGeographique.PadLeft(9, ' '),
-                        sFic3.Substring(iOffsetJour + iLongSej));
+                        sLigneRHA.Substring(iOffsetJour + iLongSej));
 
                 }
 

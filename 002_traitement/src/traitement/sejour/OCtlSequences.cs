@@ -175,8 +175,6 @@ namespace traitement.sejour
             {
               iNumRhs++;
             }
-          OFmtRHS oFmtTmp = new OFmtRHS();
-          oFmtTmp.Typage(sLig);
           String sTypeAct;
           String sJourPres;
          
@@ -195,7 +193,7 @@ namespace traitement.sejour
                   case 1 :
                       sw1.WriteLine("N° de séjour : {0} - RHS n° {1} - Erreur : RHS sans journée de présence", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ, ' '), iNumRhs);
                       // CSV error code 8 stands for a record with no presence day.
-                      sw2.WriteLine("{0}; 8", sNumSejOld.PadLeft(7,' '));
+                      sw2.WriteLine("{0}; 8", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ,' '));
                       break;
                   case 2 :
                       sw1.WriteLine("N° de séjour : {0} - RHS n° {1} - Erreur : RHS avec des journées de présence avant la date d'entrée du séjour", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ, ' '), iNumRhs);
@@ -206,7 +204,7 @@ namespace traitement.sejour
                               sJourPres + 
                               sLig.Substring(OFmtRHS.POS_JOUR_PRES + oFmtRHS.iOffGrp + OFmtRHS.LG_JOUR_PRES,sLig.Length - (OFmtRHS.POS_JOUR_PRES + oFmtRHS.iOffGrp + OFmtRHS.LG_JOUR_PRES));
                       // CSV error code 9 stands for presence days before entry.
-                      sw2.WriteLine("{0}; 9", sNumSejOld.PadLeft(7,' '));
+                      sw2.WriteLine("{0}; 9", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ,' '));
                       break;
                   case 3 :
                       sw1.WriteLine("N° de séjour : {0} - RHS n° {1} - Erreur : RHS avec des journées de présence après la date de sortie du séjour", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ, ' '), iNumRhs);
@@ -215,15 +213,15 @@ namespace traitement.sejour
                               sLig.Substring(OFmtRHS.POS_JOUR_PRES + oFmtRHS.iOffGrp + OFmtRHS.LG_JOUR_PRES,sLig.Length - (OFmtRHS.POS_JOUR_PRES + oFmtRHS.iOffGrp + OFmtRHS.LG_JOUR_PRES));
                       // Codes 3, 4 and 5 all write CSV error code 10, so the CSV cannot tell them
                       // apart. Only the readable log can.
-                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(7,' '));
+                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ,' '));
                       break;
                   case 4 :
                       sw1.WriteLine("N° de séjour : {0} - RHS n° {1} - Erreur : RHS avec date de sortie non cochée", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ, ' '), iNumRhs);
-                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(7,' '));
+                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ,' '));
                       break;
                   case 5 :
                       sw1.WriteLine("N° de séjour : {0} - RHS n° {1} - Erreur : RHS avec date d'entrée non cochée", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ, ' '), iNumRhs);
-                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(7,' '));
+                      sw2.WriteLine("{0};10", sNumSejOld.PadLeft(OFmtRHS.LG_NUM_SEJ,' '));
                       break;
               }
           }
@@ -404,7 +402,7 @@ namespace traitement.sejour
               {
                   // The exit falls in this week, so the days after the exit weekday are cleared.
                   // For example, an exit on a Wednesday turns "1111111" into "1110000".
-                  if (this.DateFeriee(sDateSor, ref sSemainePres) == true)
+                  if (this.EncorePresent(sDateSor, ref sSemainePres) == true)
                   {
                       return 3;
                   }
@@ -464,7 +462,7 @@ namespace traitement.sejour
     /// least one day was actually cleared. A Sunday exit has no later day, so it always returns
     /// false.
     /// </summary>
-    private bool DateFeriee(String sDateCtl, ref string sSemainePres)
+    private bool EncorePresent(String sDateCtl, ref string sSemainePres)
     {
       bool bRetour = false;
       try
@@ -878,7 +876,7 @@ namespace traitement.sejour
         // The result is read as six digits, year then week. For example, 202312 gives year 2023
         // and week 12. A record field "132023" (week 13, year 2023) then returns 1.
         int iSemCTL = CommunAgrafSSR.AppelDllExternes.CalculNumSem(sDateCtl);
-        int iMoisCTL = Convert.ToInt32(iSemCTL.ToString().Substring(4,2));
+        int iNoSemCTL = Convert.ToInt32(iSemCTL.ToString().Substring(4,2));
         int iAnneeCTL = Convert.ToInt32(iSemCTL.ToString().Substring(0,4));
         // controle de sem > sem date
         if (Convert.ToInt32(sSemCtl.Substring(2, 4))  > iAnneeCTL)
@@ -894,16 +892,16 @@ namespace traitement.sejour
         else if (Convert.ToInt32(sSemCtl.Substring(2, 4)) == iAnneeCTL)
         {
           // année semaine ==
-          // Controle mois
-          if (Convert.ToInt32(sSemCtl.Substring(0,2)) > iMoisCTL)
+          // Controle semaine
+          if (Convert.ToInt32(sSemCtl.Substring(0,2)) > iNoSemCTL)
           {
             iRetour = 1;
           }
-          else if (Convert.ToInt32(sSemCtl.Substring(0,2)) <iMoisCTL)
+          else if (Convert.ToInt32(sSemCtl.Substring(0,2)) <iNoSemCTL)
           {
             iRetour = -1;
           }
-          else if (Convert.ToInt32(sSemCtl.Substring(0,2)) == iMoisCTL)
+          else if (Convert.ToInt32(sSemCtl.Substring(0,2)) == iNoSemCTL)
           {
             iRetour = 0;
           }
@@ -1021,7 +1019,7 @@ namespace traitement.sejour
             {
               // The stay number is mapped to its sequence number through the parallel lists. A
               // stay that is missing from the correspondence file gives index -1 and throws.
-              sw1.WriteLine("{0};{1};{2};{3};{4};{5}", new object[] {this._sFiness, this._sTrimestre.PadLeft(2, ' '), this._sAnnee, ((string)this._arlSEQ[this._arlSEJ.IndexOf(sNumSejOld.Trim())]).ToString(), nbErreur.ToString(), sb.ToString()});
+              sw1.WriteLine("{0};{1};{2};{3};{4};{5}", new object[] {this._sFiness, this._sTrimestre.PadLeft(2, ' '), this._sAnnee, this._arlSEQ[this._arlSEJ.IndexOf(sNumSejOld.Trim())].ToString(), nbErreur.ToString(), sb.ToString()});
               sb.Remove(0, sb.Length);
             }
             nbErreur = 1;
@@ -1038,7 +1036,7 @@ namespace traitement.sejour
         // nothing is written.
         if (sNumSejOld != "@@@@@@@")
         {
-          sw1.WriteLine("{0};{1};{2};{3};{4};{5}", new object[] {this._sFiness, this._sTrimestre.PadLeft(2, ' '), this._sAnnee, ((string)this._arlSEQ[this._arlSEJ.IndexOf(sNumSejOld.Trim())]).ToString(), nbErreur.ToString(), sb.ToString()});
+          sw1.WriteLine("{0};{1};{2};{3};{4};{5}", new object[] {this._sFiness, this._sTrimestre.PadLeft(2, ' '), this._sAnnee, this._arlSEQ[this._arlSEJ.IndexOf(sNumSejOld.Trim())].ToString(), nbErreur.ToString(), sb.ToString()});
         }
         // fichier RHS terminé
       }
@@ -1282,7 +1280,7 @@ namespace traitement.sejour
           // throws.
           for (int i = 0; i < Convert.ToInt32(tchaine[4]); i++)
           {
-            sw1.WriteLine("{0};{1}",((string)this._arlSEJ[this._arlSEQ.IndexOf(tchaine[3])]).ToString().PadLeft(7,' '),tchaine[5 + i].PadLeft(2, ' '));
+            sw1.WriteLine("{0};{1}",this._arlSEJ[this._arlSEQ.IndexOf(tchaine[3])].ToString().PadLeft(OFmtRHS.LG_NUM_SEJ,' '),tchaine[5 + i].PadLeft(2, ' '));
           }
           
         }
