@@ -299,11 +299,11 @@ namespace traitement
         /// <summary>
         /// Log of the MED/ATU split in the log folder.
         /// </summary>
-        private string sCrNomLogTtPrelSej()
+        private string sCrNomLogSepMED_ATU()
         {
             return OCnfCurr.sDirLog + @"\" + Parametres + @".sep.log.txt";
         }
-        private string sCrNomLogTtPrelSejMed()
+        private string sCrNomLogSepMED_Thrombo()
         {
             return OCnfCurr.sDirLog + @"\" + Parametres + @".sep_med.log.txt";
         }   
@@ -828,7 +828,7 @@ namespace traitement
 
         public void InitialiseReference()
         {
-            StreamReader srSignatureRef = null;
+            StreamReader srAutorisationRef = null;
             string sLigne = string.Empty;
             try
             {
@@ -842,8 +842,8 @@ namespace traitement
                 }
                 if (_lstAutorisationRef == null)
                     throw new Exception("Objet null");
-                srSignatureRef = new StreamReader(sFichierReference, Encoding.Default);
-                while ((sLigne = srSignatureRef.ReadLine()) != null)
+                srAutorisationRef = new StreamReader(sFichierReference, Encoding.Default);
+                while ((sLigne = srAutorisationRef.ReadLine()) != null)
                 {
                     _lstAutorisationRef.Add(traitement.GestionUM.AutorMed.Parse(sLigne));
                 }
@@ -859,9 +859,9 @@ namespace traitement
             }
             finally
             {
-                if (srSignatureRef != null)
-                    srSignatureRef.Close();
-                srSignatureRef = null;
+                if (srAutorisationRef != null)
+                    srAutorisationRef.Close();
+                srAutorisationRef = null;
                 sLigne = null;
             }
         }
@@ -1455,7 +1455,7 @@ namespace traitement
                 sw_FichSepMED.Close();
                 // An empty ATU file is deleted, so later steps treat ATU as absent.
                 if (nbLigneMedAtu != 0)
-                    LogSeparationFichier(nbLigneLues, nbLigneMed, nbLigneMedAtu, "ATU", sCrNomLogTtPrelSej());
+                    LogSeparationFichier(nbLigneLues, nbLigneMed, nbLigneMedAtu, "ATU", sCrNomLogSepMED_ATU());
                 else
                     System.IO.File.Delete(sFicMEDATURtt);
             }
@@ -1481,12 +1481,12 @@ namespace traitement
         /// <summary>
         /// The log file is overwritten on each call.
         /// </summary>
-        private void LogSeparationFichier(int nbLignesLues, int nbLignesMed, int nbLignesMedString, string type, string sailleFich)
+        private void LogSeparationFichier(int nbLignesLues, int nbLignesMed, int nbLignesType, string type, string sFicLog)
         {
             StreamWriter sw = null;
             try
             {
-                sw = new StreamWriter(sailleFich, false, Encoding.Default);
+                sw = new StreamWriter(sFicLog, false, Encoding.Default);
 
                 sw.WriteLine("------------------------------------------------------------------------");
                 sw.WriteLine("\t        COMPTE-RENDU DE CREATION DES FICHIERS MED ET {0}", type);
@@ -1498,7 +1498,7 @@ namespace traitement
                 sw.WriteLine("NB D'ENREGISTREMENTS LUS                                                    : {0}", nbLignesLues);
                 sw.WriteLine("DONT :");
                 sw.WriteLine("NB D'ENREGISTREMENTS AU NIVEAU DU FICHIER MED                               : {0}", nbLignesMed);
-                sw.WriteLine("NB D'ENREGISTREMENTS AU NIVEAU DU FICHIER {1}                               : {0}", nbLignesMedString, type);
+                sw.WriteLine("NB D'ENREGISTREMENTS AU NIVEAU DU FICHIER {1}                               : {0}", nbLignesType, type);
             }
             catch (System.Exception monException)
             {
@@ -1553,7 +1553,7 @@ namespace traitement
         {
             StreamReader srLigneFictEntMED = null;
             StreamWriter sw_FichSepMED = null;
-            StreamWriter sw_FichMEDTMP = null;
+            StreamWriter sw_FichSepMED_Thrombo = null;
             List<string> LstCodePresentationMedthromb = null;
             int nbLigneLues = 0;
             int nbLigneMed = 0;
@@ -1572,7 +1572,7 @@ namespace traitement
 
                 srLigneFictEntMED = new StreamReader(sFicMedTmp, Encoding.Default);
                 sw_FichSepMED = new StreamWriter(_FichMed, false, Encoding.Default);
-                sw_FichMEDTMP = new StreamWriter(_FichThromboWk, false, Encoding.Default);
+                sw_FichSepMED_Thrombo = new StreamWriter(_FichThromboWk, false, Encoding.Default);
                 while ((ligneMed = srLigneFictEntMED.ReadLine()) != null)
                 {
                     if (ligneMed.Trim() != string.Empty)
@@ -1583,7 +1583,7 @@ namespace traitement
                             string CodePresentation = ligneMed.Substring(27, 9).Trim();
                             if (LstCodePresentationMedthromb.Contains(CodePresentation))
                             {
-                                sw_FichMEDTMP.WriteLine(ligneMed);
+                                sw_FichSepMED_Thrombo.WriteLine(ligneMed);
                                 nbLigneMedThb++;
                             }
                             else
@@ -1601,10 +1601,10 @@ namespace traitement
                 }
               
                 srLigneFictEntMED.Close();
-                sw_FichMEDTMP.Close();
+                sw_FichSepMED_Thrombo.Close();
                 sw_FichSepMED.Close();
                 if (nbLigneMedThb != 0)
-                    LogSeparationFichier(nbLigneLues, nbLigneMed, nbLigneMedThb, "THROMBO", sCrNomLogTtPrelSejMed());
+                    LogSeparationFichier(nbLigneLues, nbLigneMed, nbLigneMedThb, "THROMBO", sCrNomLogSepMED_Thrombo());
                 
             }
             catch (System.Exception monException)
@@ -1617,11 +1617,11 @@ namespace traitement
                     srLigneFictEntMED.Close();
                 if (sw_FichSepMED != null)
                     sw_FichSepMED.Close();
-                if (sw_FichMEDTMP != null)
-                    sw_FichMEDTMP.Close();
+                if (sw_FichSepMED_Thrombo != null)
+                    sw_FichSepMED_Thrombo.Close();
                 srLigneFictEntMED = null;
                 sw_FichSepMED = null;
-                sw_FichMEDTMP = null;
+                sw_FichSepMED_Thrombo = null;
                 if (LstCodePresentationMedthromb != null)
                     LstCodePresentationMedthromb = null;
                 if (File.Exists(sFicMedTmp))
