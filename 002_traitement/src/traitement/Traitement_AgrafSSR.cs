@@ -798,8 +798,8 @@ namespace traitement
                 OCtlCurr.ControlFact(OTtPrlFctCurr.sFicFactRtt);
 
                 AnoDefCurr.InitTraitement();
-                this.AnoDefCurr.CreaAnoDef1(OGstAdmCurr.sFicInterSej);
-                this.AnoDefCurr.CreaAnoDef2(OCtlCurr.sFicFactInter, OCtlCurr.sFicLstErrFact);
+                this.AnoDefCurr.CreaAnoDefSej(OGstAdmCurr.sFicInterSej);
+                this.AnoDefCurr.CreaAnoDefFact(OCtlCurr.sFicFactInter, OCtlCurr.sFicLstErrFact);
 
                 CompteNumerosAnonymes();
                 CtlSeqRHS();

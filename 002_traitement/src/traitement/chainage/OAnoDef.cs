@@ -30,7 +30,7 @@ namespace traitement.chainage
         System.CodeDom.Compiler.TempFileCollection TmpCol;
 
         System.Text.StringBuilder sbInter;
-        System.Text.StringBuilder sbInter2;
+        System.Text.StringBuilder sbIdSej;
 
         #endregion
         #region Constructeur
@@ -57,7 +57,7 @@ namespace traitement.chainage
             // Shared buffers reused by every record builder. Each builder clears them first, so
             // only one record can be built at a time.
             sbInter = new StringBuilder(255);
-            sbInter2 = new StringBuilder(255);
+            sbIdSej = new StringBuilder(255);
         }
         #endregion
         #region Propriétés communes
@@ -195,7 +195,7 @@ namespace traitement.chainage
         /// sorts the final .ano and .sha files. Any failure is rethrown as one OException carrying
         /// the inner exception of the original error, and the anonymiser is disposed either way.
         /// </summary>
-        public void CreaAnoDef1(string sRhabTemp)
+        public void CreaAnoDefSej(string sRhabTemp)
         {
             OAnonymisation OAnoCurr;
             OAnoCurr = new OAnonymisation();
@@ -360,8 +360,8 @@ namespace traitement.chainage
         private string LigneAnoSansChainage(OFmtSSRHAB OFmtRhabCurr)
         {
             sbInter.Remove(0, sbInter.Length);
-            sbInter2.Remove(0, sbInter2.Length);
-            sbInter2.Append(OAnonymisation.CalcIdSej("XXXXXXXXXXXXXXXXX", OFmtRhabCurr.sDateEntree));
+            sbIdSej.Remove(0, sbIdSej.Length);
+            sbIdSej.Append(OAnonymisation.CalcIdSej("XXXXXXXXXXXXXXXXX", OFmtRhabCurr.sDateEntree));
 
             sbInter.Append(Finess); //FINESS
             sbInter.Append("004001");//TYPE D'HEBERGEMENT
@@ -375,11 +375,11 @@ namespace traitement.chainage
             sbInter.Append("1");//PRESENCE SEJOUR RETTIFICATION
             // Character 5 of the CalcIdSej result is the key. Characters 0 to 4, appended further
             // down, form the stay id.
-            sbInter.Append(sbInter2.ToString().Substring(5, 1)); //CLE
+            sbInter.Append(sbIdSej.ToString().Substring(5, 1)); //CLE
             sbInter.Append("0");//INFO
             sbInter.Append("0");//FLAG
             sbInter.Append("XXXXXXXXXXXXXXXXX");//IDENTITE ANO
-            sbInter.Append(sbInter2.ToString().Substring(0, 5));//ID SEJ
+            sbInter.Append(sbIdSej.ToString().Substring(0, 5));//ID SEJ
             sbInter.Append(OFmtRhabCurr.sNumSeq);//SEQUENCE
             sbInter.Append(OFmtRhabCurr.sDateEntree);//DATE.ENTREE
             sbInter.Append(OFmtRhabCurr.sDateSortie);//DATE.SORTIE
@@ -395,8 +395,8 @@ namespace traitement.chainage
         private string LigneAnoChainage(OFmtSSRHAB OFmtRhabCurr, OFmtANO_INT OAnoCurr, bool bMemeDate)
         {
             sbInter.Remove(0, sbInter.Length);
-            sbInter2.Remove(0, sbInter2.Length);
-            sbInter2.Append(OAnonymisation.CalcIdSej(OAnoCurr.sNumANO, OFmtRhabCurr.sDateEntree));
+            sbIdSej.Remove(0, sbIdSej.Length);
+            sbIdSej.Append(OAnonymisation.CalcIdSej(OAnoCurr.sNumANO, OFmtRhabCurr.sDateEntree));
 
             sbInter.Append(Finess); //FINESS
             sbInter.Append("004001");//TYPE D'HEBERGEMENT
@@ -415,11 +415,11 @@ namespace traitement.chainage
             {
                 sbInter.Append("1");
             }
-            sbInter.Append(sbInter2.ToString().Substring(5, 1)); //CLE
+            sbInter.Append(sbIdSej.ToString().Substring(5, 1)); //CLE
             sbInter.Append("0");//INFO
             sbInter.Append("0");//FLAG
             sbInter.Append(OAnoCurr.sNumANO);//IDENTITE ANO
-            sbInter.Append(sbInter2.ToString().Substring(0, 5));//ID SEJ
+            sbInter.Append(sbIdSej.ToString().Substring(0, 5));//ID SEJ
             sbInter.Append(OFmtRhabCurr.sNumSeq);//SEQUENCE
             sbInter.Append(OFmtRhabCurr.sDateEntree);//DATE.ENTREE
             sbInter.Append(OFmtRhabCurr.sDateSortie);//DATE.SORTIE
@@ -458,7 +458,7 @@ namespace traitement.chainage
         /// The var file must be sorted before CreaRsfaCtlf runs, because that method reads it line
         /// by line in step with the invoice file.
         /// </summary>
-        public void CreaAnoDef2(string sFactTemp, string sLstFactErr)
+        public void CreaAnoDefFact(string sFactTemp, string sLstFactErr)
         {
             try
             {
@@ -473,17 +473,17 @@ namespace traitement.chainage
         }
         void CreaFicTriVarSsr(string sFicNomCTrier, string sFicNomEntreeTrier, string sFicNomSorTrier)
         {
-            StreamWriter SwFicCWcdcoul;
+            StreamWriter SwFicCTrier;
 
-            SwFicCWcdcoul = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
+            SwFicCTrier = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
             try
             {
-                SwFicCWcdcoul.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
-                SwFicCWcdcoul.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
-                SwFicCWcdcoul.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
+                SwFicCTrier.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
+                SwFicCTrier.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
+                SwFicCTrier.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
                 // Sorts on 9 characters from offset 9, then on the first 9 characters.
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,9,9)");
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,0,9)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,9,9)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,0,9)");
             }
             catch
             {
@@ -491,7 +491,7 @@ namespace traitement.chainage
             }
             finally
             {
-                SwFicCWcdcoul.Close();
+                SwFicCTrier.Close();
             }
         }
         private void TriVarSsr(string sFicEntree, string sFicSortie)
@@ -523,16 +523,16 @@ namespace traitement.chainage
             OFmtANO_INT OAnoCurr;
 
             string line = string.Empty;
-            string sLigErr = string.Empty;
-            string sLigSrc = string.Empty;
+            string sLigVar = string.Empty;
+            string sLigLstErr = string.Empty;
             string sFin = string.Empty;
             string sIdSej = string.Empty;
             string sLigAnoTemp = string.Empty;
             string sVar = string.Empty;
             string sNumAdmin = string.Empty;
 
-            int intInter = 0;
-            int intInter2 = 0;
+            int iNbLigRsfa = 0;
+            int iNbLigCtlf = 0;
 
             OAnoCurr = new OFmtANO_INT();
 
@@ -549,17 +549,17 @@ namespace traitement.chainage
                     // The sorted var file is read in step with the invoice file, one line for each
                     // invoice line, so both must hold matching records in the same order. The
                     // line's length (35, 26, 29 or other) selects the output layout.
-                    sLigErr = SrInterSrcTemp.ReadLine();
+                    sLigVar = SrInterSrcTemp.ReadLine();
                     sNumAdmin = line.Substring(9, 20).Trim();
 
                     if (!this.arlADMINAcChainSsFact.Contains(sNumAdmin))
                     {
                         // For a 35-character line, the date at offset 18 is kept in sFin and used
                         // as the end date for the age. The date at offset 26 is the start date.
-                        if (sLigErr.Length == 35)
+                        if (sLigVar.Length == 35)
                         {
-                            sFin = sLigErr.Substring(18, 8);
-                            sVar = CalcAge(sFin, sLigErr.Substring(26, 8));
+                            sFin = sLigVar.Substring(18, 8);
+                            sVar = CalcAge(sFin, sLigVar.Substring(26, 8));
 
                             SwInterRsfa.WriteLine("{0}{1}{2}{3}{4}",
                                     arlSEQ[arlHOSP.IndexOf(sNumAdmin)].ToString().PadLeft(7, ' '),
@@ -576,7 +576,7 @@ namespace traitement.chainage
                             // CalcIdSej returns the 5-character stay id followed by a key
                             // character. Only the first 4 characters are kept here, and a result
                             // starting with "X" becomes 4 blanks.
-                            sIdSej = OAnonymisation.CalcIdSej(OAnoCurr.sNumANO, sLigErr.Substring(18, 8));
+                            sIdSej = OAnonymisation.CalcIdSej(OAnoCurr.sNumANO, sLigVar.Substring(18, 8));
                             if (sIdSej.StartsWith("X"))
                             {
                                 sIdSej = "    ";
@@ -586,7 +586,7 @@ namespace traitement.chainage
                                 sIdSej = sIdSej.Substring(0, 4);
                             }
 
-                            if (sLigErr.Length == 26)
+                            if (sLigVar.Length == 26)
                             {
                                 SwInterRsfa.WriteLine("{0}{1}{2}{3}",
                                             arlSEQ[arlHOSP.IndexOf(sNumAdmin)].ToString().PadLeft(7, ' '),
@@ -594,13 +594,13 @@ namespace traitement.chainage
                                             sIdSej,
                                             line.Substring(43, line.Length - 43));
                             }
-                            else if (sLigErr.Length == 29)
+                            else if (sLigVar.Length == 29)
                             {
                                 SwInterRsfa.WriteLine("{0}{1}{2}{3}{4}",
                                             arlSEQ[arlHOSP.IndexOf(sNumAdmin)].ToString().PadLeft(7, ' '),
                                             line.Substring(29, 14),
                                             sIdSej,
-                                            sLigErr.Substring(26, 3),
+                                            sLigVar.Substring(26, 3),
                                             line.Substring(43, line.Length - 43));
                             }
                             else
@@ -621,16 +621,16 @@ namespace traitement.chainage
                                             sVar);
                             }
                         }
-                        intInter++;
+                        iNbLigRsfa++;
                     }
                 }
 
                 // Control lines carry the Finess, the year and the quarter left-padded to 2 digits
                 // (quarter "3" gives "03"). These are followed by the 7-character sequence and the
                 // source line from offset 29 onward.
-                while ((sLigSrc = SrInterErrTemp.ReadLine()) != null)
+                while ((sLigLstErr = SrInterErrTemp.ReadLine()) != null)
                 {
-                    sNumAdmin = sLigSrc.Substring(9, 20).Trim();
+                    sNumAdmin = sLigLstErr.Substring(9, 20).Trim();
                     if (!this.arlADMINAcChainSsFact.Contains(sNumAdmin))
                     {
                         SwInterCtlf.WriteLine("{0}{1}{2}{3}{4}",
@@ -638,8 +638,8 @@ namespace traitement.chainage
                             Annee,
                             Trimestre.PadLeft(2, '0'),
                             arlSEQ[arlHOSP.IndexOf(sNumAdmin)].ToString().PadLeft(7, ' '),
-                            sLigSrc.Substring(29, sLigSrc.Length - 29));
-                        intInter2++;
+                            sLigLstErr.Substring(29, sLigLstErr.Length - 29));
+                        iNbLigCtlf++;
                     }
                 }
             }
@@ -660,7 +660,7 @@ namespace traitement.chainage
             // this step.
             try
             {
-                if (intInter != 0)
+                if (iNbLigRsfa != 0)
                 {
                     this.TriRsfa(sFicFactTmp, sFicRSFA);//tri
                 }
@@ -669,7 +669,7 @@ namespace traitement.chainage
                     FileStream fs = File.Create(sFicRSFA);
                     fs.Close();
                 }
-                if (intInter2 != 0)
+                if (iNbLigCtlf != 0)
                 {
                     this.TriCtlf(sFicLstTmp, sFicCTLF);//tri
                 }
@@ -776,19 +776,19 @@ namespace traitement.chainage
         }
         private void CreaFicTriRsfa(string sFicNomCTrier, string sFicNomEntreeTrier, string sFicNomSorTrier)
         {
-            StreamWriter SwFicCWcdcoul;
+            StreamWriter SwFicCTrier;
 
-            SwFicCWcdcoul = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
+            SwFicCTrier = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
             try
             {
-                SwFicCWcdcoul.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
-                SwFicCWcdcoul.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
-                SwFicCWcdcoul.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
+                SwFicCTrier.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
+                SwFicCTrier.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
+                SwFicCTrier.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
                 // Sorts on the 7-character sequence at offset 0, then 3 characters at offset 9,
                 // then 1 character at offset 7.
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,0,7)");
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,9,3)");
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,7,1)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,0,7)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,9,3)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,7,1)");
             }
             catch
             {
@@ -796,23 +796,23 @@ namespace traitement.chainage
             }
             finally
             {
-                SwFicCWcdcoul.Close();
+                SwFicCTrier.Close();
             }
         }
         private void CreaFicTriCtlf(string sFicNomCTrier, string sFicNomEntreeTrier, string sFicNomSorTrier)
         {
-            StreamWriter SwFicCWcdcoul;
+            StreamWriter SwFicCTrier;
 
-            SwFicCWcdcoul = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
+            SwFicCTrier = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
             try
             {
-                SwFicCWcdcoul.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
-                SwFicCWcdcoul.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
-                SwFicCWcdcoul.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
+                SwFicCTrier.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
+                SwFicCTrier.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
+                SwFicCTrier.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
                 // Offset 15 falls on the 7-character sequence only when the Finess, the year and
                 // the 2-digit quarter together take 15 characters.
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,15,7)");
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0,22,9)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,15,7)");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0,22,9)");
             }
             catch
             {
@@ -820,7 +820,7 @@ namespace traitement.chainage
             }
             finally
             {
-                SwFicCWcdcoul.Close();
+                SwFicCTrier.Close();
             }
         }
         private void TriRsfa(string sFicEntree, string sFicSortie)
@@ -855,16 +855,16 @@ namespace traitement.chainage
         }
         private void CreaFicTriCle(string sFicNomCTrier, string sFicNomEntreeTrier, string sFicNomSorTrier, int ipos, int ilg)
         {
-            StreamWriter SwFicCWcdcoul;
+            StreamWriter SwFicCTrier;
 
-            SwFicCWcdcoul = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
+            SwFicCTrier = new StreamWriter(sFicNomCTrier, false, Encoding.Default);
             try
             {
-                SwFicCWcdcoul.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
-                SwFicCWcdcoul.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
-                SwFicCWcdcoul.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
+                SwFicCTrier.WriteLine("INPUTFILE(" + sFicNomEntreeTrier + ")");
+                SwFicCTrier.WriteLine("OUTPUTFILE(" + sFicNomSorTrier + ")");
+                SwFicCTrier.WriteLine("FILETYPE(DELIMITED," + '"' + "0x00" + '"' + " ," + '"' + "0x0D,0x0A" + '"' + ")");
                 // One ascending string key: ipos is the offset and ilg the length.
-                SwFicCWcdcoul.WriteLine("KEY(String,ASC,0," + ipos + "," + ilg + ")");
+                SwFicCTrier.WriteLine("KEY(String,ASC,0," + ipos + "," + ilg + ")");
             }
             catch
             {
@@ -872,7 +872,7 @@ namespace traitement.chainage
             }
             finally
             {
-                SwFicCWcdcoul.Close();
+                SwFicCTrier.Close();
             }
         }
         private void TriCle(string sFicEntree, string sFicSortie, int ipos, int ilg)
@@ -929,7 +929,7 @@ namespace traitement.chainage
                 TmpCol = null;
             }
             sbInter = null;
-            sbInter2 = null;
+            sbIdSej = null;
         }
         #endregion
     }

@@ -31,7 +31,7 @@ namespace traitement.chainage
         /// Every getter reads from this string, so Init must be called first; after Dispose it is
         /// null and any getter throws.
         /// </summary>
-        private string sEngtSsrhab = string.Empty;
+        private string sEngtAnoInt = string.Empty;
        
         public OFmtANO_INT()
         {
@@ -44,7 +44,7 @@ namespace traitement.chainage
         {
             get
             {
-                return sEngtSsrhab.Substring(POS_CRSecu, LG_CR);
+                return sEngtAnoInt.Substring(POS_CRSecu, LG_CR);
             }
         }
 
@@ -55,7 +55,7 @@ namespace traitement.chainage
         {
             get
             {
-                return sEngtSsrhab.Substring(POS_CRDateN, LG_CR);
+                return sEngtAnoInt.Substring(POS_CRDateN, LG_CR);
             }
         }
 
@@ -67,7 +67,7 @@ namespace traitement.chainage
         {
             get
             {
-                return sEngtSsrhab.Substring(POS_CRSex, LG_CR);
+                return sEngtAnoInt.Substring(POS_CRSex, LG_CR);
             }
         }
 
@@ -78,7 +78,7 @@ namespace traitement.chainage
         {
             get
             {
-                return sEngtSsrhab.Substring(POS_CRAdmin, LG_CR);
+                return sEngtAnoInt.Substring(POS_CRAdmin, LG_CR);
             }
         }
 
@@ -89,7 +89,7 @@ namespace traitement.chainage
         {
             get
             {
-                return sEngtSsrhab.Substring(POS_NUMANO, LG_NUMANO);
+                return sEngtAnoInt.Substring(POS_NUMANO, LG_NUMANO);
             }
         }
 
@@ -103,7 +103,7 @@ namespace traitement.chainage
                 // Only the administrative number is trimmed, because it is padded to 20
                 // characters; the check codes and the anonymous number are returned exactly as
                 // stored.
-                return sEngtSsrhab.Substring(POS_NUMADMIN, LG_NUMADMIN).Trim(); 
+                return sEngtAnoInt.Substring(POS_NUMADMIN, LG_NUMADMIN).Trim(); 
             }
         }
 
@@ -115,7 +115,7 @@ namespace traitement.chainage
         {
             // The record is stored as given, without any length check; a short line fails only
             // when a field beyond its end is read.
-            sEngtSsrhab = sEnrgt;
+            sEngtAnoInt = sEnrgt;
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace traitement.chainage
         /// </summary>
         public void Dispose()
         {
-            sEngtSsrhab = null;
+            sEngtAnoInt = null;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace traitement.chainage
 		public OFmtSSRHAB()
 		{ }
 		#region Accesseurs get
-		public string	sNumSej		{get {return sEngtSsrhab.Substring (0,LG_NUMSEJ).Trim();}}				
+		public string	sNumSej		{get {return sEngtSsrhab.Substring (POS_NUMSEJ,LG_NUMSEJ).Trim();}}				
 		public string	sNumSeq		{get {return sEngtSsrhab.Substring (POS_NUMSEQ,LG_NUMSEQ).Trim();}}				
 				
 		public string	sFiness		{get {return sEngtSsrhab.Substring (POS_SRHA,LG_FINESS);}}

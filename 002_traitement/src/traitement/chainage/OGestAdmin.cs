@@ -153,7 +153,7 @@ namespace traitement.chainage
 			get { return TmpCol.BasePath + @"hosppmsi.$$$.txt"; } 
 		}
 		//-------------------------------------------------------
-		private string sFicTmpSrhab
+		private string sFicSspHpmsi
 		{
 			get { return TmpCol.BasePath + @"ssphosppmsi.$$$.txt"; } 
 		}
@@ -640,11 +640,11 @@ namespace traitement.chainage
 				// duplicate removal, then import the sorted result into HOSP_PMSI.
 				CreaFichierAImporter(sFicSej,sFicTmpHpmsi);
 			
-				CreaCfgFichierTri(sFicTmpSrhab,sFicTmpHpmsi,sFicTmpTri);
+				CreaCfgFichierTri(sFicSspHpmsi,sFicTmpHpmsi,sFicTmpTri);
 				
 				// A nonzero return from the sort is treated as failure; the record and empty
 				// counts are not used.
-				if (OTriCurr.LanceTri(sFicTmpSrhab,out uNbEnr,out uNbVid)!= 0) 
+				if (OTriCurr.LanceTri(sFicSspHpmsi,out uNbEnr,out uNbVid)!= 0) 
 				{
 					throw new OException("Tri du fichier erroné" + System.Environment.NewLine);					
 				}

@@ -33,13 +33,13 @@ namespace traitement.chainage
 			// All working files sit in the collection's base path with keepFile set to false. That
 			// lets Dispose remove them through TmpCol.Delete().
 			TmpCol.AddFile(TmpCol.BasePath + FICHIER_HOSP, false);
-			TmpCol.AddFile(TmpCol.BasePath + FICHIER_INTERM_1, false);
-			TmpCol.AddFile(TmpCol.BasePath + FICHIER_INTERM_2, false);
+			TmpCol.AddFile(TmpCol.BasePath + FICHIER_HOSP_RTT, false);
+			TmpCol.AddFile(TmpCol.BasePath + FICHIER_HOSP_SRT, false);
 			TmpCol.AddFile(TmpCol.BasePath + FICHIER_TRI, false);
 			TmpCol.AddFile(TmpCol.BasePath + FICHIER_ANSI_HOSP, false);
 			TmpCol.AddFile(TmpCol.BasePath + FICHIER_LOG_ANSI, false);
 			TmpCol.AddFile(TmpCol.BasePath + FICHIER_REF, false);
-			TmpCol.AddFile(TmpCol.BasePath + FICHIER_REF_TMP1, false);
+			TmpCol.AddFile(TmpCol.BasePath + FICHIER_REF_DEF, false);
 			OTriCurr= new CTrier();
 		}
 
@@ -57,13 +57,13 @@ namespace traitement.chainage
 		//			CONSTANTES
 		//----------------------------------------
 		private const string FICHIER_HOSP = "hosp.$$$";
-		private const string FICHIER_INTERM_1 = "hosp.$$$.rtt";
-		private const string FICHIER_INTERM_2 = "hosp.$$$.srt";
+		private const string FICHIER_HOSP_RTT = "hosp.$$$.rtt";
+		private const string FICHIER_HOSP_SRT = "hosp.$$$.srt";
 		private const string FICHIER_TRI = "tri_hosp.ssp";
 		private const string FICHIER_ANSI_HOSP = "hpf.ansi";
 		private const string FICHIER_LOG_ANSI = "hpf.ansi.log";
 		private const string FICHIER_REF = "nument.$$$";
-		private const string FICHIER_REF_TMP1 = "nument.$$$.def";
+		private const string FICHIER_REF_DEF = "nument.$$$.def";
 		private const string PREF_HOSP = ".hpf";
 		private const string EXTENSION_LOG = ".log.txt";
 		private const string EXTENSION_ERR = ".fmt.err.txt";
@@ -107,7 +107,7 @@ namespace traitement.chainage
 		/// </summary>
 		public string sHospDef
 		{
-			get { return TmpCol.BasePath + FICHIER_INTERM_2; }
+			get { return TmpCol.BasePath + FICHIER_HOSP_SRT; }
 		}
 		/// <summary>
 		/// Chemin d'accès au fichier d'entrée (HOSP 'brut')
@@ -128,9 +128,9 @@ namespace traitement.chainage
 		/// <summary>
 		/// Chemin d'accès au fichier Hosp contrôlé
 		/// </summary>
-		private string sFicAnsi
+		private string sFicHospRtt
 		{
-			get { return TmpCol.BasePath + FICHIER_INTERM_1; }
+			get { return TmpCol.BasePath + FICHIER_HOSP_RTT; }
 		}
 		/// <summary>
 		/// Chemin d'accès au fichier temporaire des numéros d'entrée
@@ -144,7 +144,7 @@ namespace traitement.chainage
 		/// </summary>
 		public string sFicRefFact
 		{
-			get { return TmpCol.BasePath + FICHIER_REF_TMP1; }
+			get { return TmpCol.BasePath + FICHIER_REF_DEF; }
 		}
 		/// <summary>
 		/// Chemin d'accès au fichier Tri
@@ -209,11 +209,11 @@ namespace traitement.chainage
 					1,																		//numéro de la première colonne valide
 					4000);																	//numéro de la dernière colonne valide
 
-				CreateFichCont(TmpCol.BasePath + FICHIER_ANSI_HOSP, sFicAnsi);	//Contrôle du fichier Hosp
+				CreateFichCont(TmpCol.BasePath + FICHIER_ANSI_HOSP, sFicHospRtt);	//Contrôle du fichier Hosp
 
 				// The same tri_hosp.ssp configuration file is rewritten with the new input and
 				// output. The reference sort therefore has to finish before this call.
-				ChargeFichConf(sFicTri, sFicAnsi, sHospDef); //Supprime les doublons
+				ChargeFichConf(sFicTri, sFicHospRtt, sHospDef); //Supprime les doublons
 
 				if (OTriCurr.LanceTri(sFicTri, out lResult, out lEntree) != 0)
 				{
