@@ -252,7 +252,7 @@ namespace traitement.chainage
 				sLigneCurr = StrIn.ReadLine();
 
 				// Traitement du premier enregistrement
-				if(sLigneCurr != null && sLigneCurr.Length > 59)
+				if(sLigneCurr != null && sLigneCurr.Length > ORSF.ENTETE)
 				{
 					// The number is trimmed before padding, here as in the loop. The first line
 					// is tested against a fixed length of 59 rather than the field bounds used in

@@ -33,7 +33,7 @@ namespace traitement.facture
 		/// </summary>
 		public string sFicFactInter {get {return OConfCurr.sDirWks + "\\rsfa.$$$";}}
 		
-		string sFicFactIn {get {return TmpCol.BasePath + "ssp.txt";}}
+		string sFicSsp {get {return TmpCol.BasePath + "ssp.txt";}}
 		string sFicFactOut {get {return TmpCol.BasePath + "rsfa.rst.$$$";}}
 		public string sFicLstErrFact {get {return OConfCurr.sDirWks + "\\lsterrfact.txt";}}		
 		public string sFicLog {get {return OConfCurr.sDirLog + "\\" + Param + ".fact.err.txt";}}
@@ -134,7 +134,7 @@ namespace traitement.facture
 			CTrier OTri = new CTrier();
 			// The parameter file is written first because LanceTri reads its input and output
 			// names from it.
-			CreatTriFact  (sFicFactIn,
+			CreatTriFact  (sFicSsp,
 							sFicIn,
 							sFicOutTri);
 			
@@ -142,17 +142,17 @@ namespace traitement.facture
 					lNbLigTri;
 			
 			//Tri du fichier
-			if (OTri.LanceTri (sFicFactIn, out lLgFileIn, out lNbLigTri) != 0)
+			if (OTri.LanceTri (sFicSsp, out lLgFileIn, out lNbLigTri) != 0)
 			{
 				throw new commun.OException ("Tri du fichier erroné" + Environment.NewLine);
 			}//if
 		}
 		
-		private void RapportFact (string sFicOut)
+		private void RapportFact (string sRep)
 		{
 			// fact.err is read from the work directory passed in; it is expected to have been
 			// written by the native check.
-			StreamReader SR = new StreamReader (sFicOut + "\\fact.err", Encoding.Default);
+			StreamReader SR = new StreamReader (sRep + "\\fact.err", Encoding.Default);
 			StreamWriter SW = null;
 			string sEnrgt = String.Empty;
 			

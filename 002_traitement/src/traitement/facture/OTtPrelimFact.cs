@@ -101,7 +101,7 @@ using commun;
 		/// number with its admin number. Values are trimmed so they match the trimmed entry numbers
 		/// in the file.
 		/// </summary>
-		private void et()
+		private void ChargeHospFact()
 		{
            System.Data.DataTable Ldt = GestCurr.GetHosp_Fact();
 			foreach (System.Data.DataRow row in Ldt.Rows)
@@ -135,7 +135,7 @@ using commun;
 			StreamWriter swERR = null; // 07/06/05
 			StringBuilder sbNumPMSI = new StringBuilder(255); // 02/05/07
 
-			string sTest = string.Empty;
+			string sNumEntree = string.Empty;
 			string sNxtEntree = "@@@@@@@@@";
 			string sEntreeEcrite = "";
 			string line;
@@ -149,7 +149,7 @@ using commun;
 			{
 				swRTT = new StreamWriter(sFicFactRtt, false, System.Text.Encoding.Default);
 				swERR = new StreamWriter(sFicLog, false, System.Text.Encoding.Default);
-				et();
+				ChargeHospFact();
 
                 swERR.WriteLine("------------------------------------------------------------------------");
                 swERR.WriteLine("\t\t\tCONTROLE PREALABLE DES RSF" );
@@ -163,7 +163,7 @@ using commun;
 				{
 					// Lines of exactly 59 characters are skipped silently: they are not counted,
 					// numbered or logged.
-					if (line.Length != 59)
+					if (line.Length != ORSF.ENTETE)
 					{
 							// This records the type from the first character. A line of length
 							// zero would throw here and abort the whole run.
@@ -179,7 +179,7 @@ using commun;
 							}
 							else
 							{
-								sTest = line.Substring(OFmtRSF_A.POS_NUM_ENTREE, OFmtRSF_A_SSR.LG_NUM_ENTREE);
+								sNumEntree = line.Substring(OFmtRSF_A.POS_NUM_ENTREE, OFmtRSF_A_SSR.LG_NUM_ENTREE);
 
 								if (oRSFType.sFmt == "X")
 								{
@@ -196,8 +196,8 @@ using commun;
                                     // The entry number must be known from the admissions data, and
                                     // its linked admin number must not be marked for deletion.
                                     // Rejected lines are counted but not logged.
-                                    if (!(arlFACT.Contains(sTest.Trim()))
-										|| arlHOSPaSuppr.Contains(arlHOSP[arlFACT.IndexOf(sTest.Trim())].ToString()))
+                                    if (!(arlFACT.Contains(sNumEntree.Trim()))
+										|| arlHOSPaSuppr.Contains(arlHOSP[arlFACT.IndexOf(sNumEntree.Trim())].ToString()))
 									{
 										// ligne dans la table des résumés supprimés
 										// ou ligne du summary non intégré dans la table des Admins
@@ -209,10 +209,10 @@ using commun;
 										// accepted line with the same entry number. Once an entry
 										// is logged as having no A record, every later line with
 										// that number is rejected too.
-										if ( (sNxtEntree != sTest && oRSFType.sFmt != "A")
-											|| sEntreeEcrite == sTest)
+										if ( (sNxtEntree != sNumEntree && oRSFType.sFmt != "A")
+											|| sEntreeEcrite == sNumEntree)
 										{
-											sEntreeEcrite = sTest;
+											sEntreeEcrite = sNumEntree;
 											swERR.WriteLine("ligne n°{0} [FACTURE SANS RSF A] : N° d'entrée {1}", cpt_rec_tot_ok.ToString("########0"), line.Substring(10,9) );
 											cpt_rec_ko++;
 										}
@@ -223,17 +223,17 @@ using commun;
 											// This runs before the line is rebuilt, so the temp
 											// file gets the raw record and the same line code that
 											// the output line gets.
-											EcrFicCalVar(oRSFType.sFmt, line, Code, sTest);
+											EcrFicCalVar(oRSFType.sFmt, line, Code, sNumEntree);
 											sbNumPMSI.Append (Code);
 											// The output line is the nine-digit code, then the
 											// admin number left-padded to LG_NUMADMINSEJ, then the
 											// original record.
 											sbNumPMSI.Append(
-												arlHOSP[arlFACT.IndexOf(sTest.Trim())].ToString().PadLeft(traitement.facture.format.OFmtRSF_A.LG_NUMADMINSEJ, ' ') );
+												arlHOSP[arlFACT.IndexOf(sNumEntree.Trim())].ToString().PadLeft(traitement.facture.format.OFmtRSF_A.LG_NUMADMINSEJ, ' ') );
 											sbNumPMSI.Append (line);
 											line = sbNumPMSI.ToString();
 											swRTT.WriteLine(line);
-											sNxtEntree = sTest;
+											sNxtEntree = sNumEntree;
 										}
 									}
 								}
