@@ -473,9 +473,9 @@ namespace traitement
                         {
                             Umcurr = new UM();
                             Umcurr.CodeUM = sUM;
-                            // 4 is TypeErreur.TYPEERR_MATANQ, the missing-unit error; these
+                            // TypeErreur.TYPEERR_MATANQ is the missing-unit error; these
                             // entries skip CtrlDonneesUM because it checks only TypeErr 0.
-                            Umcurr.TypeErr = 4;
+                            Umcurr.TypeErr = (int)UMRef.TypeErreur.TYPEERR_MATANQ;
                             _lstUM.Add(Umcurr);
                         }
                     }

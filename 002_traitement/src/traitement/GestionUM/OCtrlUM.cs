@@ -260,10 +260,10 @@ namespace traitement.GestionUM
                             // A reference UM with no declaration at all is still emitted with only
                             // its code and year. Autorisation and FINESS stay at the UM defaults,
                             // so the result covers every reference pair.
-                            UM testtest = new UM();
-                            testtest.CodeUM = UMtmp.CodeUM;
-                            testtest.Annee = UMtmp.Annee;
-                            lstUMtmp.Add(testtest);
+                            UM UMNonDeclaree = new UM();
+                            UMNonDeclaree.CodeUM = UMtmp.CodeUM;
+                            UMNonDeclaree.Annee = UMtmp.Annee;
+                            lstUMtmp.Add(UMNonDeclaree);
                         }
                     }
 
@@ -272,16 +272,16 @@ namespace traitement.GestionUM
                     {
                         // Annee is a 4-character string, so the ordinal order matches
                         // chronological order.
-                        var _lstUmTmp2 = lstUMtmp.Where(h => h.CodeUM == CodeUmCurr).OrderBy(h => h.Annee).ToList();
+                        var lstUMParAnnee = lstUMtmp.Where(h => h.CodeUM == CodeUmCurr).OrderBy(h => h.Annee).ToList();
                         // When only the earliest year has no FINESS and the latest one has a
                         // FINESS, the earliest year takes the authorisation, FINESS and
                         // hospitalisation type of the latest year. Middle years are left as they
                         // are.
-                        if (_lstUmTmp2.First().FinessGeographique == string.Empty && _lstUmTmp2.Last().FinessGeographique != string.Empty)
+                        if (lstUMParAnnee.First().FinessGeographique == string.Empty && lstUMParAnnee.Last().FinessGeographique != string.Empty)
                         {
-                            _lstUmTmp2.First().Autorisation = _lstUmTmp2.Last().Autorisation;
-                            _lstUmTmp2.First().FinessGeographique = _lstUmTmp2.Last().FinessGeographique;
-                            _lstUmTmp2.First().TypeHosp = _lstUmTmp2.Last().TypeHosp;
+                            lstUMParAnnee.First().Autorisation = lstUMParAnnee.Last().Autorisation;
+                            lstUMParAnnee.First().FinessGeographique = lstUMParAnnee.Last().FinessGeographique;
+                            lstUMParAnnee.First().TypeHosp = lstUMParAnnee.Last().TypeHosp;
                             
                         }
                     }
@@ -488,11 +488,10 @@ namespace traitement.GestionUM
                 if (GestionErr.ColListErrUM.FindAll(g => g.TypeErr == "Bloquant").Count > 0)
                     oSW.WriteLine("DONT :");
 
-                var lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A100");
-                var lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                var lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A100").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A100 - Longueur incorrecte]                              : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A100 - Longueur incorrecte]                              : {0}", lstErrCode.Count);
                 }
 
                 oSW.WriteLine();
@@ -502,46 +501,40 @@ namespace traitement.GestionUM
                 if (GestionErr.ColListErrUM.FindAll(g => g.TypeErr == "Non Bloquant").Count > 0)
                     oSW.WriteLine("DONT :");
                 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A101");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A101").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A101 - Autorisation médicale non répertoriée]            : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A101 - Autorisation médicale non répertoriée]            : {0}", lstErrCode.Count);
                 }
 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A102");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A102").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A102 - Format de FINESS incorrect]                       : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A102 - Format de FINESS incorrect]                       : {0}", lstErrCode.Count);
                 }
 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A103");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A103").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A103 - UM répertoriée plusieurs fois]                    : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A103 - UM répertoriée plusieurs fois]                    : {0}", lstErrCode.Count);
                 }
 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A104");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A104").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A104 - UM non répertoriée dans le fichier de RHS]        : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A104 - UM non répertoriée dans le fichier de RHS]        : {0}", lstErrCode.Count);
                 }
 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A105");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A105").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A105 - FINESS géographique non rattaché au FINESS PMSI fourni]        : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A105 - FINESS géographique non rattaché au FINESS PMSI fourni]        : {0}", lstErrCode.Count);
                 }
 
-                lstTmp = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A106");
-                lstTmp2 = lstTmp.ToList();
-                if (lstTmp2.Count > 0)
+                lstErrCode = GestionErr.ColListErrUM.Where(g => g.CodeErr == "A106").ToList();
+                if (lstErrCode.Count > 0)
                 {
-                    oSW.WriteLine("   - [A106 - FINESS géographique n'ayant pas d'autorisation SSR]        : {0}", lstTmp2.Count);
+                    oSW.WriteLine("   - [A106 - FINESS géographique n'ayant pas d'autorisation SSR]        : {0}", lstErrCode.Count);
                 }
             }
             catch (Exception ex)

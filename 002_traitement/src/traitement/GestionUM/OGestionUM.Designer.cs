@@ -301,7 +301,7 @@ namespace traitement.GestionUM {
                 if(e.ColumnIndex == 3) {
                     string valeur = e.FormattedValue.ToString();
 
-                    if (valeur.Trim() != string.Empty && !System.Text.RegularExpressions.Regex.IsMatch(valeur.ToString(), @"^(\d{2}|[2][AB])\d{7}$")) {
+                    if (valeur.Trim() != string.Empty && !System.Text.RegularExpressions.Regex.IsMatch(valeur, @"^(\d{2}|[2][AB])\d{7}$")) {
                         e.Cancel = true;
                         throw new Exception("Le FINESS fourni non conforme");
                     }

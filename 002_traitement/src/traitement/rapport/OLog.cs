@@ -90,7 +90,7 @@ namespace traitement.rapport {
                     oStreamWriter.WriteLine("<CONT name=\"\">");
                     // An entry's sLog is a file path whose contents are embedded here. A missing
                     // file gives an empty CONT element.
-                    oStreamWriter.WriteLine(System.Security.SecurityElement.Escape(ConvertisseurTableauVersLog(this[i].sLog)));
+                    oStreamWriter.WriteLine(System.Security.SecurityElement.Escape(ConvertisseurFichierVersLog(this[i].sLog)));
                     oStreamWriter.WriteLine("</CONT>");
 
                     for (int j = 0; j < this[i].Count; j++) {
@@ -129,7 +129,7 @@ namespace traitement.rapport {
         /// <returns> Retourne le contenu du fichier sous forme d'une chaine de caractère.
         /// </returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string ConvertisseurTableauVersLog(string sFichier) {
+        private string ConvertisseurFichierVersLog(string sFichier) {
             string sLdc = string.Empty;
             StringBuilder oStrBuild = new StringBuilder();
 
